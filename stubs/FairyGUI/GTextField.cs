@@ -1,0 +1,8 @@
+// Stand-in for FairyGUI.GTextField: a text; draws nothing.
+
+namespace FairyGUI
+{
+    public class GTextField : GObject
+    {
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the Unity engine: the attributes the scripts carry (no effect outside the editor).
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class HeaderAttribute : Attribute
+    {
+        public readonly string header;
+
+        public HeaderAttribute(string header)
+        {
+            this.header = header;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ExecuteInEditModeAttribute : Attribute
+    {
+    }
+}
