@@ -1,0 +1,10 @@
+namespace XiaWorld
+{
+    public enum BuryingPointType
+    {
+        NewSave,
+        CharmFu,
+        GodHit,
+        KillVIP
+    }
+}

@@ -1,0 +1,9 @@
+namespace XiaWorld
+{
+    public enum EFaceTo
+    {
+        Top,
+        Bottom,
+        Left
+    }
+}

@@ -1,0 +1,8 @@
+namespace XiaWorld
+{
+    public enum KLogLevel
+    {
+        Debug,
+        Error
+    }
+}

@@ -1,0 +1,10 @@
+namespace XiaWorld
+{
+    public enum g_emBiomePlaceType
+    {
+        Random,
+        Cluster,
+        Replace,
+        RandomReplace
+    }
+}

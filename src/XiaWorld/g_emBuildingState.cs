@@ -1,0 +1,8 @@
+namespace XiaWorld
+{
+    public enum g_emBuildingState
+    {
+        // 1 to 5 are being built, 6 and above are finished (ThingUICommandDefine.cs:93).
+        Working = 6
+    }
+}

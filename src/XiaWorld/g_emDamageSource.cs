@@ -1,0 +1,8 @@
+namespace XiaWorld
+{
+    public enum g_emDamageSource
+    {
+        None,
+        Thunder
+    }
+}

@@ -1,0 +1,14 @@
+namespace XiaWorld
+{
+    public enum g_emElementKind
+    {
+        // Jin to Tu are 1 to 5 and Chaos 6: they index element arrays (Map.cs:1889, ElementMapData.cs:33).
+        None = 0,
+        Jin = 1,
+        Mu = 2,
+        Shui = 3,
+        Huo = 4,
+        Tu = 5,
+        Chaos = 6
+    }
+}

@@ -1,0 +1,8 @@
+namespace XiaWorld
+{
+    public enum g_emEnemyType
+    {
+        None,
+        Attacker
+    }
+}

@@ -1,0 +1,7 @@
+namespace XiaWorld
+{
+    public enum g_emEquipType
+    {
+        AtkFabao
+    }
+}

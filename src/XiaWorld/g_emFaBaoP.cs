@@ -1,0 +1,17 @@
+namespace XiaWorld
+{
+    public enum g_emFaBaoP
+    {
+        AttackPower,
+        LingRecover,
+        MaxLing,
+        FlySpeed,
+        RotSpeed,
+        KnockBackResistance,
+        KnockBackAddition,
+        TailLenght,
+        Scale,
+        AttackRate,
+        MoveSpeed
+    }
+}

@@ -1,0 +1,11 @@
+namespace XiaWorld
+{
+    public enum g_emFightSkillKind
+    {
+        Damage,
+        Health,
+        Fabao,
+        Skill,
+        Sheild
+    }
+}

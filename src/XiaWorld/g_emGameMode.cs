@@ -1,0 +1,10 @@
+namespace XiaWorld
+{
+    public enum g_emGameMode
+    {
+        Normal,
+        HardCore,
+        Build,
+        Challenge
+    }
+}

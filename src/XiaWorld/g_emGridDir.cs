@@ -1,0 +1,7 @@
+namespace XiaWorld
+{
+    public enum g_emGridDir
+    {
+        // MapMaker.RandomLine casts the directions 1 to 7 from ints (MapMaker.cs:861).
+    }
+}

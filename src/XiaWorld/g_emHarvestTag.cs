@@ -1,0 +1,11 @@
+namespace XiaWorld
+{
+    public enum g_emHarvestTag
+    {
+        Harvest,
+        SquatCollection,
+        StandCollection,
+        Dig,
+        Cut
+    }
+}

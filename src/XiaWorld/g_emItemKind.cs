@@ -1,0 +1,8 @@
+namespace XiaWorld
+{
+    public enum g_emItemKind
+    {
+        None,
+        Equipment
+    }
+}

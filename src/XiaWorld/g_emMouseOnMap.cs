@@ -1,0 +1,10 @@
+namespace XiaWorld
+{
+    public enum g_emMouseOnMap
+    {
+        OnMapClick,
+        OnMapDragBegin,
+        OnMapDraging,
+        OnMapDragEnd
+    }
+}

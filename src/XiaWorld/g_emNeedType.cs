@@ -1,0 +1,11 @@
+namespace XiaWorld
+{
+    public enum g_emNeedType
+    {
+        Food,
+        Water,
+        Rest,
+        Practice,
+        MindState
+    }
+}

@@ -1,0 +1,10 @@
+namespace XiaWorld
+{
+    public enum g_emNpcRank
+    {
+        Normal,
+        Worker,
+        Joiner,
+        Disciple
+    }
+}

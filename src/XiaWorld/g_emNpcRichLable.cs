@@ -1,0 +1,9 @@
+namespace XiaWorld
+{
+    public enum g_emNpcRichLable
+    {
+        // Levels 0 to 4 are drawn as ints (Map.cs:1547, World.cs:855); 4 is the richest.
+        Normal = 0,
+        Richest = 4
+    }
+}

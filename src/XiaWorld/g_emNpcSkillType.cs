@@ -1,0 +1,8 @@
+namespace XiaWorld
+{
+    public enum g_emNpcSkillType
+    {
+        Manual,
+        Medicine
+    }
+}

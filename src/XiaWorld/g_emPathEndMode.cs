@@ -1,0 +1,10 @@
+namespace XiaWorld
+{
+    public enum g_emPathEndMode
+    {
+        OnPos,
+        Touch,
+        TouchOnly,
+        AroundTouchOnly
+    }
+}

@@ -1,0 +1,10 @@
+namespace XiaWorld
+{
+    public enum g_emPlantKind
+    {
+        HighPlant,
+        LowPlant,
+        Mine,
+        Object
+    }
+}

@@ -1,0 +1,9 @@
+namespace XiaWorld
+{
+    public enum g_emSchoolData
+    {
+        NumDisciple,
+        WaitAccept,
+        WaitReceive
+    }
+}

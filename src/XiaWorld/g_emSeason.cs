@@ -1,0 +1,10 @@
+namespace XiaWorld
+{
+    public enum g_emSeason
+    {
+        Spring,
+        Summer,
+        Autumn,
+        Winter
+    }
+}

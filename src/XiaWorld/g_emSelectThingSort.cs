@@ -1,0 +1,12 @@
+namespace XiaWorld
+{
+    public enum g_emSelectThingSort
+    {
+        Npc,
+        Building,
+        Item,
+        Plant,
+        Area,
+        OnlyArea
+    }
+}

@@ -1,0 +1,6 @@
+namespace XiaWorld
+{
+    public enum g_emTimePlanning
+    {
+    }
+}

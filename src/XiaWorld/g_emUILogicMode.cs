@@ -1,0 +1,11 @@
+namespace XiaWorld
+{
+    public enum g_emUILogicMode
+    {
+        Select,
+        Command,
+        Area,
+        Build,
+        IndividualCommand
+    }
+}

@@ -1,0 +1,11 @@
+namespace XiaWorld
+{
+    public enum g_emWeaponKind
+    {
+        None,
+        Sword,
+        Spear,
+        Glove,
+        Double
+    }
+}
