@@ -757,7 +757,7 @@ public class GameWatch : MonoBehaviour
             isSubmitting = true;
 
             CurrentBugReport.Summary = t;
-            yield return XiaWorld.MainManager.Instance.Save(true, XiaWorld.GlobleDataMgr.Instance.VER.x, XiaWorld.GlobleDataMgr.Instance.VER.y, XiaWorld.GlobleDataMgr.Instance.VER.z, "_Bug", true, false);
+            yield return XiaWorld.MainManager.Instance.Save(true, "_Bug", true, false);
 
             try
             {

@@ -352,7 +352,7 @@ public class Wnd_MainMenu : Window
 
 	private void CheckGameKey()
 	{
-		if (GameWatch.Instance.gmod != g_emAppMode.Normal)
+		if (GameWatch.Instance.gmod != GameWatch.GMode.None)
 		{
 			return;
 		}

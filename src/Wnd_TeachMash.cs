@@ -86,7 +86,7 @@ public class Wnd_TeachMash : Window
 	/// <summary>
 	/// The hole is centred on a world point; w and h are used as UI units with no scaling.
 	/// </summary>
-	public void LockRect(Vector3 pos, float w, float h)
+	public void LockRect(Vector3 pos, float w = 100f, float h = 100f)
 	{
 		base.ShowOrUpdate(new object[0]);
 		if (this.BindObj != null)
