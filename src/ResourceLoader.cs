@@ -395,13 +395,13 @@ public class ResourceLoader : MonoBehaviour
         scale.transform.SetParent( obj_prefab.transform);
         // The assembled object must contain a "_Mesh_Root" child below the scale object; it
         // becomes the target of the combined mesh.
-        var mr = obj_prefab.transform.Find("_Mesh_Root");
-        var pre = mr.GetComponent<MeshFilter>();
+        var meshRoot = obj_prefab.transform.Find("_Mesh_Root");
+        var pre = meshRoot.GetComponent<MeshFilter>();
         DestroyImmediate(pre.mesh);
         pre.mesh = null;
         yield return null;
         if (combie)
-            Combine(mr, scale.GetComponentsInChildren<Transform>(), false);
+            Combine(meshRoot, scale.GetComponentsInChildren<Transform>(), false);
         yield return null;
         CallBack(obj_prefab);
     }

@@ -2,6 +2,10 @@ namespace XiaWorld
 {
     public enum EquipCellType
     {
-        None
+        None,
+        Weapon,
+        Fabao,
+        Treasure,
+        Esoterica
     }
 }

@@ -3,6 +3,7 @@ namespace XiaWorld
     public enum g_emDamageSource
     {
         None,
-        Thunder
+        Thunder,
+        Fire
     }
 }

@@ -3,5 +3,14 @@ namespace XiaWorld
     public enum g_emGridDir
     {
         // MapMaker.RandomLine casts the directions 1 to 7 from ints (MapMaker.cs:861).
+        None,
+        Up,
+        UpRight,
+        Right,
+        DownRight,
+        Down,
+        DownLeft,
+        Left,
+        UpLeft
     }
 }

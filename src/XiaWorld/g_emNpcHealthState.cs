@@ -3,6 +3,8 @@ namespace XiaWorld
     public enum g_emNpcHealthState
     {
         Normal,
-        Demon
+        Demon,
+        // downed: too hurt to act
+        Dying
     }
 }

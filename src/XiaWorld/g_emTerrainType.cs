@@ -2,6 +2,7 @@ namespace XiaWorld
 {
     public enum g_emTerrainType
     {
-        Ground
+        Ground,
+        Water
     }
 }

@@ -11,6 +11,9 @@ namespace FairyGUI
 
         public Texture texture;
 
+        // The tint the picture is drawn with.
+        public Color color = Color.white;
+
         public string url
         {
             get { return _url; }

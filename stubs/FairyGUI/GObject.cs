@@ -248,8 +248,11 @@ namespace FairyGUI
             }
         }
 
+        public bool isDisposed { get; private set; }
+
         public virtual void Dispose()
         {
+            isDisposed = true;
             if (parent != null)
             {
                 parent.RemoveChild(this);

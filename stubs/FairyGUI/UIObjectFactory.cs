@@ -43,6 +43,7 @@ namespace FairyGUI
                 case "GTextInput": return typeof(GTextInput);
                 case "GGraph": return typeof(GGraph);
                 case "GImage": return typeof(GImage);
+                case "GSlider": return typeof(GSlider);
                 case "GLoader": return _loaderType != null ? _loaderType : typeof(GLoader);
                 default: return null;
             }

@@ -14,7 +14,7 @@
 //
 // <BaseType> is GComponent, GButton, GLabel or GComboBox. A child's <Type> is one of the FairyGUI
 // types GComponent, GButton, GLabel, GList, GComboBox, GTextField, GTextInput, GGraph, GImage,
-// GLoader, or the name of a component of the same package, or a ui://<Package>/<Component> URL.
+// GLoader, GSlider, or the name of a component of the same package, or a ui://<Package>/<Component> URL.
 // Attributes (key=value, no spaces), on a component line (its defaults) or on a child line:
 //   size=W,H        width and height (default 0,0)
 //   xy=X,Y          position in the parent (default 0,0)

@@ -47,6 +47,11 @@ namespace UnityEngine
             get { return m_Transform; }
         }
 
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
         public string tag { get; set; } = "Untagged";
 
         public int layer { get; set; }

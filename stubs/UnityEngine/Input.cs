@@ -6,6 +6,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
+        F12 = 293,
         LeftControl = 306
     }
 

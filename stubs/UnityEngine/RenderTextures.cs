@@ -70,6 +70,15 @@ namespace UnityEngine
             }
         }
 
+        // Pixels outside the texture are ignored.
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (x >= 0 && y >= 0 && x < width && y < height)
+            {
+                m_Pixels[y * width + x] = Opaque(color);
+            }
+        }
+
         // The pixels are kept on this side only; there is nothing to upload.
         public void Apply()
         {

@@ -36,5 +36,13 @@ namespace rail
         {
             return RailResult.kFailure;
         }
+
+        /// <summary>
+        /// Would mark the achievement reached for the player; no client runs, so it fails.
+        /// </summary>
+        public RailResult MakeAchievement(string name)
+        {
+            return RailResult.kFailure;
+        }
     }
 }

@@ -1,0 +1,77 @@
+using Newtonsoft.Json;
+
+namespace XiaWorld
+{
+    /// <summary>
+    /// Carry the item it is on to a storage area; AddCount grows the amount when more of the same
+    /// item is dropped onto the stack.
+    /// </summary>
+    [JsonObject(MemberSerialization.OptIn)]
+    public class CommandCarry : Command
+    {
+        [JsonProperty] public int CarryCount;
+
+        protected override void Init(object[] objs)
+        {
+            CarryCount = Thing != null ? Thing.Count : 0;
+        }
+
+        public void AddCount(int c)
+        {
+            CarryCount += c;
+        }
+
+        public override bool IsValid()
+        {
+            return base.IsValid() && Thing.AtG && (!(Thing is ItemThing it) || it.FreeCount > 0 && it.Actable);
+        }
+
+        public override int WorkKey
+        {
+            get { return CarryThing != null ? CarryThing.Key : 0; }
+        }
+
+        public override bool CanTake(Npc npc)
+        {
+            return base.CanTake(npc) && CarryTo(npc) > 0;
+        }
+
+        public override JobBase MakeJob()
+        {
+            return JobMgr.Instance.CreateJob("JobCarry", this);
+        }
+
+        public virtual Thing CarryThing
+        {
+            get { return Thing; }
+        }
+
+        // The key to carry to: a free cell of a storage area (none when it already lies in one).
+        public virtual int CarryTo(Npc npc)
+        {
+            Thing t = CarryThing;
+            if (t == null || t.map == null)
+                return 0;
+            if (!(t is ItemThing item) || AreaMgr.Instance.CheckArea(t.Key, null) is AreaStorage)
+                return 0;
+            return AreaMgr.Instance.FindStoreKey(item, npc.Key);
+        }
+
+        // Takes the thing (its part to carry) off the ground.
+        public virtual Thing Take(Npc npc)
+        {
+            Thing t = CarryThing;
+            t.PickUp();
+            return t;
+        }
+
+        // Puts the carried thing down at the end of the carry.
+        public virtual void PutDown(Npc npc, Thing t)
+        {
+            if (t is ItemThing item)
+                npc.map.DropItem(item, npc.Key, false, false);
+            else
+                t.SetPostion(npc.Key);
+        }
+    }
+}

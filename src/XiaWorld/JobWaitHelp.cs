@@ -1,0 +1,43 @@
+namespace XiaWorld
+{
+    /// <summary>
+    /// A walker waiting for help (Params: help type, button text, event id): it stays until
+    /// someone helps, takes it in or sends it off (its WaitHelping flag is cleared), or a day
+    /// passes; then it leaves the map.
+    /// </summary>
+    public class JobWaitHelp : JobBase
+    {
+        public int HelpType;
+        public string Bnt;
+        public int EventID;
+
+        public override bool CanInterrupt
+        {
+            get { return false; }
+        }
+
+        protected override void OnBegin()
+        {
+            HelpType = GetParam(0, 0);
+            Bnt = GetParam<string>(1, null);
+            EventID = GetParam(2, 0);
+            Desc = "等待帮助";
+            AddToil(Desc, (t, dt) =>
+            {
+                t.Progress = t.Time / 600f;
+                if (!npc.HasSpecialFlag(g_emNpcSpecailFlag.WaitHelping))
+                    return 1;
+                return t.Time >= 600f ? -1 : 0;
+            });
+        }
+
+        protected override void OnEnd(bool fail)
+        {
+            if (fail && npc.IsValid && npc.HasSpecialFlag(g_emNpcSpecailFlag.WaitHelping))
+            {
+                npc.RemoveSpecialFlag(g_emNpcSpecailFlag.WaitHelping);
+                npc.LeaveMap();
+            }
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.Xml.Serialization;
+
+namespace XiaWorld
+{
+    /// <summary>
+    /// A race (Settings/Npc/Races.xml: Races/List/Race), the type of Npc.Race. ThingDef is the
+    /// thing def its npcs are made from; MaxAge their life span in years. LoadDefs gives the
+    /// table (NpcMgr.GetRaceDef reads it).
+    /// </summary>
+    public class NpcRaceDef
+    {
+        [XmlAttribute]
+        public string Name;
+
+        public g_emNpcRaceType RaceType;
+
+        public string ThingDef;
+
+        public float MaxAge;
+
+        public static DefDict<NpcRaceDef> LoadDefs()
+        {
+            return DefFile.LoadDict<NpcRaceDef>("Races", "Race", "Settings/Npc/Races.xml");
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace XiaWorld
+{
+    /// <summary>
+    /// Registered with the world's managers; nothing in the game reads it.
+    /// </summary>
+    public class UiSetting : IManagerModule
+    {
+    }
+}
