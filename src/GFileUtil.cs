@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Finds the game's files. A path names a file relative to the game root ("Settings/font.txt",
 /// "/saves/x.save"): an existing file or folder under Application.dataPath wins (the shipped data);
-/// otherwise the path under the current directory is given (where saves/ and logs/ are written),
-/// with its parent folder created.
+/// otherwise, and always for what the game writes (saves/, logs/), the path under the current
+/// directory is given, with its parent folder created.
 /// </summary>
 public static class GFileUtil
 {
@@ -18,7 +18,8 @@ public static class GFileUtil
         }
         string rel = path.Replace('\\', '/').TrimStart('/');
         string shipped = Path.Combine(Application.dataPath, rel);
-        if (File.Exists(shipped) || Directory.Exists(shipped))
+        bool written = rel == "saves" || rel == "logs" || rel.StartsWith("saves/") || rel.StartsWith("logs/");
+        if (!written && (File.Exists(shipped) || Directory.Exists(shipped)))
         {
             return shipped;
         }

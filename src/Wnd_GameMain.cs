@@ -51,6 +51,7 @@ public class Wnd_GameMain : Window
             }
         }));
         UIInfo.m_buildbnt.onClick.Add(() => UIInfo.m_MainList.visible = !UIInfo.m_MainList.visible);
+        UILogicMgr.Instance.BindMainList(UIInfo.m_MainList);
         GButton info = UIInfo.m_thinginfo.m_NpcInfoBnts.AddItemFromPool().asButton;
         info.title = "信息";
         info.onClick.Add(() =>

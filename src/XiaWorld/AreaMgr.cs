@@ -144,7 +144,7 @@ namespace XiaWorld
                         continue;
                     }
                     var cur = a.map.Things.GetItemAtGrid(k);
-                    if (cur == null || cur != item && cur.def == item.def && cur.Count < cur.MaxStack)
+                    if (cur == null || cur != item && cur.def == item.def && cur.Count < cur.def.MaxStack)
                     {
                         rs = k;
                         best = dis;

@@ -5,7 +5,7 @@ namespace XiaWorld
     /// <summary>
     /// The array of a "Zhen" building: OpenCMD asks an NPC to open it (command "OpenZhen", state
     /// Busy); when that work is done Open() sets it Open; it closes by CloseCMD or by itself once
-    /// no enemy has fought for CloseDelay seconds.
+    /// a fight has come and no enemy has fought for CloseDelay seconds.
     /// </summary>
     public class BuildingHelperZhen
     {
@@ -27,6 +27,7 @@ namespace XiaWorld
         public BuildingThing Building;
         public g_emZhenState State;
         float m_fQuiet;
+        bool m_bFought;
 
         public BuildingHelperZhen(BuildingThing b)
         {
@@ -54,6 +55,7 @@ namespace XiaWorld
         {
             State = g_emZhenState.Open;
             m_fQuiet = 0f;
+            m_bFought = false;
             EventMgr.Instance.EventTrigger(g_emEvent.ThingUpdate, Building);
         }
 
@@ -66,8 +68,9 @@ namespace XiaWorld
             if (enemies != null)
                 foreach (var b in enemies)
                     fight |= b.IsFighting;
+            m_bFought |= fight;
             m_fQuiet = fight ? 0f : m_fQuiet + dt;
-            if (m_fQuiet >= CloseDelay)
+            if (m_bFought && m_fQuiet >= CloseDelay)
                 CloseCMD();
         }
     }

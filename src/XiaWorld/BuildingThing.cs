@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
-using XiaWorld.Fight;
 
 namespace XiaWorld
 {
     /// <summary>
     /// A building. Placed as a blueprint (BuildingState 1), it is raised by the builders' work
-    /// (AddBuildProgress) through states 1..5 to Working (6); QuickBuild finishes it at once.
+    /// (Build) through states 1..5 to Working (6); QuickBuild finishes it at once.
     /// A working building may produce (ProduceMachine fed by DriveMachine), hold items (Bag),
     /// have owners (beds, practice places) and a helper by its tags (Zhen, _FIRECRACKER).
     /// </summary>
@@ -64,6 +63,11 @@ namespace XiaWorld
             BuildProgress = 1f;
             BuildingState = g_emBuildingState.Working;
             RemoveCommand("Build", false);
+            if (AtG && map != null)
+            {
+                RemoveFromMap();
+                AddToMap();
+            }
             if (map != null && def.Building.CanMakeRoom > 0)
                 map.CheckRoom(Key);
             EventMgr.Instance.EventTrigger(g_emEvent.ThingUpdate, this);
@@ -104,7 +108,7 @@ namespace XiaWorld
         }
 
         /// <summary>The cells it covers: Width x Height from its Key.</summary>
-        public List<int> GetCells()
+        public override List<int> GetCells()
         {
             var rs = new List<int>();
             GridMgr.Inst.Key2P(Key, out int x, out int y);
@@ -114,17 +118,8 @@ namespace XiaWorld
             return rs;
         }
 
-        public override void AddToMap()
-        {
-            foreach (int k in GetCells())
-                map.Things.AddThing(this, k);
-        }
-
-        protected override void RemoveFromMap()
-        {
-            foreach (int k in GetCells())
-                map.Things.RemoveThing(this, k);
-        }
+        /// <summary>A finished wall blocks the way; doors and floors don't.</summary>
+        protected override int WalkCost => IsWorking && def.Building.CanMakeRoom > 0 && def.Building.IsDoor <= 0 && def.Building.IsFloor <= 0 ? AStarNode.BlockCost : 0;
 
         public override bool CheckWorkingAfterPutdown()
         {
@@ -137,7 +132,7 @@ namespace XiaWorld
             {
                 if (GameMain.Instance != null && GameMain.Instance.QuickBuild)
                     FinishBuild();
-                else if (AtG && CheckCommandSingle("Build") == null)
+                else if (AtG && BuildingState > 0 && CheckCommandSingle("Build") == null)
                     AddCommand("Build");
                 return;
             }

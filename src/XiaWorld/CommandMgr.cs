@@ -107,7 +107,7 @@ namespace XiaWorld
                 if (!c.CanTake(npc))
                     continue;
                 int d = c.WorkKey > 0 ? GridMgr.Inst.sqrDistance(npc.Key, c.WorkKey) : 0;
-                if (d < bestd && (c.WorkKey <= 0 || npc.map.PathFind(npc, c.WorkKey, true) != null))
+                if (d < bestd && (c.WorkKey <= 0 || JobBase.TouchKey(npc, c.WorkKey, c.Touch) > 0))
                 {
                     best = c;
                     bestd = d;

@@ -129,7 +129,7 @@ namespace XiaWorld
                 if (path == null || dest != key)
                 {
                     dest = key;
-                    int to = touch ? npc.map.GetWalkAbleTouchGrid(npc.Key, key) : key;
+                    int to = touch ? TouchKey(npc, key) : key;
                     path = to > 0 ? npc.map.PathFind(npc, to) : null;
                     path = path != null ? new List<int>(path) : new List<int>();
                     pathi = 0;
@@ -161,6 +161,25 @@ namespace XiaWorld
         protected static bool IsTouch(int a, int b)
         {
             return a == b || GridMgr.Inst.GetNeighbor(b).Contains(a);
+        }
+
+        // The cell beside key that npc can reach, nearest to it (0 = none); key itself when
+        // walkable and reachable and touch is not needed.
+        public static int TouchKey(Npc npc, int key, bool touch = true)
+        {
+            if (!touch || IsTouch(npc.Key, key))
+                return npc.map.PathFind(npc, key, true) != null || IsTouch(npc.Key, key) ? key : 0;
+            int rs = 0, best = int.MaxValue;
+            foreach (int k in GridMgr.Inst.GetNeighbor(key))
+            {
+                int d = GridMgr.Inst.sqrDistance(npc.Key, k);
+                if (d < best && npc.map.PathFind(npc, k, true) != null)
+                {
+                    rs = k;
+                    best = d;
+                }
+            }
+            return rs;
         }
 
         private static List<int> Line(int from, int to)

@@ -19,6 +19,8 @@ namespace XiaWorld
 
         public override g_emThingType ThingType => g_emThingType.Plant;
         public bool IsAlive => !IsDeath && PlantState != g_emPlantState.HarvestedDie;
+        /// <summary>A mine is rock: it blocks the way until it is mined out.</summary>
+        protected override int WalkCost => def.Plant.Kind == g_emPlantKind.Mine ? AStarNode.BlockCost : 0;
         bool Grows => def.Plant.Kind == g_emPlantKind.HighPlant || def.Plant.Kind == g_emPlantKind.LowPlant;
 
         public override void Init(ThingDef def, Map map)
@@ -107,6 +109,15 @@ namespace XiaWorld
             if (View != null)
                 View.CutEnd();
             CutRemove();
+        }
+
+        /// <summary>Health added to a mine is more work left in it, beyond MaxHealth.</summary>
+        public override void AddHealth(float v, g_emDamageSource source)
+        {
+            if (v > 0f && def.Plant.Kind == g_emPlantKind.Mine)
+                Health += v;
+            else
+                base.AddHealth(v, source);
         }
 
         protected override void OnDeath(g_emDamageSource source)

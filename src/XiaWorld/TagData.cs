@@ -33,11 +33,6 @@ namespace XiaWorld
             Tags[tag] = old + v;
         }
 
-        public void RemoveTag(string tag)
-        {
-            Tags.Remove(tag);
-        }
-
         public int CheckTag(string tag)
         {
             return Tags.TryGetValue(tag, out int v) ? v : 0;

@@ -32,6 +32,7 @@ namespace XiaWorld
         public FightBody FightBody;
         public ThingView View;
         public ThingLock Lock;
+        int m_nWalkCost;
         public bool IsValid { get; internal set; }
 
         protected Thing()
@@ -40,6 +41,12 @@ namespace XiaWorld
         }
 
         public abstract g_emThingType ThingType { get; }
+
+        /// <summary>An empty bag is not saved (Init makes a new one).</summary>
+        public bool ShouldSerializeBag()
+        {
+            return Bag != null && Bag.m_lisBegs.Count > 0;
+        }
 
         /// <summary>Called by ThingMgr when the thing is made or reloaded: def, stuff, tags, map.</summary>
         public virtual void Init(ThingDef def, Map map)
@@ -110,7 +117,7 @@ namespace XiaWorld
             ThingMgr.Instance.RemoveThing(this);
         }
 
-        /// <summary>Plain damage: element resistance of the def, then health. True when it hurt.</summary>
+        /// <summary>Plain damage taken off health. True when it hurt.</summary>
         public virtual bool ReduceDamage(float damage, Npc from, g_emElementKind element, g_emDamageSource source)
         {
             if (IsDeath || !IsValid || damage <= 0f)
@@ -148,15 +155,36 @@ namespace XiaWorld
                 View.UpdatePos();
         }
 
-        /// <summary>Enters the thing in its map's ThingsData (ThingMgr calls it again after a load).</summary>
-        public virtual void AddToMap()
+        /// <summary>The cells it covers.</summary>
+        public virtual List<int> GetCells()
         {
-            map.Things.AddThing(this);
+            return new List<int> { Key };
         }
 
-        protected virtual void RemoveFromMap()
+        /// <summary>What it adds to the walk cost of its cells (AStarNode.BlockCost blocks them).</summary>
+        protected virtual int WalkCost => 0;
+
+        /// <summary>Enters the thing in its map's ThingsData and path costs.</summary>
+        protected void AddToMap()
         {
-            map.Things.RemoveThing(this);
+            m_nWalkCost = WalkCost;
+            foreach (int k in GetCells())
+            {
+                map.Things.AddThing(this, k);
+                if (m_nWalkCost != 0)
+                    map.AddNodeWalkCost(k, m_nWalkCost);
+            }
+        }
+
+        protected void RemoveFromMap()
+        {
+            foreach (int k in GetCells())
+            {
+                map.Things.RemoveThing(this, k);
+                if (m_nWalkCost != 0)
+                    map.AddNodeWalkCost(k, -m_nWalkCost);
+            }
+            m_nWalkCost = 0;
         }
 
         /// <summary>Takes the thing off the ground (into a bag, a hand, a shelf); it stays valid.</summary>

@@ -43,11 +43,6 @@ namespace XiaWorld
             m_mapLocks.Remove(who);
         }
 
-        public bool IsLockBy(object who)
-        {
-            return m_mapLocks.ContainsKey(who);
-        }
-
         public void Clear()
         {
             m_mapLocks.Clear();

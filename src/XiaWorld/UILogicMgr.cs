@@ -19,6 +19,7 @@ namespace XiaWorld
 
         readonly Dictionary<g_emUILogicMode, UILogicModeBase> m_mapModes = new Dictionary<g_emUILogicMode, UILogicModeBase>();
         Dictionary<int, string> m_mapTeacherData;
+        List<UIMainMenuListDef_Data> m_lisMenu;
         UILogicModeBase m_CurMode;
         int m_nHideUI;
 
@@ -169,6 +170,127 @@ namespace XiaWorld
             }
             string txt;
             return m_mapTeacherData.TryGetValue(id, out txt) ? txt : string.Empty;
+        }
+
+        /// <summary>
+        /// The build list's entries from Settings/Ui/MainMenuList.txt ("kind mode param" a line),
+        /// each named after its building def, command or area kind.
+        /// </summary>
+        public List<UIMainMenuListDef_Data> GetMainMenuList()
+        {
+            if (m_lisMenu != null)
+            {
+                return m_lisMenu;
+            }
+            m_lisMenu = new List<UIMainMenuListDef_Data>();
+            foreach (string line in GFileUtil.ReadTXT("Settings/Ui/MainMenuList.txt", false).Split('\n'))
+            {
+                string[] ws = line.Trim().Split(' ');
+                g_emUILogicMode mode;
+                if (ws.Length < 3 || !Enum.TryParse(ws[1], out mode))
+                {
+                    continue;
+                }
+                UIMainMenuListDef_Data d = new UIMainMenuListDef_Data { Kind = ws[0], Mode = mode, Param = ws[2] };
+                int n;
+                int.TryParse(ws[2], out n);
+                if (mode == g_emUILogicMode.Build)
+                {
+                    ThingDef def = ThingMgr.Instance.GetDef(g_emThingType.Building, ws[2]);
+                    if (def == null)
+                    {
+                        continue;
+                    }
+                    d.Name = def.ThingName;
+                    d.Icon = def.GetTexPath();
+                }
+                else if (mode == g_emUILogicMode.Command)
+                {
+                    d.Name = UILogicMode_Command.Cmds[n].Title;
+                }
+                else
+                {
+                    AreaDef area = AreaMgr.Instance.GetDef(UILogicMode_Area.Kinds[n]);
+                    d.Name = area != null ? area.DisplayName : ws[2];
+                }
+                m_lisMenu.Add(d);
+            }
+            return m_lisMenu;
+        }
+
+        /// <summary>
+        /// Fills the main window's build list: its types; a type clicked shows its entries; an
+        /// entry clicked enters its mode, or for a building made of stuff shows the items of its
+        /// stuff categories (with the count on the map), and the stuff clicked enters build mode.
+        /// </summary>
+        public void BindMainList(UI_MainList ml)
+        {
+            UIMainMenuListDef_Data cur = null;
+            List<string> kinds = new List<string>();
+            ml.m_ListType.RemoveChildrenToPool();
+            foreach (UIMainMenuListDef_Data d in GetMainMenuList())
+            {
+                if (!kinds.Contains(d.Kind))
+                {
+                    kinds.Add(d.Kind);
+                    GButton b = ml.m_ListType.AddItemFromPool().asButton;
+                    b.title = d.Kind;
+                    b.data = d.Kind;
+                }
+            }
+            ml.m_ListType.onClickItem.Add(ctx =>
+            {
+                string kind = (string)((GObject)ctx.data).data;
+                ml.m_List.RemoveChildrenToPool();
+                ml.m_StuffList.RemoveChildrenToPool();
+                foreach (UIMainMenuListDef_Data d in GetMainMenuList())
+                {
+                    if (d.Kind == kind)
+                    {
+                        GButton b = ml.m_List.AddItemFromPool().asButton;
+                        b.title = d.Name;
+                        b.icon = d.Icon;
+                        b.data = d;
+                    }
+                }
+            });
+            ml.m_List.onClickItem.Add(ctx =>
+            {
+                cur = (UIMainMenuListDef_Data)((GObject)ctx.data).data;
+                ml.m_StuffList.RemoveChildrenToPool();
+                ThingDef def = cur.Mode == g_emUILogicMode.Build ? ThingMgr.Instance.GetDef(g_emThingType.Building, cur.Param) : null;
+                List<string> cats = def != null && def.Building.BeMade != null ? def.Building.BeMade.StuffCategories : null;
+                if (cats != null)
+                {
+                    foreach (ThingDef s in ThingMgr.Instance.GetDefs(g_emThingType.Item))
+                    {
+                        if (s.Tags != null && cats.Exists(c => Array.IndexOf(s.Tags.Split(','), c) >= 0))
+                        {
+                            GButton b = ml.m_StuffList.AddItemFromPool().asButton;
+                            b.title = s.ThingName + "(" + World.Instance.Warehouse.GetItemCount(s.Name) + ")";
+                            b.icon = s.GetTexPath();
+                            b.data = s;
+                        }
+                    }
+                }
+                if (ml.m_StuffList.numItems == 0)
+                {
+                    EnterMenu(cur, null);
+                }
+            });
+            ml.m_StuffList.onClickItem.Add(ctx => EnterMenu(cur, (ThingDef)((GObject)ctx.data).data));
+        }
+
+        public void EnterMenu(UIMainMenuListDef_Data d, ThingDef stuff)
+        {
+            if (d.Mode == g_emUILogicMode.Build)
+            {
+                ChangeMode(d.Mode, d, d.Param, stuff, null);
+            }
+            else
+            {
+                ChangeMode(d.Mode, d, int.Parse(d.Param));
+            }
         }
     }
 }

@@ -93,6 +93,7 @@ namespace FairyGUI
             GRoot.inst.ShowWindow(this);
             if (!wasShowing)
             {
+                UnityEngine.Debug.Log("[FairyGUI] window " + GetType().Name + " shown");
                 OnShown();
             }
             OnShowUpdate(objs);

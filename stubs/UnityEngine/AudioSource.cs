@@ -57,3 +57,11 @@ namespace UnityEngine
         }
     }
 }
+
+namespace UnityEngine
+{
+    // The listener the map camera moves with its zoom; it hears nothing.
+    public sealed class AudioListener : Behaviour
+    {
+    }
+}

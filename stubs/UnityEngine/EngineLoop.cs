@@ -362,6 +362,7 @@ namespace UnityEngine
             {
                 return;
             }
+            Debug.Log("[Engine] quit");
             PlayerPrefs.Save();
             DestroyAll();
             QuitRequested = true;

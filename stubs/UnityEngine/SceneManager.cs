@@ -33,6 +33,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void RaiseLoaded()
         {
+            Debug.Log("[Engine] scene " + s_Active.name + " loaded");
             foreach (Action<Scene, LoadSceneMode> handler in sceneLoaded?.GetInvocationList() ?? new Delegate[0])
             {
                 try

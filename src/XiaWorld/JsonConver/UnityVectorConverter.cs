@@ -13,7 +13,8 @@ namespace XiaWorld.JsonConver
     {
         public override bool CanConvert(Type objectType)
         {
-            return objectType == typeof(Vector2) || objectType == typeof(Vector3) || objectType == typeof(Color);
+            Type t = Nullable.GetUnderlyingType(objectType) ?? objectType;
+            return t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(Color);
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
