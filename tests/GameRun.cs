@@ -57,6 +57,26 @@ public static class GameRun
         Assert.True(cond(), "condition not reached in " + max + " frames");
     }
 
+    /// <summary>
+    /// A new game as the main menu's start button begins it: the menu first (GameWatch set up),
+    /// then scene GameWorld with GameWatch's fields set, run until the disciples are shown and
+    /// confirmed with OK and the world is running. A replay file, if given, is played in it.
+    /// </summary>
+    public static void NewGame(string seed = "1", int size = 0, string replay = "")
+    {
+        Start("MainMenu", "-st");
+        Frames(2);
+        GameWatch.Instance.Seed = seed;
+        GameWatch.Instance.SizeLevel = size;
+        GameWatch.Instance.Mode = XiaWorld.g_emGameMode.Normal;
+        GameWatch.Instance.LoadFile = string.Empty;
+        GameWatch.Instance.ReplayFile = replay;
+        SceneManager.LoadScene("GameWorld");
+        Until(() => Wnd_NpcGentrate.Instance.isShowing, 5000);
+        Wnd_NpcGentrate.Instance.__clickOK(null);
+        Until(() => XiaWorld.MainManager.Instance != null && XiaWorld.MainManager.Instance.Runing, 5000);
+    }
+
     static string[] Prepend(string first, string[] rest)
     {
         string[] all = new string[rest.Length + 1];

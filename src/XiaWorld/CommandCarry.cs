@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using UnityEngine;
 
 namespace XiaWorld
 {
@@ -23,7 +24,7 @@ namespace XiaWorld
 
         public override bool IsValid()
         {
-            return base.IsValid() && Thing.AtG && (!(Thing is ItemThing it) || it.FreeCount > 0 && it.Actable);
+            return base.IsValid() && Thing.AtG && (!(Thing is ItemThing it) || it.FreeCount > 0 && it.Actable && !InStore(it));
         }
 
         public override int WorkKey
@@ -52,9 +53,14 @@ namespace XiaWorld
             Thing t = CarryThing;
             if (t == null || t.map == null)
                 return 0;
-            if (!(t is ItemThing item) || AreaMgr.Instance.CheckArea(t.Key, null) is AreaStorage)
+            if (!(t is ItemThing item) || InStore(item))
                 return 0;
             return AreaMgr.Instance.FindStoreKey(item, npc.Key);
+        }
+
+        private static bool InStore(ItemThing item)
+        {
+            return AreaMgr.Instance.CheckArea(item.Key, null) is AreaStorage;
         }
 
         // Takes the thing (its part to carry) off the ground.
@@ -68,10 +74,28 @@ namespace XiaWorld
         // Puts the carried thing down at the end of the carry.
         public virtual void PutDown(Npc npc, Thing t)
         {
-            if (t is ItemThing item)
-                npc.map.DropItem(item, npc.Key, false, false);
-            else
+            ItemThing item = t as ItemThing;
+            if (item == null)
+            {
                 t.SetPostion(npc.Key);
+                return;
+            }
+            // onto the stack of the same item there, the rest beside it
+            ItemThing cur = npc.map.Things.GetItemAtGrid(npc.Key);
+            if (cur != null && cur != item && cur.def == item.def && cur.Count < cur.MaxStack)
+            {
+                int n = Mathf.Min(item.Count, cur.MaxStack - cur.Count);
+                cur.ChangeCount(cur.Count + n);
+                if (n >= item.Count)
+                {
+                    ThingMgr.Instance.RemoveThing(item, false);
+                    return;
+                }
+                item.ChangeCount(item.Count - n);
+            }
+            npc.map.DropItem(item, npc.Key, false, false);
+            if (!InStore(item))
+                item.AddCommandIfNotExist("Carry");
         }
     }
 }

@@ -272,7 +272,7 @@ namespace XiaWorld.Fight
                     }
                 }
             }
-            MeleeCD -= dt;
+            MeleeCD = Mathf.Max(0f, MeleeCD - dt);
             if (RunAway > 0f)
             {
                 RunAway -= dt;
