@@ -1,4 +1,6 @@
+using System;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,6 +13,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
+        UseHostPrograms();
         PlayerScenes.Register();
         SceneManager.LoadScene("MainMenu");
         Stopwatch clock = Stopwatch.StartNew();
@@ -30,5 +33,15 @@ public static class Program
             }
         }
         return 0;
+    }
+
+    /// <summary>
+    /// The host programs the game runs by name (Windows' Paint) are found on this process's PATH
+    /// as the stand-ins in stubs/Paint.
+    /// </summary>
+    public static void UseHostPrograms()
+    {
+        string dir = Path.Combine(Application.dataPath, "stubs", "Paint");
+        Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
     }
 }

@@ -73,7 +73,7 @@ public class GameMain : MonoBehaviour
             if (GameWatch.Instance.NewbeeMode) {
                 Seed = int.Parse(GameWatch.Instance.Seed);
             } else {
-                Seed = GameWatch.Instance.Seed.GetHashCode();
+                Seed = Convert.ToInt32(Assets.USecurity.Md5.ComputeHash(GameWatch.Instance.Seed).Substring(0, 8), 16);
             }
         }
 

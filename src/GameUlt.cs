@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
 using Newtonsoft.Json;
@@ -81,6 +82,42 @@ public static class GameUlt
             {
                 if (p.IsDefined(typeof(JsonPropertyAttribute), true) && p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0)
                     p.SetValue(dst, p.GetValue(src));
+            }
+        }
+    }
+
+    /// <summary>
+    /// The values of cells 0 to count - 1 as runs, the save form of a grid: a value, then how
+    /// many cells in a row have it.
+    /// </summary>
+    public static List<int> ToRuns(int count, Func<int, int> value)
+    {
+        var runs = new List<int>();
+        for (int k = 0; k < count; k++)
+        {
+            int v = value(k);
+            if (runs.Count > 0 && runs[runs.Count - 2] == v)
+            {
+                runs[runs.Count - 1]++;
+            }
+            else
+            {
+                runs.Add(v);
+                runs.Add(1);
+            }
+        }
+        return runs;
+    }
+
+    /// <summary>The cells back from runs: set(cell, value) for each cell in order.</summary>
+    public static void FromRuns(List<int> runs, Action<int, int> set)
+    {
+        int k = 0;
+        for (int i = 0; i + 1 < runs.Count; i += 2)
+        {
+            for (int n = 0; n < runs[i + 1]; n++)
+            {
+                set(k++, runs[i]);
             }
         }
     }

@@ -790,7 +790,7 @@ public class GameWatch : MonoBehaviour
             
             
             // Play resumes before sending, so the upload does not hold the game paused.
-            XiaWorld.MainManager.Instance.Play();
+            XiaWorld.MainManager.Instance.Play(0, true);
 
             UnityBugReporting.CurrentClient.SendBugReport(CurrentBugReport, delegate (bool success, BugReport br2)
             {

@@ -11,6 +11,7 @@ using XiaWorld;
 public class MapCamera : MonoBehaviour
 {
     private Thing lockthing;
+    private Vector3 lockvelocity;
     private Camera[] cameras;
     public Color RectColor = Color.green;
     public Material RectMat;
@@ -183,8 +184,7 @@ public class MapCamera : MonoBehaviour
             var viewpos = lockthing.Pos;
             var orgpos = this.transform.position;
             viewpos.z = orgpos.z;
-            Vector3 v = Vector3.one;
-            this.transform.position = Vector3.SmoothDamp(this.transform.position, viewpos, ref v, 5f * Time.deltaTime);
+            this.transform.position = Vector3.SmoothDamp(this.transform.position, viewpos, ref lockvelocity, 5f * Time.deltaTime);
         }
 
         // The clamp runs after following, so a locked thing near the edge does not pull the view

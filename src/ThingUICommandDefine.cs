@@ -399,10 +399,9 @@ public class ThingUICommandDefine
                         }
                         else
                         {
-                            // The new action gets flag "AlarmbellAction". The check at 325 looks
-                            // for "Alarmbell" on a "SimpleAction" command, so a second press may
-                            // queue another action instead of cancelling this one.
-                            b.AddSimpleActionCommand(3,"kszdpugong2","敲钟","Alarmbell", 0, null, flag:"AlarmbellAction");
+                            // The new action gets flag "Alarmbell", the flag the check above
+                            // looks for, so a second press cancels it.
+                            b.AddSimpleActionCommand(3,"kszdpugong2","敲钟","Alarmbell", 0, null, flag:"Alarmbell");
                         }
                     }
                 },
@@ -415,9 +414,8 @@ public class ThingUICommandDefine
                     }
                     else
                     {
-                        // IsActed looks up the command named "AlarmbellAction", but Act looks up
-                        // "SimpleAction". The two lookups use different names.
-                        CommandSimpleAction ca = b.CheckCommandSingle("AlarmbellAction")  as CommandSimpleAction;
+                        // The same lookup as Act: a "SimpleAction" with flag "Alarmbell".
+                        CommandSimpleAction ca = b.CheckCommandSingle("SimpleAction")  as CommandSimpleAction;
                         if(ca!= null && ca.Flag == "Alarmbell")
                         {
                             return true;

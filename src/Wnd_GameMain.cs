@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using FairyGUI;
 using UnityEngine;
 using XiaWorld;
@@ -11,8 +13,16 @@ public class Wnd_GameMain : Window
 {
     public UI_Wnd_GameMain UIInfo;
 
-    // The thing the info panel shows (null: none).
+    // The thing or area the info panel shows (null: none).
     public Thing ShowThing { get; private set; }
+    private AreaBase showArea;
+
+    // The shown command buttons' table, its sort and whether it is the fight table; the marker of
+    // a lit button's target.
+    private List<ThingUIActionBntBase> bntTable;
+    private g_emSelectThingSort bntSort;
+    private bool fightBnts;
+    private GameObject bntMarker;
 
     private int headMsgCount;
 
@@ -52,6 +62,16 @@ public class Wnd_GameMain : Window
         }));
         UIInfo.m_buildbnt.onClick.Add(() => UIInfo.m_MainList.visible = !UIInfo.m_MainList.visible);
         UILogicMgr.Instance.BindMainList(UIInfo.m_MainList);
+        // The command bar: the main list's map commands, each entering its command mode.
+        foreach (UIMainMenuListDef_Data d in UILogicMgr.Instance.GetMainMenuList())
+        {
+            if (d.Mode == g_emUILogicMode.Command)
+            {
+                GButton cmd = UIInfo.m_cmds.AddItemFromPool().asButton;
+                cmd.title = d.Name;
+                cmd.onClick.Add(() => UILogicMgr.Instance.EnterMenu(d, null));
+            }
+        }
         GButton info = UIInfo.m_thinginfo.m_NpcInfoBnts.AddItemFromPool().asButton;
         info.title = "信息";
         info.onClick.Add(() =>
@@ -59,6 +79,20 @@ public class Wnd_GameMain : Window
             if (ShowThing is Npc)
             {
                 Wnd_NpcInfo.Instance.ShowOrUpdate(ShowThing);
+            }
+        });
+        // A press (a disabled button takes none) is recorded for replays by sort and index.
+        UIInfo.m_thinginfo.m_cmdbnts.onClickItem.Add(ctx =>
+        {
+            GObject b = (GObject)ctx.data;
+            if (b.enabled)
+            {
+                int i = (int)b.data;
+                if (ReplayMgr.Instance != null && ReplayMgr.Instance.IsRecording)
+                {
+                    ReplayMgr.Instance.Record(new ReplayCommandThingBnt(ShowThing, showArea, bntSort, i, fightBnts));
+                }
+                bntTable[i].Act(ShowThing, showArea);
             }
         });
     }
@@ -81,16 +115,96 @@ public class Wnd_GameMain : Window
         {
             t = null;
         }
-        if (t != ShowThing)
+        AreaBase a = t == null && UILogicMode_Select.Instance != null ? UILogicMode_Select.Instance.CurSelectArea : null;
+        if (a != null && a.m_lisGrids.Count == 0)
+        {
+            a = null;
+        }
+        if (t != ShowThing || a != showArea)
         {
             ShowThing = t;
-            UIInfo.m_thinginfo.visible = t != null;
+            showArea = a;
+            UIInfo.m_thinginfo.visible = t != null || a != null;
             UIInfo.m_thinginfo.m_NpcInfoBnts.visible = t is Npc;
         }
         if (t != null)
         {
             UIInfo.m_thinginfo.m_name.text = t.GetName();
             UIInfo.m_thinginfo.m_desc.text = t.def != null ? t.def.Desc : string.Empty;
+        }
+        else if (a != null)
+        {
+            UIInfo.m_thinginfo.m_name.text = a.Name;
+            UIInfo.m_thinginfo.m_desc.text = string.Empty;
+        }
+        UpdateCmdBnts(t, a);
+    }
+
+    /// <summary>
+    /// The buttons of ThingUICommandDefine for the selection: its kind's table (the fight table
+    /// while an Npc fights; a storage area's Area, any other area's OnlyArea, whose plant button
+    /// is for a planting area), each shown while IsVaild, pressable while IsEnable, lit while
+    /// IsActed, with a marker at the first lit target.
+    /// </summary>
+    private void UpdateCmdBnts(Thing t, AreaBase a)
+    {
+        List<ThingUIActionBntBase> table = null;
+        Npc npc = t as Npc;
+        fightBnts = npc != null && npc.FightBody.IsFighting;
+        bntSort = a is AreaStorage ? g_emSelectThingSort.Area : g_emSelectThingSort.OnlyArea;
+        if ((a != null || t != null && Enum.TryParse(t.ThingType.ToString(), out bntSort))
+            && !(fightBnts ? ThingUICommandDefine.sThingUIFightCommands : ThingUICommandDefine.sThingUICommands).TryGetValue(bntSort, out table))
+        {
+            table = null;
+        }
+        List<int> shown = new List<int>();
+        for (int i = 0; table != null && i < table.Count; i++)
+        {
+            ThingUIActionBntBase b = table[i];
+            if ((b.IsVaild == null || b.IsVaild(t, a)) && (b.Flag != "PlantArea" || a is AreaPlant))
+            {
+                shown.Add(i);
+            }
+        }
+        GList list = UIInfo.m_thinginfo.m_cmdbnts;
+        bool same = table == bntTable && list.numItems == shown.Count;
+        for (int i = 0; same && i < shown.Count; i++)
+        {
+            same = (int)list.GetChildAt(i).data == shown[i];
+        }
+        if (!same)
+        {
+            bntTable = table;
+            list.RemoveChildrenToPool();
+            foreach (int i in shown)
+            {
+                GButton bnt = list.AddItemFromPool().asButton;
+                bnt.title = table[i].Name;
+                bnt.icon = table[i].Icon;
+                bnt.tooltips = table[i].Desc;
+                bnt.data = i;
+            }
+        }
+        Vector3 target = Vector3.zero;
+        for (int i = 0; i < shown.Count; i++)
+        {
+            ThingUIActionBntBase b = table[shown[i]];
+            GButton bnt = list.GetChildAt(i).asButton;
+            bnt.enabled = b.IsEnable == null || b.IsEnable(t, a);
+            bnt.selected = b.IsActed != null && b.IsActed(t, a);
+            if (bnt.selected && target == Vector3.zero && b.GetTargetPos != null)
+            {
+                target = b.GetTargetPos(t, a);
+            }
+        }
+        if (target != Vector3.zero && bntMarker == null)
+        {
+            bntMarker = UnityEngine.Object.Instantiate(Resources.Load("SelectObj")) as GameObject;
+        }
+        if (bntMarker != null)
+        {
+            bntMarker.transform.position = target;
+            bntMarker.SetActive(target != Vector3.zero);
         }
     }
 

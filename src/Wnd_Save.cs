@@ -152,7 +152,7 @@ public class Wnd_Save : Window
     {
         if (pause)
         {
-            MainManager.Instance.Play();
+            MainManager.Instance.Play(0, true);
             pause = false;          
         }
     }

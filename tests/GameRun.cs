@@ -29,6 +29,7 @@ public static class GameRun
         EngineLoop.Reset();
         if (!s_Registered)
         {
+            Program.UseHostPrograms();
             PlayerScenes.Register();
             s_Registered = true;
         }
@@ -61,17 +62,19 @@ public static class GameRun
     /// A new game as the main menu's start button begins it: the menu first (GameWatch set up),
     /// then scene GameWorld with GameWatch's fields set, run until the disciples are shown and
     /// confirmed with OK and the world is running. A replay file, if given, is played in it.
+    /// paint: GameMain's flag for the certificate page, set as a scene would have it.
     /// </summary>
-    public static void NewGame(string seed = "1", int size = 0, string replay = "")
+    public static void NewGame(string seed = "1", int size = 0, string replay = "", bool paint = false, XiaWorld.g_emGameMode mode = XiaWorld.g_emGameMode.Normal)
     {
         Start("MainMenu", "-st");
         Frames(2);
         GameWatch.Instance.Seed = seed;
         GameWatch.Instance.SizeLevel = size;
-        GameWatch.Instance.Mode = XiaWorld.g_emGameMode.Normal;
+        GameWatch.Instance.Mode = mode;
         GameWatch.Instance.LoadFile = string.Empty;
         GameWatch.Instance.ReplayFile = replay;
         SceneManager.LoadScene("GameWorld");
+        GameObject.Find("GameMain").GetComponent<GameMain>().Paint = paint;
         Until(() => Wnd_NpcGentrate.Instance.isShowing, 5000);
         Wnd_NpcGentrate.Instance.__clickOK(null);
         Until(() => XiaWorld.MainManager.Instance != null && XiaWorld.MainManager.Instance.Runing, 5000);

@@ -157,7 +157,12 @@ namespace XiaWorld
             int key = Key;
             base.OnRemove();
             if (room)
-                map.CheckRoom(key);
+            {
+                // A wall taken down opens the rooms beside it; those still closed are found again.
+                foreach (int k in GridMgr.Inst.GetNeighbor(key))
+                    AreaMgr.Instance.CheckArea(k, "Room")?.RemoveAllGrid();
+                map.CheckRoom(key, false);
+            }
         }
     }
 }

@@ -96,7 +96,7 @@ namespace XiaWorld
             return c;
         }
 
-        [JsonProperty] public float WorkTime = 3f;
+        [JsonProperty] public float WorkTime;
 
         public Thing Thing
         {

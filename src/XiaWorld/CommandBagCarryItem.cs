@@ -13,7 +13,6 @@ namespace XiaWorld
 
         protected override void Init(object[] objs)
         {
-            base.Init(new object[0]);
             if (objs.Length > 0 && objs[0] is Thing t)
                 TargetID = t.ID;
             CarryCount = objs.Length > 1 && objs[1] is int n ? n : 1;

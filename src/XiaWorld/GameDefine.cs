@@ -24,13 +24,13 @@ namespace XiaWorld
         /// </summary>
         public static readonly List<int[]> mapPowerLevel2Data = new List<int[]>
         {
-            new[] { 20, 40, 0, 0, 0, 0, 0 },
-            new[] { 40, 80, 1, 0, 0, 0, 0 },
-            new[] { 80, 160, 1, 1, 2, 10, 1 },
-            new[] { 150, 300, 2, 1, 3, 20, 2 },
-            new[] { 300, 600, 2, 2, 4, 30, 3 },
-            new[] { 600, 1200, 3, 2, 5, 40, 5 },
-            new[] { 1200, 2400, 4, 3, 6, 50, 8 },
+            new[] { 2, 4, 0, 0, 0, 0, 0 },
+            new[] { 4, 8, 1, 0, 0, 0, 0 },
+            new[] { 8, 16, 1, 1, 2, 10, 1 },
+            new[] { 15, 30, 2, 1, 3, 20, 2 },
+            new[] { 30, 60, 2, 2, 4, 30, 3 },
+            new[] { 60, 120, 3, 2, 5, 40, 5 },
+            new[] { 120, 240, 4, 3, 6, 50, 8 },
         };
 
         static readonly Color[] RateColors =
@@ -39,10 +39,10 @@ namespace XiaWorld
             new Color(0.75f, 0.35f, 1f), new Color(1f, 0.6f, 0.1f), Color.red,
         };
 
-        /// <summary>Fight power of an npc of gong grade level: 10 at 0, three times more a grade; 0 below 0.</summary>
+        /// <summary>Fight power of an npc of gong grade level: 1 at 0 (Map.AddGodAnimal calls one with power 1), three times more a grade; 0 below 0.</summary>
         public static int GetNpcGongPower(int level)
         {
-            return level < 0 ? 0 : Mathf.RoundToInt(10f * Mathf.Pow(3f, level));
+            return level < 0 ? 0 : Mathf.RoundToInt(Mathf.Pow(3f, level));
         }
 
         /// <summary>Colour of a rate: two rates a colour, white to red.</summary>

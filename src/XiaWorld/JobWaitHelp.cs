@@ -21,6 +21,8 @@ namespace XiaWorld
             HelpType = GetParam(0, 0);
             Bnt = GetParam<string>(1, null);
             EventID = GetParam(2, 0);
+            // the walker's buttons go by the help it waits for (1: help or persuade, 2 and 3: take in)
+            npc.SetSpecialFlag(g_emNpcSpecailFlag.HelperType, HelpType);
             Desc = "等待帮助";
             AddToil(Desc, (t, dt) =>
             {

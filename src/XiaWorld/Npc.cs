@@ -235,7 +235,7 @@ namespace XiaWorld
             if (m_fMove < 1f || map == null)
                 return;
             m_fMove -= 1f;
-            var path = map.PathFind(this, key, true);
+            var path = map.PathFind(this, JobBase.TouchKey(this, key));
             int next = path != null ? path.Find(k => k != Key) : 0;
             if (next > 0)
                 SetPostion(next);

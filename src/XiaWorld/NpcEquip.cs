@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 namespace XiaWorld
 {
     /// <summary>
-    /// What an npc carries equipped, by cell: one weapon, three fighting fabao, one treasure.
+    /// What an npc carries equipped, by cell: one weapon, three fighting fabao, one treasure (or charm).
     /// The items stay things of ThingMgr (kept here by ID, off the ground, hidden). A manual
     /// (esoterica) is not worn: equipping it means learning it, and it goes to the bag.
     /// </summary>
@@ -26,6 +26,8 @@ namespace XiaWorld
                 case g_emItemLable.Weapon: return EquipCellType.Weapon;
                 case g_emItemLable.FightFabao: return EquipCellType.Fabao;
                 case g_emItemLable.TreasureFabao: return EquipCellType.Treasure;
+                // a charm (a spell drawn on paper) is worn as a treasure
+                case g_emItemLable.SpellPaper: return item.EquptData != null ? EquipCellType.Treasure : EquipCellType.None;
                 case g_emItemLable.Esoterica: return item.IsEsoterica ? EquipCellType.Esoterica : EquipCellType.None;
             }
             return EquipCellType.None;

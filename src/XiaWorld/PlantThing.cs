@@ -111,15 +111,6 @@ namespace XiaWorld
             CutRemove();
         }
 
-        /// <summary>Health added to a mine is more work left in it, beyond MaxHealth.</summary>
-        public override void AddHealth(float v, g_emDamageSource source)
-        {
-            if (v > 0f && def.Plant.Kind == g_emPlantKind.Mine)
-                Health += v;
-            else
-                base.AddHealth(v, source);
-        }
-
         protected override void OnDeath(g_emDamageSource source)
         {
             if (def.Plant.Kind == g_emPlantKind.Mine)

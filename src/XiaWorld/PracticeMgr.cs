@@ -80,7 +80,7 @@ namespace XiaWorld
                 if (names.Count > 0)
                     sdef = m_mapSpells[names[World.RandomRange(0, names.Count)]];
             }
-            ItemThing item = ThingMgr.Instance.AddItemThing(0, itemname, null, 1, false);
+            ItemThing item = ThingMgr.Instance.AddItemThing(0, itemname, World.Instance.map, 1, false);
             item.Quality = quality >= 0f ? quality : Mathf.Clamp01(power);
             if (rate >= 0)
                 item.SetRate(rate);

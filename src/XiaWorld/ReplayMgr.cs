@@ -9,9 +9,10 @@ namespace XiaWorld
     /// save to load, then count and (key, value) pairs of emHeadData) and then, for each command,
     /// its g_emReplayDataType as an int followed by its Write. StartRecord begins a file (record
     /// from the start of a game, or right after its load, so the seed or the save repeats the
-    /// world); Record appends a command made with its capture constructor. StartPlay reads a file;
-    /// each command then runs (Check, then Do) at the first step where the world's FrameCount has
-    /// reached its own. Nothing is recorded while a replay plays.
+    /// world); Record appends a command made with its capture constructor. StartPlay opens a file
+    /// and reads its head; each command is then read and run (Check, then Do) at the first step
+    /// where the world's FrameCount has reached its own: read then, as the commands look up the
+    /// things and areas they name while reading. Nothing is recorded while a replay plays.
     /// </summary>
     public class ReplayMgr : IManagerModule
     {
@@ -65,12 +66,11 @@ namespace XiaWorld
         public ReplayHead Head { get; private set; }
 
         BinaryWriter m_Writer;
-        readonly List<ReplayData> m_lisPlay = new List<ReplayData>();
-        int m_nPlayIndex;
+        BinaryReader m_Reader;
 
         public bool IsPlaying
         {
-            get { return m_nPlayIndex < m_lisPlay.Count; }
+            get { return m_Reader != null; }
         }
 
         public override void Init()
@@ -90,9 +90,14 @@ namespace XiaWorld
             m_Writer.Flush();
         }
 
+        public bool IsRecording
+        {
+            get { return m_Writer != null && !IsPlaying; }
+        }
+
         public void Record(ReplayData data)
         {
-            if (m_Writer == null || IsPlaying)
+            if (!IsRecording)
                 return;
             m_Writer.Write((int)data.DataType);
             data.Write(m_Writer);
@@ -112,51 +117,59 @@ namespace XiaWorld
         /// </summary>
         public bool StartPlay(string file)
         {
-            m_lisPlay.Clear();
-            m_nPlayIndex = 0;
+            StopPlay();
             try
             {
-                using (var br = new BinaryReader(File.OpenRead(GFileUtil.LocateFile(file))))
-                {
-                    var head = new ReplayHead();
-                    head.Read(br);
-                    while (br.BaseStream.Position < br.BaseStream.Length)
-                    {
-                        var kind = (g_emReplayDataType)br.ReadInt32();
-                        var data = (ReplayData)Activator.CreateInstance(typeof(ReplayData).Assembly.GetType("XiaWorld.ReplayCommand" + kind));
-                        data.Read(br);
-                        m_lisPlay.Add(data);
-                    }
-                    Head = head;
-                }
+                m_Reader = new BinaryReader(File.OpenRead(GFileUtil.LocateFile(file)));
+                var head = new ReplayHead();
+                head.Read(m_Reader);
+                Head = head;
                 return true;
             }
             catch (Exception e)
             {
                 KLog.Err(e.ToString());
-                m_lisPlay.Clear();
+                StopPlay();
                 return false;
             }
+        }
+
+        void StopPlay()
+        {
+            if (m_Reader == null)
+                return;
+            m_Reader.Close();
+            m_Reader = null;
         }
 
         public override void Step(float dt)
         {
             if (!IsPlaying || WorldMgr.Instance.curWorld == null)
                 return;
-            int frame = WorldMgr.Instance.curWorld.FrameCount;
-            while (m_nPlayIndex < m_lisPlay.Count && m_lisPlay[m_nPlayIndex].FrameCount <= frame)
+            Stream s = m_Reader.BaseStream;
+            while (s.Position < s.Length)
             {
-                ReplayData data = m_lisPlay[m_nPlayIndex++];
+                // The type, then the frame the command's Write begins with: left unread till due.
+                long pos = s.Position;
+                var kind = (g_emReplayDataType)m_Reader.ReadInt32();
+                if (m_Reader.ReadInt32() > WorldMgr.Instance.curWorld.FrameCount)
+                {
+                    s.Position = pos;
+                    return;
+                }
+                s.Position = pos + 4;
+                var data = (ReplayData)Activator.CreateInstance(typeof(ReplayData).Assembly.GetType("XiaWorld.ReplayCommand" + kind));
+                data.Read(m_Reader);
                 if (data.Check())
                     data.Do();
             }
+            StopPlay();
         }
 
         public override void Destroy()
         {
             StopRecord();
-            m_lisPlay.Clear();
-            m_nPlayIndex = 0;
+            StopPlay();
             Instance = null;
         }
     }

@@ -175,7 +175,7 @@ namespace XiaWorld
 			yield return ww0;
 
 			// Selection steps run paused so the world does not change under the masked UI.
-			MainManager.Instance.Pause(true);
+			MainManager.Instance.Pause();
 			Wnd_GameMain.Instance.ShowTeachPanel("查看情绪面板");
 			Wnd_Arrow.Instance.ArrowThing(sm.ID, EFaceTo.Bottom, 0, -20);
 			yield return SelectThing(sm);
@@ -355,7 +355,7 @@ namespace XiaWorld
 			var w20 = Wnd_TalkPanel.ShowTalk("弟子", "弟子领命！", "Sound/Talk/11");
 			yield return w20;
 
-			MainManager.Instance.Pause(true);
+			MainManager.Instance.Pause();
 
 			//选角色
 			var t1 = Wnd_Teach.ShowTeach(0, "在游戏中，玩家不能直接控制角色，大部分交互指令都是通过命令指定的方式下达。\n点击对应功能按钮后选择交互对象，即可完成交互指令的下达。", "ui/Teach/teach1", "Sound/Help/4");
@@ -397,7 +397,7 @@ namespace XiaWorld
 
 			yield return new WaitForSeconds(0.1f);
 
-			MainManager.Instance.Pause(true);
+			MainManager.Instance.Pause();
 			zj.LockStep = true;
 			var w21 = Wnd_TalkPanel.ShowTalk("掌门", "很好，接下来你需要将后山的寒晶矿开采出来并熔炼成寒晶锭。熔炉就在矿山的旁边。", "Sound/Talk/12");
 			yield return w21;
@@ -497,7 +497,7 @@ namespace XiaWorld
 
 			var t5 = Wnd_Teach.ShowTeach(0, "生产命令需要在相应的建筑上发布，命令发布后角色会自动搬运原材料，并完成生产任务。", "ui/Teach/teach5", "Sound/Help/8");
 			yield return t5;
-			MainManager.Instance.Pause(true);
+			MainManager.Instance.Pause();
 			Wnd_GameMain.Instance.ShowTeachPanel("选择熔炉。");
 			Wnd_Arrow.Instance.ArrowThing(minemaker.ID, EFaceTo.Bottom, 0, -20);
 			yield return SelectThing(minemaker);
@@ -565,7 +565,7 @@ namespace XiaWorld
 			yield return t10;
 
 			Wnd_GameMain.Instance.ShowTeachPanel("在掌门附近，发布一个寒晶鼎的建造命令。");
-			MainManager.Instance.Pause(true);
+			MainManager.Instance.Pause();
 
 			yield return MoveCamera(new Vector3(77, 100.2f, 0), 6f,1f,1f);
 			Wnd_GameMain.Instance.UIInfo.m_buildbnt.visible = true;

@@ -6,14 +6,16 @@ namespace XiaWorld
 {
     /// <summary>
     /// The ground of each cell. A cell's walk cost on the map is its terrain's PathCost (the map's
-    /// base cost 1 plus PathCost - 1). Saved as a list of terrain names and one index a cell.
+    /// base cost 1 plus PathCost - 1). Saved as a list of terrain names and the cells' indexes in
+    /// runs (GameUlt.ToRuns).
     /// Cells changed after the world started remember their first terrain.
     /// </summary>
     [JsonObject(MemberSerialization.OptIn)]
     public class TerrainData
     {
         [JsonProperty] List<string> Names = new List<string>();
-        [JsonProperty] int[] Data;
+        int[] Data;
+        [JsonProperty] List<int> Runs;
         [JsonProperty] Dictionary<int, string> Changed = new Dictionary<int, string>();
 
         TerrainDef[] m_arrTerrain;
@@ -62,9 +64,18 @@ namespace XiaWorld
             }
         }
 
+        [OnSerializing]
+        void OnSaving(StreamingContext context)
+        {
+            Runs = GameUlt.ToRuns(Data.Length, k => Data[k]);
+        }
+
         [OnDeserialized]
         void OnLoaded(StreamingContext context)
         {
+            var cells = new List<int>();
+            GameUlt.FromRuns(Runs, (k, i) => cells.Add(i));
+            Data = cells.ToArray();
             m_arrTerrain = new TerrainDef[Data.Length];
             for (int k = 0; k < Data.Length; k++)
             {

@@ -43,6 +43,8 @@ namespace XiaWorld
         public override void Init()
         {
             Instance = this;
+            // The map's mouse logic runs while the game is paused too (picking modes pause it).
+            PauseUpdate = true;
             m_mapModes[g_emUILogicMode.Select] = new UILogicMode_Select();
             m_mapModes[g_emUILogicMode.IndividualCommand] = new UILogicMode_IndividualCommand();
             m_mapModes[g_emUILogicMode.Build] = new UILogicMode_Build();
@@ -69,7 +71,7 @@ namespace XiaWorld
 
         public void ChangeMode(g_emUILogicMode mode, UIMainMenuListDef_Data data = null, params object[] objs)
         {
-            if (ReplayMgr.Instance != null && (mode == g_emUILogicMode.Build || mode == g_emUILogicMode.Area || mode == g_emUILogicMode.Command))
+            if (ReplayMgr.Instance != null && ReplayMgr.Instance.IsRecording && (mode == g_emUILogicMode.Build || mode == g_emUILogicMode.Area || mode == g_emUILogicMode.Command))
             {
                 ReplayMgr.Instance.Record(new ReplayCommandChangeMode(mode, objs));
             }
@@ -129,7 +131,7 @@ namespace XiaWorld
             {
                 return false;
             }
-            if (ReplayMgr.Instance != null)
+            if (ReplayMgr.Instance != null && ReplayMgr.Instance.IsRecording)
             {
                 ReplayMgr.Instance.Record(new ReplayCommandMouseOnMap(act, pos, key, bnt));
             }
@@ -222,6 +224,8 @@ namespace XiaWorld
         /// Fills the main window's build list: its types; a type clicked shows its entries; an
         /// entry clicked enters its mode, or for a building made of stuff shows the items of its
         /// stuff categories (with the count on the map), and the stuff clicked enters build mode.
+        /// The window outlives the game (it is only hidden), so the modes are entered through the
+        /// current manager.
         /// </summary>
         public void BindMainList(UI_MainList ml)
         {
@@ -275,10 +279,10 @@ namespace XiaWorld
                 }
                 if (ml.m_StuffList.numItems == 0)
                 {
-                    EnterMenu(cur, null);
+                    Instance.EnterMenu(cur, null);
                 }
             });
-            ml.m_StuffList.onClickItem.Add(ctx => EnterMenu(cur, (ThingDef)((GObject)ctx.data).data));
+            ml.m_StuffList.onClickItem.Add(ctx => Instance.EnterMenu(cur, (ThingDef)((GObject)ctx.data).data));
         }
 
         public void EnterMenu(UIMainMenuListDef_Data d, ThingDef stuff)

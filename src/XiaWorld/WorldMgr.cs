@@ -12,7 +12,7 @@ namespace XiaWorld
         /// <summary>
         /// The world's save form. Size comes first and its setter sets up the grid, because the
         /// map that follows is rebuilt while it is read (SLClassDataAddion). Fog holds the opened
-        /// cells, Light the lit ones.
+        /// cells (1), Light the lit ones, as runs (GameUlt.ToRuns).
         /// </summary>
         public class SaveData
         {
@@ -82,17 +82,8 @@ namespace XiaWorld
         {
             var sd = new SaveData { Size = curWorld.map.Size, World = curWorld };
             var fog = MapRender.Instance.Fog;
-            for (int k = 1; k < GridMgr.Inst.GridCount; k++)
-            {
-                if (!fog.IsInDrak(k))
-                {
-                    sd.Fog.Add(k);
-                }
-                if (fog.IsInLight(k))
-                {
-                    sd.Light.Add(k);
-                }
-            }
+            sd.Fog = GameUlt.ToRuns(GridMgr.Inst.GridCount, k => fog.IsInDrak(k) ? 0 : 1);
+            sd.Light = GameUlt.ToRuns(GridMgr.Inst.GridCount, k => fog.IsInLight(k) ? 1 : 0);
             data.World = sd;
         }
 
@@ -111,16 +102,18 @@ namespace XiaWorld
             curWorld.LoadStart();
             curWorld.map.Draw();
             var fog = MapRender.Instance.Fog;
-            foreach (var k in m_cLoad.Fog)
+            GameUlt.FromRuns(m_cLoad.Fog, (k, open) =>
             {
                 GridMgr.Inst.Key2P(k, out int x, out int y);
-                fog.Unfog(x, y);
-            }
-            foreach (var k in m_cLoad.Light)
+                if (open == 1)
+                    fog.Unfog(x, y);
+            });
+            GameUlt.FromRuns(m_cLoad.Light, (k, lit) =>
             {
                 GridMgr.Inst.Key2P(k, out int x, out int y);
-                fog.Lightfog(x, y);
-            }
+                if (lit == 1)
+                    fog.Lightfog(x, y);
+            });
             m_cLoad = null;
         }
 

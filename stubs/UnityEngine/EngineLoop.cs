@@ -53,6 +53,7 @@ namespace UnityEngine
                 Send(m => m.LateUpdate, true);
                 Send(m => m.OnPostRender, true);
                 Send(m => m.OnGUI, true);
+                GUILayout.EndGUI();
                 Resume(false, true);
 
                 RunDestroys();
@@ -90,6 +91,7 @@ namespace UnityEngine
             s_FocusSent = false;
             Time.Reset();
             Input.Reset();
+            GUILayout.EndGUI();
             SceneManager.Reset();
             PlayerPrefs.Load();
         }

@@ -81,6 +81,11 @@ namespace UnityEngine
         {
             m_Positions[index] = position;
         }
+
+        public Vector3 GetPosition(int index)
+        {
+            return m_Positions[index];
+        }
     }
 
     public class MeshFilter : Component

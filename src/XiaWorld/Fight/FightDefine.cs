@@ -187,8 +187,8 @@ namespace XiaWorld.Fight
             // camp other than Friendly is shown as enemy.
             descText = string.Format("{0}\n目标阵营：{4}\n目标类型：{3}\n消耗灵气：{1:N0}点\n施法间隔：{2:F1}秒\n",
                 skillDef.DisplayName,
-                npc == null? skillDef.LingCost : skillDef.LingCost*npc.GetProperty("NpcFight_SpellLingCostAddP"),
-                npc == null ? skillDef.CD : skillDef.CD * npc.GetProperty("NpcFight_SpellCoolDownAddP"),
+                npc == null? skillDef.LingCost : skillDef.LingCost*(1f+npc.GetProperty("NpcFight_SpellLingCostAddP")),
+                npc == null ? skillDef.CD : skillDef.CD * (1f + npc.GetProperty("NpcFight_SpellCoolDownAddP")),
                 selectHelper.Desc,
                 skillDef.TargetCamp != g_emFightSkillTargetTeam.Friendly?"敌方":"友方");
             // Radius and duration lines appear only when the value is positive.

@@ -1,0 +1,45 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using SevenZip;
+using Unity.Cloud.BugReporting.Plugin;
+using XiaWorld;
+using XiaWorld.UI.InGame;
+using Xunit;
+
+public class BugReportTest
+{
+    [Fact]
+    public void BugReportGoesOutWithThePackedSaveAndPlayResumes()
+    {
+        GameRun.NewGame("8");
+        ((UI_Wnd_GameMain)Wnd_GameMain.Instance.contentPane).m_MainMenu.GetChildAt(3).onClick.Call();
+        UI_Wnd_Bug ui = (UI_Wnd_Bug)Wnd_Bug.Instance.contentPane;
+        ui.m_ok.onClick.Call();
+        Assert.NotNull(SaveLoadTest.Msg("请输入标题"));
+
+        string outbox = Path.GetFullPath(UnityBugReporting.OutboxFolder);
+        string[] sent = Directory.Exists(outbox) ? Directory.GetDirectories(outbox) : new string[0];
+        ui.m_title.text = "卡住了";
+        ui.m_desc.text = "弟子不动";
+        ui.m_contact.text = "me@example.com";
+        ui.m_ok.onClick.Call();
+        GameRun.Until(() => SaveLoadTest.Msg("错误报告已提交") != null, 600);
+        Assert.False(Wnd_Bug.Instance.isShowing);
+
+        string dir = Directory.GetDirectories(outbox).Except(sent).Single();
+        JsonElement report = JsonDocument.Parse(File.ReadAllText(Path.Combine(dir, "report.json"))).RootElement;
+        string Values(string list) => string.Join(";", report.GetProperty(list).EnumerateArray().Select(v => v.GetProperty("Name").GetString() + "=" + v.GetProperty("Value").GetString()));
+        Assert.Equal("卡住了", report.GetProperty("Summary").GetString());
+        Assert.Matches(@"^Platform\.Version=\w+\.1\.0;Platform\.GameKey=;Contacts=me@example\.com$", Values("Dimensions"));
+        Assert.Equal("Description=弟子不动", Values("Fields"));
+        Assert.Equal(100, report.GetProperty("Screenshots")[0].GetProperty("Width").GetInt32());
+        SevenZipHelper.Unzip(Path.Combine(dir, "SaveFile.7z"), Path.Combine(dir, "SaveFile.save"));
+        Assert.StartsWith("#{\"V\":1.0,\"M\":0}", File.ReadAllText(Path.Combine(dir, "SaveFile.save")));
+        Assert.Empty(Directory.GetFiles("saves", "_Bug.*"));
+
+        int frame = World.Instance.FrameCount;
+        GameRun.Frames(5);
+        Assert.True(World.Instance.FrameCount > frame);
+    }
+}
