@@ -82,7 +82,6 @@ public class Wnd_Message : Window
         wnd.UIInfo.m_ok.visible = type >= 1;
         wnd.UIInfo.m_cancel.visible = type >= 2;
         wnd.UpdateShow(null, title, tip);
-        GlobleEvent.Instance.FireEvent(g_emGlobleEventType.OpenWnd, wnd);
         return wnd;
     }
 

@@ -20,7 +20,6 @@ public class Wnd_Setting : Window
             if (s_Instance == null)
             {
                 s_Instance = new Wnd_Setting();
-                GlobleEvent.Instance.FireEvent(g_emGlobleEventType.OpenWnd, s_Instance);
             }
             return s_Instance;
         }

@@ -16,6 +16,7 @@ namespace XiaWorld
         [JsonProperty] public List<int> m_lisGrids = new List<int>();
 
         public AreaDef def;
+        public Wnd_ThingHUD HUD;
         public Map map;
 
         public string Name => def.DisplayName + ID;

@@ -30,6 +30,13 @@ namespace XiaWorld
 
         public override void Destroy()
         {
+            foreach (var a in m_lisAreas)
+            {
+                if (a.HUD != null)
+                {
+                    a.HUD.Dispose();
+                }
+            }
             Instance = null;
         }
 
@@ -51,6 +58,7 @@ namespace XiaWorld
             area.map = map;
             m_lisAreas.Add(area);
             area.AddGrid(key);
+            ShowHUD(area);
             return area;
         }
 
@@ -93,6 +101,19 @@ namespace XiaWorld
         internal void RemoveArea(AreaBase area)
         {
             m_lisAreas.Remove(area);
+            if (area.HUD != null)
+            {
+                area.HUD.Dispose();
+            }
+        }
+
+        /// <summary>The areas the player lays out (stores and fields) carry their name over them.</summary>
+        static void ShowHUD(AreaBase area)
+        {
+            if (area.def.Kind == "AreaStorage" || area.def.Kind == "AreaPlant")
+            {
+                area.HUD = Wnd_ThingHUD.Get(null, area);
+            }
         }
 
         /// <summary>The area of that kind (any when name is null) on the cell, or null.</summary>
@@ -193,6 +214,7 @@ namespace XiaWorld
                 {
                     a.def = GetDef(a.DefName);
                     m_lisAreas.Add(a);
+                    ShowHUD(a);
                     m_iNextID = Math.Max(m_iNextID, a.ID);
                     foreach (var k in a.m_lisGrids)
                     {

@@ -35,6 +35,11 @@ namespace XiaWorld
 
         public override void Destroy()
         {
+            foreach (var t in m_mapThings.Values)
+            {
+                if (t.View != null && t.View.HUD != null)
+                    t.View.HUD.Dispose();
+            }
             m_mapThings.Clear();
             m_mapThingList.Clear();
             Instance = null;

@@ -14,11 +14,18 @@ namespace XiaWorld
         public Dictionary<string, object> Messages = new Dictionary<string, object>();
         public bool IsCutEnd;
 
+        /// <summary>The floating name over an item or an NPC.</summary>
+        public Wnd_ThingHUD HUD;
+
         public ThingView(Thing t)
         {
             thing = t;
             gameObject = new GameObject("Thing_" + t.ID);
             UpdatePos();
+            if (t is ItemThing || t is Npc)
+            {
+                HUD = Wnd_ThingHUD.Get(t);
+            }
         }
 
         public void UpdatePos()
@@ -40,6 +47,10 @@ namespace XiaWorld
 
         public void Destroy()
         {
+            if (HUD != null)
+            {
+                HUD.Dispose();
+            }
             Object.Destroy(gameObject);
         }
     }

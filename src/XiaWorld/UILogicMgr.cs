@@ -28,6 +28,12 @@ namespace XiaWorld
         /// </summary>
         public bool NoClick;
 
+        // Every window that opens is announced, so GameWatch can close the in-game ones.
+        static UILogicMgr()
+        {
+            Window.Shown += w => GlobleEvent.Instance.FireEvent(g_emGlobleEventType.OpenWnd, w);
+        }
+
         public static T GetWindow<T>() where T : Window, new()
         {
             Window wnd;
@@ -35,7 +41,6 @@ namespace XiaWorld
             {
                 wnd = new T();
                 s_mapWindows[typeof(T)] = wnd;
-                GlobleEvent.Instance.FireEvent(g_emGlobleEventType.OpenWnd, wnd);
             }
             return (T)wnd;
         }

@@ -13,6 +13,9 @@ namespace FairyGUI
         // The game's switch that keeps windows from being moved.
         public static bool NoMove;
 
+        // The game's hook: raised when any window opens (shown when it wasn't).
+        public static event System.Action<Window> Shown;
+
         public bool modal;
 
         private bool _inited;
@@ -94,6 +97,7 @@ namespace FairyGUI
             if (!wasShowing)
             {
                 UnityEngine.Debug.Log("[FairyGUI] window " + GetType().Name + " shown");
+                Shown?.Invoke(this);
                 OnShown();
             }
             OnShowUpdate(objs);
