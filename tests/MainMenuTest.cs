@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using FairyGUI;
 using UnityEngine;
@@ -92,7 +93,9 @@ public class MainMenuTest
         Assert.True(GW.UnderAudio2.isPlaying);
         Assert.True(ui.m_Desc.visible);
         // The hidden platform file is written once, not again on a later start.
-        string hidden = GFileUtil.LocateFile("Amazing Cultivation Simulator_Data/sharedassets.asset");
+        string hidden = Directory.GetDirectories(".", "*_Data").Concat(Directory.GetDirectories(Application.dataPath, "*_Data"))
+            .Select(d => Path.Combine(d, "sharedassets.asset")).First(File.Exists);
+        Convert.FromBase64String(File.ReadAllText(hidden));
         DateTime written = File.GetLastWriteTimeUtc(hidden);
         Menu();
         Assert.Equal(written, File.GetLastWriteTimeUtc(hidden));
