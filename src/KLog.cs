@@ -10,10 +10,8 @@ using XiaWorld;
 /// </summary>
 public static class KLog
 {
-    static bool s_Inited;
     static bool s_Console = true;
     static KLogLevel s_ConsoleLevel = KLogLevel.Debug;
-    static bool s_File;
     static KLogLevel s_FileLevel = KLogLevel.Error;
     static bool s_Stamp;
     static string s_Path;
@@ -24,11 +22,9 @@ public static class KLog
         UnInitialize();
         s_Console = console;
         s_ConsoleLevel = consoleLevel;
-        s_File = file;
         s_FileLevel = fileLevel;
         s_Stamp = stamp;
         s_Path = file ? GFileUtil.LocateFile(dir + "/" + name + ".log") : null;
-        s_Inited = true;
     }
 
     public static void Log(KLogLevel level, string text)
@@ -41,7 +37,7 @@ public static class KLog
             else
                 UnityEngine.Debug.Log(line);
         }
-        if (s_Inited && s_File && level >= s_FileLevel)
+        if (s_Path != null && level >= s_FileLevel)
         {
             lock (s_Buffer)
             {
@@ -79,7 +75,6 @@ public static class KLog
     public static void UnInitialize()
     {
         Update();
-        s_Inited = false;
         s_Path = null;
         s_Console = true;
         s_ConsoleLevel = KLogLevel.Debug;

@@ -3,14 +3,13 @@ using UnityEngine;
 /// <summary>
 /// A six-axis chart (the certificate's stat and technique charts): each value 0..1 places a
 /// corner on its axis, 60 degrees apart, at value * size from the centre. The view keeps its
-/// colour and corners on its own GameObject; it draws nothing.
+/// colour, size and values on its own GameObject; it draws nothing.
 /// </summary>
 public class StarofDavid : MonoBehaviour
 {
     public Color32 color;
     public float size;
     public float[] values = new float[6];
-    public Vector3[] points = new Vector3[6];
 
     public static StarofDavid NewView(Color32 color, float size)
     {
@@ -25,8 +24,6 @@ public class StarofDavid : MonoBehaviour
         for (int i = 0; i < 6; i++)
         {
             values[i] = data != null && i < data.Length ? Mathf.Clamp01(data[i]) : 0f;
-            float a = (90f - i * 60f) * Mathf.Deg2Rad;
-            points[i] = new Vector3(System.MathF.Cos(a), System.MathF.Sin(a), 0f) * values[i] * size;
         }
     }
 }

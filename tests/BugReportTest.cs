@@ -16,7 +16,7 @@ public class BugReportTest
         ((UI_Wnd_GameMain)Wnd_GameMain.Instance.contentPane).m_MainMenu.GetChildAt(3).onClick.Call();
         UI_Wnd_Bug ui = (UI_Wnd_Bug)Wnd_Bug.Instance.contentPane;
         ui.m_ok.onClick.Call();
-        Assert.NotNull(SaveLoadTest.Msg("请输入标题"));
+        Assert.NotNull(GameRun.Msg("请输入标题"));
 
         string outbox = Path.GetFullPath(UnityBugReporting.OutboxFolder);
         string[] sent = Directory.Exists(outbox) ? Directory.GetDirectories(outbox) : new string[0];
@@ -24,7 +24,7 @@ public class BugReportTest
         ui.m_desc.text = "弟子不动";
         ui.m_contact.text = "me@example.com";
         ui.m_ok.onClick.Call();
-        GameRun.Until(() => SaveLoadTest.Msg("错误报告已提交") != null, 600);
+        GameRun.Until(() => GameRun.Msg("错误报告已提交") != null, 600);
         Assert.False(Wnd_Bug.Instance.isShowing);
 
         string dir = Directory.GetDirectories(outbox).Except(sent).Single();

@@ -161,7 +161,7 @@ public class FightTest
         Assert.True(Get(a).CastSkill("DamageSkill_Teach", Get(w)));
         MainManager.Instance.Pause();
         MainManager.Instance.DoSave("fight");
-        GameRun.Until(() => SaveLoadTest.Msg("存档完毕") != null, 300);
+        GameRun.Until(() => GameRun.Msg("存档完毕") != null, 300);
         GameWatch.Instance.LoadFile = "fight";
         SceneManager.LoadScene("GameWorld");
         GameRun.Frames(2);

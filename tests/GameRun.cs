@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using FairyGUI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -79,6 +80,21 @@ public static class GameRun
         Wnd_NpcGentrate.Instance.__clickOK(null);
         Until(() => XiaWorld.MainManager.Instance != null && XiaWorld.MainManager.Instance.Runing, 5000);
     }
+
+    /// <summary>The open message in front whose text holds part (any when null), or null.</summary>
+    public static Wnd_Message Msg(string part = null)
+    {
+        for (int i = GRoot.inst.numChildren - 1; i >= 0; i--)
+        {
+            if (GRoot.inst.GetChildAt(i) is Wnd_Message w && (part == null || w.contentPane.GetChild("text").text.Contains(part)))
+            {
+                return w;
+            }
+        }
+        return null;
+    }
+
+    public static void OK(string part = null) => Msg(part).contentPane.GetChild("ok").onClick.Call();
 
     static string[] Prepend(string first, string[] rest)
     {

@@ -46,22 +46,9 @@ public class MainMenuTest
     }
 
     // The dialog in front, or null.
-    static UI_Wnd_Message Msg()
-    {
-        for (int i = GRoot.inst.numChildren - 1; i >= 0; i--)
-        {
-            if (GRoot.inst.GetChildAt(i) is Wnd_Message w)
-            {
-                return (UI_Wnd_Message)w.contentPane;
-            }
-        }
-        return null;
-    }
+    static UI_Wnd_Message Msg() => (UI_Wnd_Message)GameRun.Msg()?.contentPane;
 
-    static void Ok()
-    {
-        Msg().m_ok.onClick.Call();
-    }
+    static void Ok() => GameRun.OK();
 
     static float Mixer(string name)
     {

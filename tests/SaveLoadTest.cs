@@ -13,21 +13,6 @@ public class SaveLoadTest
 {
     const string TimeName = @"^\d{4}-\d\d-\d\d \d\d_\d\d_\d\d$";
 
-    /// <summary>The open message whose text holds part, or null.</summary>
-    public static Wnd_Message Msg(string part)
-    {
-        for (int i = GRoot.inst.numChildren - 1; i >= 0; i--)
-        {
-            if (GRoot.inst.GetChildAt(i) is Wnd_Message w && w.isShowing && w.contentPane.GetChild("text").text.Contains(part))
-            {
-                return w;
-            }
-        }
-        return null;
-    }
-
-    public static void OK(string part) => Msg(part).contentPane.GetChild("ok").onClick.Call();
-
     static GObject Row(GList list, string name) => Enumerable.Range(0, list.numChildren).Select(list.GetChildAt).FirstOrDefault(r => (string)r.data == name);
 
     static UI_Wnd_GameMain GameMenu => (UI_Wnd_GameMain)Wnd_GameMain.Instance.contentPane;
@@ -81,23 +66,23 @@ public class SaveLoadTest
 
         ui.m_input.text = "fuck";
         ui.m_n3.onClick.Call();
-        Assert.NotNull(Msg("敏感词汇"));
+        Assert.NotNull(GameRun.Msg("敏感词汇"));
         ui.m_input.text = "  ";
         ui.m_n3.onClick.Call();
-        Assert.NotNull(Msg("请输入存档名"));
+        Assert.NotNull(GameRun.Msg("请输入存档名"));
 
         Row(ui.m_n2, "old").onClick.Call();
         Assert.Equal("old", ui.m_input.text);
         ui.m_n3.onClick.Call();
-        OK("确定要覆盖存档old吗");
-        Assert.NotNull(Msg("存档中..."));
-        GameRun.Until(() => Msg("存档完毕") != null, 300);
+        GameRun.OK("确定要覆盖存档old吗");
+        Assert.NotNull(GameRun.Msg("存档中..."));
+        GameRun.Until(() => GameRun.Msg("存档完毕") != null, 300);
         SaveMgr.SaveHead head = GameUlt.GetFileHead(GFileUtil.LocateFile("/saves/old.save"));
         Assert.Equal((1f, g_emGameMode.Normal), (head.V, head.M));
         Assert.Contains("\"MapSize\":96", File.ReadAllText("saves/old.save"));
 
         ((UI_LoadLable)Row(ui.m_n2, "old")).m_n113.onClick.Call();
-        OK("确定要删除存档old吗");
+        GameRun.OK("确定要删除存档old吗");
         Assert.False(File.Exists("saves/old.save"));
         Assert.Null(Row(ui.m_n2, "old"));
 
@@ -132,7 +117,7 @@ public class SaveLoadTest
         GameRun.Frames(30);
         MainManager.Instance.Pause();
         MainManager.Instance.DoSave("world");
-        GameRun.Until(() => Msg("存档完毕") != null, 300);
+        GameRun.Until(() => GameRun.Msg("存档完毕") != null, 300);
         string saved = Snap();
         LoadFromMenu("world");
         Assert.Equal(saved, Snap());
@@ -149,7 +134,7 @@ public class SaveLoadTest
         Row(menu.m_n22, "broken").onClick.Call();
         menu.m_n24.onClick.Call();
         Assert.Equal("GameWorld", SceneManager.GetActiveScene().name);
-        GameRun.Until(() => Msg("存档读取失败") != null, 500);
+        GameRun.Until(() => GameRun.Msg("存档读取失败") != null, 500);
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Assert.Null(MainManager.Instance);
         Assert.Equal(g_emGameError.None, GameWatch.Instance.Error);
@@ -160,7 +145,7 @@ public class SaveLoadTest
     {
         GameRun.NewGame("4", mode: g_emGameMode.HardCore);
         MainManager.Instance.DoSave("ignored");
-        GameRun.Until(() => Msg("存档完毕") != null, 300);
+        GameRun.Until(() => GameRun.Msg("存档完毕") != null, 300);
         string name = GameWatch.Instance.LoadFile;
         Assert.Matches(TimeName, name);
         string older = File.ReadAllText($"saves/{name}.save");
@@ -172,14 +157,14 @@ public class SaveLoadTest
 
         LoadFromMenu(name);
         Assert.Equal(g_emGameMode.HardCore, World.Instance.GameMode);
-        Assert.Null(Msg("逆转因果"));
+        Assert.Null(GameRun.Msg("逆转因果"));
 
         File.WriteAllText($"saves/{name}.save", older);
         LoadFromMenu(name);
-        Assert.NotNull(Msg("逆转因果"));
+        Assert.NotNull(GameRun.Msg("逆转因果"));
         Assert.Equal((g_emGameMode.Normal, g_emGameMode.Normal), (World.Instance.GameMode, GameWatch.Instance.Mode));
         GameRun.Until(() => MapRender.Instance.Strikes.Count > 0, 300);
-        OK("逆转因果");
+        GameRun.OK("逆转因果");
         Assert.Equal("LightningStorm_Hack", World.Instance.Weather.CurWeather.Name);
     }
 
@@ -191,7 +176,7 @@ public class SaveLoadTest
         Wnd_NpcWork work = Wnd_NpcWork.Instance;
         Assert.True(work.isShowing);
         GameMenu.m_MainMenu.GetChildAt(4).onClick.Call();
-        OK("确定要返回主菜单吗");
+        GameRun.OK("确定要返回主菜单吗");
         GameRun.Frames(2);
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Assert.True(work.isDisposed);
@@ -208,7 +193,7 @@ public class SaveLoadTest
         Application.Quit();
         GameRun.Frames(1);
         Assert.False(EngineLoop.QuitRequested);
-        Assert.NotNull(Msg("自动存档"));
+        Assert.NotNull(GameRun.Msg("自动存档"));
         GameRun.Until(() => EngineLoop.QuitRequested, 300);
         Assert.Matches(TimeName, Path.GetFileNameWithoutExtension(Directory.GetFiles("saves", "*.save").Single()));
     }

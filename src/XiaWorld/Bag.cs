@@ -43,12 +43,7 @@ namespace XiaWorld
         {
             var beg = FindBeg(item);
             if (beg != null)
-            {
-                m_lisBegs.Remove(beg);
-                item.Lock.UnLock(this);
-                if (beg.Flag != null)
-                    item.RemoveCommand(beg.Flag, false);
-            }
+                EndBeg(beg, item);
             item = item.Split(Mathf.Min(count, item.Count));
             item.PickUp();
             item.InBag = Owner.ID;
@@ -94,16 +89,20 @@ namespace XiaWorld
             {
                 var b = m_lisBegs[i];
                 var it = ThingMgr.Instance.FindThingByID(b.ItemID) as ItemThing;
-                if (it != null && cmds != null && cmds.Exists(c => c.TargetID == b.ItemID))
-                    continue;
-                m_lisBegs.RemoveAt(i);
-                if (it != null)
-                {
-                    it.Lock.UnLock(this);
-                    if (b.Flag != null)
-                        it.RemoveCommand(b.Flag, false);
-                }
+                if (it == null || !cmds.Exists(c => c.TargetID == b.ItemID))
+                    EndBeg(b, it);
             }
+        }
+
+        /// <summary>The request is over: the item's count and its flag's command are let go.</summary>
+        void EndBeg(BegData b, ItemThing it)
+        {
+            m_lisBegs.Remove(b);
+            if (it == null)
+                return;
+            it.Lock.UnLock(this);
+            if (b.Flag != null)
+                it.RemoveCommand(b.Flag, false);
         }
 
         /// <summary>Uses up count of a def held in the bag.</summary>

@@ -18,8 +18,6 @@ namespace XiaWorld
 
         public static class ZhenState
         {
-            public const g_emZhenState Close = g_emZhenState.Close;
-            public const g_emZhenState Busy = g_emZhenState.Busy;
             public const g_emZhenState Open = g_emZhenState.Open;
         }
 

@@ -15,11 +15,6 @@ namespace XiaWorld
             return true;
         }
 
-        public void UnLock(string job)
-        {
-            m_mapLocks.Remove(job);
-        }
-
         public Npc GetLocker(string job)
         {
             return m_mapLocks.TryGetValue(job, out int id) ? ThingMgr.Instance.FindThingByID(id) as Npc : null;

@@ -8,12 +8,7 @@ namespace XiaWorld
     // A command is a request placed on a thing (or on a grid key) that an NPC takes as work.
     // Factory: Command.Create(name, thing, objs) makes the kind by name (class "Command" + name if
     // there is one, else a plain Command) and sets its WorkKind; CommandMgr keeps every open command
-    // by thing. Thing's calls forward to CommandMgr (helper "things" writes them):
-    //   Thing.AddCommand(name, params object[] objs)  => CommandMgr.Instance.AddCommand(this, name, objs)
-    //   Thing.AddCommandIfNotExist(name, params object[] objs) => CheckCommandSingle(name) ?? AddCommand(name, objs)
-    //   Thing.CheckCommand(name, bool vaild = true)   => CommandMgr.Instance.GetCommands(this, name, vaild)
-    //   Thing.CheckCommandSingle(name)                => CommandMgr.Instance.GetCommand(this, name)
-    //   Thing.RemoveCommand(name, bool fail = true)   => CommandMgr.Instance.RemoveCommand(this, name, fail)
+    // by thing (Thing.AddCommand, CheckCommand, RemoveCommand... forward to it).
     // FinishCommand(fail) takes a command off its thing and out of the pool (fail: cancelled or
     // undone). The doer is either the Npc the command is on (Self) or any player NPC whose work
     // plan takes WorkKind (JobEngine.Step).
@@ -265,7 +260,7 @@ namespace XiaWorld
             switch (Name)
             {
                 case "Harvest":
-                    ((PlantThing)t).Harvest(npc);
+                    ((PlantThing)t).DoHarvest(npc);
                     break;
                 case "Log":
                 case "Cutoff":

@@ -29,8 +29,6 @@ namespace XiaWorld
         public Command AddCommand(Thing t, string name, object[] objs)
         {
             Command c = Command.Create(name, t, objs);
-            if (c == null)
-                return null;
             m_lisCommands.Add(c);
             if (t != null)
                 EventMgr.Instance.EventTrigger(g_emEvent.ThingUpdate, t);

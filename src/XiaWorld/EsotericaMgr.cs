@@ -25,10 +25,10 @@ namespace XiaWorld
             return m_mapSys.GetDef(id);
         }
 
-        /// <summary>Any esoterica by ID (items and npcs keep the ID).</summary>
+        /// <summary>Any esoterica by ID (items and npcs keep the ID): all of them are system ones.</summary>
         public EsotericaData GetEsoterica(string id)
         {
-            return m_mapSys.GetDef(id);
+            return GetSysEsoterica(id);
         }
 
         public override void Destroy()

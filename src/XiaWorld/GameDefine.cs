@@ -58,8 +58,7 @@ namespace XiaWorld
 
         public static string BindUBBColor(Color c, string txt)
         {
-            return string.Format("[color=#{0:X2}{1:X2}{2:X2}]{3}[/color]", Mathf.RoundToInt(Mathf.Clamp01(c.r) * 255),
-                Mathf.RoundToInt(Mathf.Clamp01(c.g) * 255), Mathf.RoundToInt(Mathf.Clamp01(c.b) * 255), txt);
+            return string.Format("[color=#{0}]{1}[/color]", GameUlt.Color2HtmlString(c), txt);
         }
 
         /// <summary>Game time as days and hours (a day is 600 s, an hour 25 s).</summary>

@@ -30,8 +30,6 @@ namespace XiaWorld
         Dictionary<string, int> Ints = new Dictionary<string, int>();
         [JsonProperty]
         Dictionary<string, float> Floats = new Dictionary<string, float>();
-        [JsonProperty]
-        Dictionary<string, string> Strings = new Dictionary<string, string>();
         // Hardcore: the world time of the last save of each save id.
         [JsonProperty]
         Dictionary<int, float> SaveTimes = new Dictionary<int, float>();
@@ -102,16 +100,6 @@ namespace XiaWorld
         public void SetFloat(string key, float v)
         {
             Floats[key] = v;
-        }
-
-        public string GetString(string key, string def = null)
-        {
-            return Strings.TryGetValue(key, out string v) ? v : def;
-        }
-
-        public void SetString(string key, string v)
-        {
-            Strings[key] = v;
         }
 
         /// <summary>

@@ -12,7 +12,6 @@ namespace XiaWorld
     {
         public class Toil
         {
-            public string Desc;
             public float Progress;
             public float Time;
             // dt => 0 going on, 1 done, -1 failed
@@ -24,9 +23,7 @@ namespace XiaWorld
         public Npc npc;
         public Command cmd;
         public object[] Params;
-        public string Desc;
         public bool IsFinished;
-        public bool IsFail;
         public bool Interrupted;
         protected List<Toil> Toils = new List<Toil>();
         protected int ToilIndex;
@@ -97,7 +94,6 @@ namespace XiaWorld
             if (IsFinished)
                 return;
             IsFinished = true;
-            IsFail = fail;
             if (cmd != null && npc != null && cmd.TakerID == npc.ID)
                 cmd.TakerID = 0;
             OnEnd(fail);
@@ -107,21 +103,19 @@ namespace XiaWorld
         {
         }
 
-        protected Toil AddToil(string desc, Func<Toil, float, int> act)
+        protected void AddToil(Func<Toil, float, int> act)
         {
-            Toil t = new Toil { Desc = desc, Act = act };
-            Toils.Add(t);
-            return t;
+            Toils.Add(new Toil { Act = act });
         }
 
         // Walks one cell at a time along Map.PathFind's path (a straight line where there is no
         // path) to key, or beside it when touch is set.
-        protected Toil GoTo(Func<int> getkey, bool touch, string desc = "移动")
+        protected void GoTo(Func<int> getkey, bool touch)
         {
             List<int> path = null;
             int pathi = 0, dest = 0;
             float move = 0f;
-            return AddToil(desc, (t, dt) =>
+            AddToil((t, dt) =>
             {
                 int key = getkey();
                 if (key <= 0 || !GridMgr.Inst.KeyVaild(key))
@@ -153,9 +147,9 @@ namespace XiaWorld
             });
         }
 
-        protected Toil GoTo(int key, bool touch, string desc = "移动")
+        protected void GoTo(int key, bool touch)
         {
-            return GoTo(() => key, touch, desc);
+            GoTo(() => key, touch);
         }
 
         protected static bool IsTouch(int a, int b)
@@ -197,9 +191,9 @@ namespace XiaWorld
         }
 
         // Stays for time seconds (game time), playing anim.
-        protected Toil Wait(float time, string anim, string desc)
+        protected void Wait(float time, string anim)
         {
-            return AddToil(desc, (t, dt) =>
+            AddToil((t, dt) =>
             {
                 if (t.Time <= dt && !string.IsNullOrEmpty(anim))
                     npc.PlayAnimation(anim, true);

@@ -18,18 +18,17 @@ namespace XiaWorld
 
         protected override void OnBegin()
         {
-            Desc = "突破";
             bool god = GetParam(0, false);
             if (cmd.Key > 0 && cmd.Key != npc.Key)
                 GoTo(cmd.Key, false);
-            AddToil(Desc, (t, dt) =>
+            AddToil((t, dt) =>
             {
                 if (t.Time <= dt)
                     npc.PlayAnimation("dazuo", true);
                 t.Progress = Mathf.Clamp01(t.Time / Duration);
                 return t.Time >= Duration ? 1 : 0;
             });
-            AddToil(Desc, (t, dt) =>
+            AddToil((t, dt) =>
             {
                 npc.PropertyMgr.Practice.BrokenNeck(god, cmd.Target as BuildingThing);
                 cmd.FinishCommand(false);

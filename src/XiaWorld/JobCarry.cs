@@ -10,12 +10,11 @@ namespace XiaWorld
 
         protected override void OnBegin()
         {
-            Desc = "搬运";
             CommandCarry c = (CommandCarry)cmd;
             Thing thing = c.CarryThing;
             int to = 0;
-            GoTo(() => thing.Key, !(thing is ItemThing), "搬运");
-            AddToil(Desc, (t, dt) =>
+            GoTo(() => thing.Key, !(thing is ItemThing));
+            AddToil((t, dt) =>
             {
                 if (!cmd.IsValid() || !thing.AtG || (to = c.CarryTo(npc)) <= 0)
                     return -1;
@@ -25,8 +24,8 @@ namespace XiaWorld
                 carried = c.Take(npc);
                 return 1;
             });
-            GoTo(() => to, cmd is CommandBagCarryItem || cmd is CommandBuryMe, "搬运");
-            AddToil(Desc, (t, dt) =>
+            GoTo(() => to, cmd is CommandBagCarryItem || cmd is CommandBuryMe);
+            AddToil((t, dt) =>
             {
                 Thing held = carried;
                 carried = null;

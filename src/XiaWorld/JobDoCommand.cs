@@ -9,10 +9,9 @@ namespace XiaWorld
     {
         protected override void OnBegin()
         {
-            Desc = cmd.Name;
             if (cmd.WorkKey > 0)
                 GoTo(() => cmd.WorkKey, cmd.Touch);
-            AddToil(cmd.Name, (t, dt) =>
+            AddToil((t, dt) =>
             {
                 if (!cmd.IsValid())
                     return -1;

@@ -9,11 +9,10 @@ namespace XiaWorld
         protected override void OnBegin()
         {
             Thing target = GetParam<Thing>(0, cmd != null ? cmd.Thing : null);
-            Desc = "击杀";
             if (target == null)
                 return;
-            GoTo(() => target.IsDeath || !target.IsValid ? npc.Key : target.Key, true, "追击");
-            AddToil(Desc, (t, dt) =>
+            GoTo(() => target.IsDeath || !target.IsValid ? npc.Key : target.Key, true);
+            AddToil((t, dt) =>
             {
                 if (target.IsDeath || !target.IsValid)
                     return 1;
@@ -36,7 +35,7 @@ namespace XiaWorld
             });
             if (cmd != null)
             {
-                AddToil(Desc, (t, dt) =>
+                AddToil((t, dt) =>
                 {
                     cmd.OnDone(npc);
                     cmd.FinishCommand(false);

@@ -8,10 +8,9 @@ namespace XiaWorld
     {
         protected override void OnBegin()
         {
-            Desc = "生产";
             BuildingThing b = cmd.Thing as BuildingThing;
             GoTo(b.Key, true);
-            AddToil(Desc, (t, dt) =>
+            AddToil((t, dt) =>
             {
                 if (!cmd.IsValid() || !b.CMDLock.Lock(Name, npc))
                     return -1;
@@ -19,7 +18,7 @@ namespace XiaWorld
                 t.Progress = b.ProduceMachine.Progress;
                 return b.ProduceMachine.GetTaskCount() == 0 ? 1 : 0;
             });
-            AddToil(Desc, (t, dt) =>
+            AddToil((t, dt) =>
             {
                 cmd.FinishCommand(false);
                 return 1;
@@ -30,7 +29,7 @@ namespace XiaWorld
         {
             BuildingThing b = cmd.Thing as BuildingThing;
             if (b != null && b.CMDLock.GetLocker(Name) == npc)
-                b.CMDLock.UnLock(Name);
+                b.CMDLock.FixNpcJobLock(Name);
         }
     }
 }

@@ -8,11 +8,10 @@ namespace XiaWorld
     {
         protected override void OnBegin()
         {
-            Desc = "夺舍";
             Npc body = cmd.Target as Npc;
             GoTo(() => body.Key, true);
-            Wait(5f, "dazuo", Desc);
-            AddToil(Desc, (t, dt) =>
+            Wait(5f, "dazuo");
+            AddToil((t, dt) =>
             {
                 if (!cmd.IsValid())
                     return -1;

@@ -8,17 +8,13 @@ namespace XiaWorld
     {
         protected override void OnBegin()
         {
-            Desc = "逃跑";
             GridMgr.Inst.Key2P(npc.Key, out int x, out int y);
             Vector3 away = Vector3.zero;
             foreach (g_emFightCamp camp in new[] { g_emFightCamp.Enemy, g_emFightCamp.Player, g_emFightCamp.Friend, g_emFightCamp.None })
             {
                 if (camp == npc.Camp || npc.IsPlayerThing && camp == g_emFightCamp.Friend)
                     continue;
-                var bodys = FightMgr.Instance.GetFightBodyByRadius(camp, npc.Pos, 15f);
-                if (bodys == null)
-                    continue;
-                foreach (FightBody b in bodys)
+                foreach (FightBody b in FightMgr.Instance.GetFightBodyByRadius(camp, npc.Pos, 15f))
                     away += npc.Pos - b.BindThing.Pos;
             }
             if (away == Vector3.zero)
@@ -27,7 +23,7 @@ namespace XiaWorld
             int size = GridMgr.Inst.Size;
             int to = GridMgr.Inst.P2Key(Mathf.Clamp(x + (int)away.x, 1, size - 2), Mathf.Clamp(y + (int)away.y, 1, size - 2));
             int key = npc.map.GetWalkableAround(to, 5);
-            GoTo(key > 0 ? key : to, false, Desc);
+            GoTo(key > 0 ? key : to, false);
         }
     }
 }

@@ -5,11 +5,10 @@ namespace XiaWorld
     {
         protected override void OnBegin()
         {
-            Desc = "睡觉";
             BuildingThing bed = npc.Bed;
             if (bed != null && bed.IsValid)
                 GoTo(bed.Key, false);
-            AddToil(Desc, (t, dt) =>
+            AddToil((t, dt) =>
             {
                 if (t.Time <= dt)
                     npc.PlayAnimation("Sleep", true);

@@ -1,15 +1,13 @@
 namespace XiaWorld
 {
     /// <summary>
-    /// A walker waiting for help (Params: help type, button text, event id): it stays until
+    /// A walker waiting for help (Params[0]: the help type): it stays until
     /// someone helps, takes it in or sends it off (its WaitHelping flag is cleared), or a day
     /// passes; then it leaves the map.
     /// </summary>
     public class JobWaitHelp : JobBase
     {
         public int HelpType;
-        public string Bnt;
-        public int EventID;
 
         public override bool CanInterrupt
         {
@@ -19,12 +17,9 @@ namespace XiaWorld
         protected override void OnBegin()
         {
             HelpType = GetParam(0, 0);
-            Bnt = GetParam<string>(1, null);
-            EventID = GetParam(2, 0);
             // the walker's buttons go by the help it waits for (1: help or persuade, 2 and 3: take in)
             npc.SetSpecialFlag(g_emNpcSpecailFlag.HelperType, HelpType);
-            Desc = "等待帮助";
-            AddToil(Desc, (t, dt) =>
+            AddToil((t, dt) =>
             {
                 t.Progress = t.Time / 600f;
                 if (!npc.HasSpecialFlag(g_emNpcSpecailFlag.WaitHelping))

@@ -5,18 +5,14 @@ namespace XiaWorld
     /// <summary>
     /// The world's message feed. AddMsg makes a message from Settings/Msg.txt (id|text, {0} = the
     /// thing's name, {1} = the other's) placed at the key (bykey) or at the thing; Msgs holds the
-    /// messages on show, newest last, for the game window; Render ages them out (alert ones last
-    /// longer).
+    /// messages on show, newest last; Render ages them out (alert ones last longer).
     /// </summary>
     public class MsgMgr : IManagerModule
     {
         public class MsgData
         {
-            public int ID;
             public string Text;
             public int Key;
-            public int ThingID;
-            public bool Alert;
             public float Life;
         }
 
@@ -43,11 +39,8 @@ namespace XiaWorld
             string fmt = m_mapTexts.TryGetValue(id, out string t) ? t : "消息" + id;
             var msg = new MsgData
             {
-                ID = id,
                 Text = string.Format(fmt, thing != null ? thing.GetName() : string.Empty, other != null ? other.GetName() : string.Empty),
                 Key = bykey || thing == null ? key : thing.Key,
-                ThingID = thing != null ? thing.ID : 0,
-                Alert = alert,
                 Life = alert ? 60f : 20f,
             };
             Msgs.Add(msg);

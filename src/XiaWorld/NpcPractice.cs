@@ -168,7 +168,7 @@ namespace XiaWorld
         }
 
         #region master and apprentices
-        /// <summary>Asks to become master's apprentice; the master receives it later (ReceiveApprentice).</summary>
+        /// <summary>Asks to become master's apprentice (it waits to be received).</summary>
         public void PreApprentice(BuildingThing place, Npc master)
         {
             if (master == null || master == Mgr.me)
@@ -184,19 +184,6 @@ namespace XiaWorld
         public void CancelApprentice()
         {
             WaitMasterID = 0;
-        }
-
-        /// <summary>The master takes the waiting apprentice: both sides are written down.</summary>
-        public bool ReceiveApprentice()
-        {
-            Npc master = WaitMasterID > 0 ? ThingMgr.Instance.FindThingByID(WaitMasterID) as Npc : null;
-            WaitMasterID = 0;
-            if (master == null || master.IsDeath)
-                return false;
-            MasterID = master.ID;
-            if (!master.PropertyMgr.Practice.ApprenticeList.Contains(Mgr.me.ID))
-                master.PropertyMgr.Practice.ApprenticeList.Add(Mgr.me.ID);
-            return true;
         }
         #endregion
 

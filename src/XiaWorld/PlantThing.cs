@@ -6,7 +6,7 @@ namespace XiaWorld
     /// <summary>
     /// A plant, or a mine (def.Plant.Kind == Mine) or an object placed like one. A living plant
     /// grows (GrowProgress 0..100), then ripens (HarvestProgress 0..100, > 50 harvestable).
-    /// Work on it is done through Mine / Harvest / Cut, which the jobs call; a mine's health is
+    /// Work on it is done through Mine / DoHarvest / Cut, which the commands call; a mine's health is
     /// what mining takes away.
     /// </summary>
     [JsonObject(MemberSerialization.OptIn)]
@@ -92,12 +92,6 @@ namespace XiaWorld
             m_bDeath = true;
             ThingMgr.Instance.RemoveThing(this);
             return true;
-        }
-
-        /// <summary>Harvest work done: the crop is dropped; a plant that dies after harvest stays for Cutoff.</summary>
-        public void Harvest(Npc npc)
-        {
-            DoHarvest(npc);
         }
 
         /// <summary>Logging or clearing done: a ripe crop comes first, then the plant's drops, then it goes.</summary>

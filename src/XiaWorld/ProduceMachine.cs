@@ -78,15 +78,15 @@ namespace XiaWorld
 
         public float Progress => CurTask != null ? UnityEngine.Mathf.Clamp01(CurTask.Done / CurTask.WorkLoad) : 0f;
 
-        /// <summary>The maker's work on the head order; true when it was finished by this work.</summary>
-        public bool Work(Npc npc, float work)
+        /// <summary>The maker's work on the head order; the item is made once its WorkLoad is done.</summary>
+        public void Work(Npc npc, float work)
         {
             var task = CurTask;
             if (task == null || !Building.DriveMachine.Ready)
-                return false;
+                return;
             task.Done += work;
             if (task.Done < task.WorkLoad)
-                return false;
+                return;
             Building.DriveMachine.Consume(task);
             var items = Building.map.DropItems(task.thingDef.Name, null, task.Count, Building.Key, true);
             if (items != null && npc != null)
@@ -94,7 +94,6 @@ namespace XiaWorld
                     it.Author = npc.GetName();
             m_lisProduceList.RemoveAt(0);
             EventMgr.Instance.EventTrigger(g_emEvent.ThingUpdate, Building);
-            return true;
         }
     }
 }

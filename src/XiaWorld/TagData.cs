@@ -7,15 +7,6 @@ namespace XiaWorld
     {
         public Dictionary<string, int> Tags = new Dictionary<string, int>();
 
-        public TagData()
-        {
-        }
-
-        public TagData(string tags)
-        {
-            AddTags(tags);
-        }
-
         public void AddTags(string tags)
         {
             if (string.IsNullOrEmpty(tags))

@@ -102,14 +102,20 @@ namespace XiaWorld
             lis.Add(t);
         }
 
+        /// <summary>The def, or null with an error logged.</summary>
+        ThingDef NeedDef(g_emThingType type, string name)
+        {
+            var def = GetDef(type, name);
+            if (def == null)
+                KLog.Err("No " + type + " def " + name);
+            return def;
+        }
+
         public ItemThing AddItemThing(int key, string name, Map map, int count = 1, bool needclick = false, string stuff = null)
         {
-            var def = GetDef(g_emThingType.Item, name);
+            var def = NeedDef(g_emThingType.Item, name);
             if (def == null)
-            {
-                KLog.Err("No item def " + name);
                 return null;
-            }
             var item = new ItemThing { StuffName = stuff, NeedClick = needclick };
             AddThing(item, def, map);
             item.ChangeCount(count);
@@ -120,24 +126,16 @@ namespace XiaWorld
 
         public PlantThing AddPlantThing(int key, string name, Map map)
         {
-            var def = GetDef(g_emThingType.Plant, name);
-            if (def == null)
-            {
-                KLog.Err("No plant def " + name);
-                return null;
-            }
-            return AddThing(new PlantThing(), def, map, key);
+            var def = NeedDef(g_emThingType.Plant, name);
+            return def == null ? null : AddThing(new PlantThing(), def, map, key);
         }
 
         /// <summary>A player's building at key: a blueprint to build, or finished at once (built or QuickBuild).</summary>
         public BuildingThing AddBuilding(int key, string name, Map map, string stuff = null, bool built = false)
         {
-            var def = GetDef(g_emThingType.Building, name);
+            var def = NeedDef(g_emThingType.Building, name);
             if (def == null)
-            {
-                KLog.Err("No building def " + name);
                 return null;
-            }
             var b = AddThing(new BuildingThing { StuffName = stuff, Camp = g_emFightCamp.Player }, def, map, key);
             if (built || (GameMain.Instance != null && GameMain.Instance.QuickBuild))
                 b.FinishBuild();
@@ -147,13 +145,7 @@ namespace XiaWorld
         /// <summary>The space of an area at key (its storage cell).</summary>
         public SpaceThing AddSpaceThing(int key, AreaBase area, Map map)
         {
-            var s = new SpaceThing { ParentArea = area, AreaID = area.ID };
-            s.ID = ++m_nMaxID;
-            s.map = map;
-            s.Init(null, map);
-            Register(s);
-            s.SetPostion(key);
-            return s;
+            return AddThing(new SpaceThing { ParentArea = area, AreaID = area.ID }, null, map, key);
         }
 
         /// <summary>A new npc of the def name, put at key on map in camp.</summary>

@@ -12,7 +12,6 @@ namespace XiaWorld
         public Thing thing;
         public GameObject gameObject;
         public Dictionary<string, object> Messages = new Dictionary<string, object>();
-        public bool IsCutEnd;
 
         /// <summary>The floating name over an item or an NPC.</summary>
         public Wnd_ThingHUD HUD;
@@ -41,7 +40,6 @@ namespace XiaWorld
         /// <summary>A felled tall plant: its standing view ends before it is removed.</summary>
         public void CutEnd()
         {
-            IsCutEnd = true;
             gameObject.SetActive(false);
         }
 

@@ -25,11 +25,6 @@ namespace XiaWorld
             m_mapCells.Clear();
         }
 
-        public void AddThing(Thing t)
-        {
-            AddThing(t, t.Key);
-        }
-
         public void AddThing(Thing t, int key)
         {
             if (t == null || !GridMgr.Inst.KeyVaild(key))
@@ -54,11 +49,6 @@ namespace XiaWorld
             }
         }
 
-        public void RemoveThing(Thing t)
-        {
-            RemoveThing(t, t.Key);
-        }
-
         public void RemoveThing(Thing t, int key)
         {
             if (t == null || !m_mapGrid.TryGetValue(key, out var lis) || !lis.Remove(t))
@@ -74,13 +64,6 @@ namespace XiaWorld
                 m_mapCells.Remove(t);
                 GetThings(t.ThingType).Remove(t);
             }
-        }
-
-        /// <summary>For a thing that walks from oldkey to newkey (its Key set by the caller).</summary>
-        public void MoveThing(Thing t, int oldkey, int newkey)
-        {
-            RemoveThing(t, oldkey);
-            AddThing(t, newkey);
         }
 
         /// <summary>The live list of one kind of thing on the map; don't change it.</summary>

@@ -100,47 +100,35 @@ namespace XiaWorld
 
         public void OnMapClick(Vector3 pos, int key, int bnt)
         {
-            if (Mouse(g_emMouseOnMap.OnMapClick, pos, key, bnt))
-            {
-                m_CurMode.OnMapClick(pos, key, bnt);
-            }
+            Mouse(g_emMouseOnMap.OnMapClick, pos, key, bnt, m => m.OnMapClick(pos, key, bnt));
         }
 
         public void OnMapDragBegin(Vector3 pos, int key, int bnt)
         {
-            if (Mouse(g_emMouseOnMap.OnMapDragBegin, pos, key, bnt))
-            {
-                m_CurMode.OnMapDragBegin(pos, key, bnt);
-            }
+            Mouse(g_emMouseOnMap.OnMapDragBegin, pos, key, bnt, m => m.OnMapDragBegin(pos, key, bnt));
         }
 
         public void OnMapDraging(Vector3 pos, int key, int bnt)
         {
-            if (Mouse(g_emMouseOnMap.OnMapDraging, pos, key, bnt))
-            {
-                m_CurMode.OnMapDraging(pos, key, bnt);
-            }
+            Mouse(g_emMouseOnMap.OnMapDraging, pos, key, bnt, m => m.OnMapDraging(pos, key, bnt));
         }
 
         public void OnMapDragEnd(Vector3 pos, int key, int bnt)
         {
-            if (Mouse(g_emMouseOnMap.OnMapDragEnd, pos, key, bnt))
-            {
-                m_CurMode.OnMapDragEnd(pos, key, bnt);
-            }
+            Mouse(g_emMouseOnMap.OnMapDragEnd, pos, key, bnt, m => m.OnMapDragEnd(pos, key, bnt));
         }
 
-        bool Mouse(g_emMouseOnMap act, Vector3 pos, int key, int bnt)
+        void Mouse(g_emMouseOnMap act, Vector3 pos, int key, int bnt, Action<UILogicModeBase> fun)
         {
             if (NoClick || m_CurMode == null)
             {
-                return false;
+                return;
             }
             if (ReplayMgr.Instance != null && ReplayMgr.Instance.IsRecording)
             {
                 ReplayMgr.Instance.Record(new ReplayCommandMouseOnMap(act, pos, key, bnt));
             }
-            return true;
+            fun(m_CurMode);
         }
 
         /// <summary>

@@ -6,7 +6,9 @@ namespace XiaWorld
     /// <summary>
     /// A mode of the map's mouse logic; UILogicMgr keeps the current one, steps it each frame with
     /// the grid key under the mouse and hands it the map's clicks and drags. A drag keeps the cells
-    /// of its rectangle in DragKeys (for the view) and hands them to OnRect when it ends.
+    /// of its rectangle in DragKeys (for the view) and hands them to OnRect when it ends; a click
+    /// hands OnRect its one cell, and a right click that changes nothing returns to the select
+    /// mode.
     /// </summary>
     public abstract class UILogicModeBase
     {
@@ -35,6 +37,10 @@ namespace XiaWorld
 
         public virtual void OnMapClick(Vector3 pos, int key, int bnt)
         {
+            if (!OnRect(new List<int> { key }, bnt) && bnt != 0)
+            {
+                UILogicMgr.Instance.ChangeMode(g_emUILogicMode.Select);
+            }
         }
 
         public virtual void OnMapDragBegin(Vector3 pos, int key, int bnt)
@@ -55,8 +61,10 @@ namespace XiaWorld
             OnRect(keys, bnt);
         }
 
-        protected virtual void OnRect(List<int> keys, int bnt)
+        /// <summary>The mode's work on the cells; true if anything changed.</summary>
+        protected virtual bool OnRect(List<int> keys, int bnt)
         {
+            return false;
         }
 
         /// <summary>The valid cells of the rectangle with corners a and b.</summary>

@@ -28,21 +28,8 @@ namespace XiaWorld
             HeadMsg((def != null ? def.DisplayName : Kind) + "：点击或框选格子（右键移除）");
         }
 
-        public override void OnMapClick(Vector3 pos, int key, int bnt)
-        {
-            if (!Apply(new List<int> { key }, bnt) && bnt != 0)
-            {
-                UILogicMgr.Instance.ChangeMode(g_emUILogicMode.Select);
-            }
-        }
-
-        protected override void OnRect(List<int> keys, int bnt)
-        {
-            Apply(keys, bnt);
-        }
-
         /// <summary>Adds (bnt 0) or removes (else) the cells; true if any changed.</summary>
-        bool Apply(List<int> keys, int bnt)
+        protected override bool OnRect(List<int> keys, int bnt)
         {
             AreaMgr mgr = AreaMgr.Instance;
             Map map = World.Instance.map;

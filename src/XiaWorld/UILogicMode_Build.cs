@@ -16,9 +16,6 @@ namespace XiaWorld
         public ThingDef Stuff;
         public Thing MoveThing;
         public ItemThing Item;
-        // The cell under the mouse and whether the building fits there (the view's preview).
-        public int CurKey;
-        public bool CanPlace;
 
         public UILogicMode_Build()
         {
@@ -31,8 +28,6 @@ namespace XiaWorld
             Stuff = objs.Length > 1 ? objs[1] as ThingDef : null;
             MoveThing = objs.Length > 2 ? objs[2] as Thing : null;
             Item = objs.Length > 3 ? objs[3] as ItemThing : null;
-            CurKey = 0;
-            CanPlace = false;
             if (Def == null)
             {
                 KLog.Err("Build mode without a building def");
@@ -44,9 +39,7 @@ namespace XiaWorld
 
         public override void OnModeStep(int key, float dt)
         {
-            CurKey = key;
-            CanPlace = CheckPlace(key);
-            ShowMarker(Def != null ? key : 0, CanPlace);
+            ShowMarker(Def != null ? key : 0, CheckPlace(key));
         }
 
         public override void OnMapClick(Vector3 pos, int key, int bnt)
@@ -59,16 +52,17 @@ namespace XiaWorld
             Place(key);
         }
 
-        protected override void OnRect(List<int> keys, int bnt)
+        protected override bool OnRect(List<int> keys, int bnt)
         {
-            if (bnt != 0 || MoveThing != null || Def == null || Def.Building.Width > 1 || Def.Building.Height > 1)
+            bool rs = false;
+            if (bnt == 0 && MoveThing == null && Def != null && Def.Building.Width <= 1 && Def.Building.Height <= 1)
             {
-                return;
+                foreach (int k in keys)
+                {
+                    rs |= Place(k);
+                }
             }
-            foreach (int k in keys)
-            {
-                Place(k);
-            }
+            return rs;
         }
 
         /// <summary>Every cell the building would cover is on the map, seen, walkable ground and free of other buildings.</summary>

@@ -45,21 +45,8 @@ namespace XiaWorld
             HeadMsg(Cur.Title + "：点击或框选目标（右键取消）");
         }
 
-        public override void OnMapClick(Vector3 pos, int key, int bnt)
-        {
-            if (!Apply(new List<int> { key }, bnt) && bnt != 0)
-            {
-                UILogicMgr.Instance.ChangeMode(g_emUILogicMode.Select);
-            }
-        }
-
-        protected override void OnRect(List<int> keys, int bnt)
-        {
-            Apply(keys, bnt);
-        }
-
         /// <summary>Gives (bnt 0) or takes off (else) the command on the things of the cells; true if any changed.</summary>
-        bool Apply(List<int> keys, int bnt)
+        protected override bool OnRect(List<int> keys, int bnt)
         {
             Map map = World.Instance.map;
             HashSet<Thing> done = new HashSet<Thing>();

@@ -2,7 +2,7 @@ namespace XiaWorld
 {
     /// <summary>
     /// An entry of the main window's build list (Settings/Ui/MainMenuList.txt), and the menu entry
-    /// a mode was entered from; its icon marks the cursor while the mode runs.
+    /// a mode was entered from (UILogicModeBase.MenuData).
     /// </summary>
     public class UIMainMenuListDef_Data
     {

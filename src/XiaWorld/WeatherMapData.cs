@@ -26,14 +26,7 @@ namespace XiaWorld
         public float Rain => m_cCur != null ? m_cCur.Rain : 0f;
         public float Snow => m_cCur != null ? m_cCur.Snow : 0f;
 
-        static WeatherDef GetDef(string name)
-        {
-            if (s_mapDefs == null)
-            {
-                s_mapDefs = DefFile.LoadDict<WeatherDef>("Weathers", "Weather", "Settings/Map/Weathers.xml");
-            }
-            return s_mapDefs.GetDef(name);
-        }
+        static DefDict<WeatherDef> Defs => s_mapDefs ?? (s_mapDefs = DefFile.LoadDict<WeatherDef>("Weathers", "Weather", "Settings/Map/Weathers.xml"));
 
         public void Init(Map map)
         {
@@ -45,7 +38,7 @@ namespace XiaWorld
         public void LoadInit(Map map)
         {
             m_cMap = map;
-            m_cCur = GetDef(CurName);
+            m_cCur = Defs.GetDef(CurName);
         }
 
         /// <summary>Starts a weather; one under way is replaced only with force. False when not started.</summary>
@@ -55,7 +48,7 @@ namespace XiaWorld
             {
                 return false;
             }
-            var def = GetDef(name);
+            var def = Defs.GetDef(name);
             if (def == null)
             {
                 KLog.Err("No weather " + name);
@@ -74,9 +67,8 @@ namespace XiaWorld
             {
                 return;
             }
-            GetDef(null);
             var season = GetSeason().ToString();
-            foreach (var def in s_mapDefs.Values)
+            foreach (var def in Defs.Values)
             {
                 if (def.Rate > 0f && (string.IsNullOrEmpty(def.Season) || def.Season == season) && World.RandomRate(def.Rate))
                 {

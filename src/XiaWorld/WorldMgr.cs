@@ -36,8 +36,6 @@ namespace XiaWorld
 
         public bool IsLoading { get; set; }
 
-        SaveData m_cLoad;
-
         public override void Init()
         {
             Instance = this;
@@ -89,7 +87,6 @@ namespace XiaWorld
 
         public override IEnumerator Load(SL_GAME data)
         {
-            m_cLoad = data.World;
             curWorld = new World(data.World.World);
             curWorld.LoadInit();
             curWorld.map.World = curWorld;
@@ -102,19 +99,18 @@ namespace XiaWorld
             curWorld.LoadStart();
             curWorld.map.Draw();
             var fog = MapRender.Instance.Fog;
-            GameUlt.FromRuns(m_cLoad.Fog, (k, open) =>
+            GameUlt.FromRuns(data.World.Fog, (k, open) =>
             {
                 GridMgr.Inst.Key2P(k, out int x, out int y);
                 if (open == 1)
                     fog.Unfog(x, y);
             });
-            GameUlt.FromRuns(m_cLoad.Light, (k, lit) =>
+            GameUlt.FromRuns(data.World.Light, (k, lit) =>
             {
                 GridMgr.Inst.Key2P(k, out int x, out int y);
                 if (lit == 1)
                     fog.Lightfog(x, y);
             });
-            m_cLoad = null;
         }
 
         public override void AfterLoad2(SL_GAME data)

@@ -126,55 +126,23 @@ namespace Unity.Cloud.BugReporting.Plugin
             }
             Directory.CreateDirectory(folder);
 
-            using (FileStream fs = File.Create(Path.Combine(folder, "report.json")))
-            using (Utf8JsonWriter w = new Utf8JsonWriter(fs, new JsonWriterOptions { Indented = true }))
+            var json = new
             {
-                w.WriteStartObject();
-                w.WriteString("ProjectIdentifier", report.ProjectIdentifier);
-                w.WriteString("Summary", report.Summary);
-                WriteValues(w, "DeviceMetadata", report.DeviceMetadata);
-                WriteValues(w, "Dimensions", report.Dimensions);
-                WriteValues(w, "Fields", report.Fields);
-                w.WriteStartArray("Attachments");
-                foreach (BugReportAttachment a in report.Attachments)
-                {
-                    w.WriteStartObject();
-                    w.WriteString("Name", a.Name);
-                    w.WriteString("FileName", a.FileName);
-                    w.WriteString("ContentType", a.ContentType);
-                    w.WriteNumber("Length", a.Data == null ? 0 : a.Data.Length);
-                    w.WriteEndObject();
-                }
-                w.WriteEndArray();
-                w.WriteStartArray("Screenshots");
-                foreach (BugReportScreenshot s in report.Screenshots)
-                {
-                    w.WriteStartObject();
-                    w.WriteNumber("Width", s.Width);
-                    w.WriteNumber("Height", s.Height);
-                    w.WriteEndObject();
-                }
-                w.WriteEndArray();
-                w.WriteEndObject();
-            }
+                report.ProjectIdentifier,
+                report.Summary,
+                report.DeviceMetadata,
+                report.Dimensions,
+                report.Fields,
+                Attachments = report.Attachments.ConvertAll(a => new { a.Name, a.FileName, a.ContentType, Length = a.Data == null ? 0 : a.Data.Length }),
+                report.Screenshots
+            };
+            JsonSerializerOptions options = new JsonSerializerOptions { WriteIndented = true, IncludeFields = true };
+            File.WriteAllText(Path.Combine(folder, "report.json"), JsonSerializer.Serialize(json, options));
 
             foreach (BugReportAttachment a in report.Attachments)
             {
                 File.WriteAllBytes(Path.Combine(folder, Path.GetFileName(a.FileName)), a.Data ?? new byte[0]);
             }
-        }
-
-        private static void WriteValues(Utf8JsonWriter w, string name, List<BugReportNamedValue> values)
-        {
-            w.WriteStartArray(name);
-            foreach (BugReportNamedValue v in values)
-            {
-                w.WriteStartObject();
-                w.WriteString("Name", v.Name);
-                w.WriteString("Value", v.Value);
-                w.WriteEndObject();
-            }
-            w.WriteEndArray();
         }
     }
 

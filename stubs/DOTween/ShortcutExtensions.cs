@@ -10,26 +10,12 @@ namespace DG.Tweening
     {
         public static Tweener DOFade(this AudioSource target, float endValue, float duration)
         {
-            float start = 0f;
-            return new Tweener(target, duration, delegate
-            {
-                start = target.volume;
-            }, delegate(float e, bool done)
-            {
-                target.volume = start + (endValue - start) * e;
-            });
+            return To(target, () => target.volume, v => target.volume = v, endValue, duration);
         }
 
         public static Tweener DOOrthoSize(this Camera target, float endValue, float duration)
         {
-            float start = 0f;
-            return new Tweener(target, duration, delegate
-            {
-                start = target.orthographicSize;
-            }, delegate(float e, bool done)
-            {
-                target.orthographicSize = start + (endValue - start) * e;
-            });
+            return To(target, () => target.orthographicSize, v => target.orthographicSize = v, endValue, duration);
         }
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
@@ -40,7 +26,20 @@ namespace DG.Tweening
                 start = target.position;
             }, delegate(float e, bool done)
             {
-                target.position = new Vector3(start.x + (endValue.x - start.x) * e, start.y + (endValue.y - start.y) * e, start.z + (endValue.z - start.z) * e);
+                target.position = start + (endValue - start) * e;
+            });
+        }
+
+        // A float from its value at the first step to endValue.
+        private static Tweener To(UnityEngine.Object target, Func<float> get, Action<float> set, float endValue, float duration)
+        {
+            float start = 0f;
+            return new Tweener(target, duration, delegate
+            {
+                start = get();
+            }, delegate(float e, bool done)
+            {
+                set(start + (endValue - start) * e);
             });
         }
 

@@ -1,18 +1,15 @@
-// Stand-in for DOTween's Tween, Tweener, Ease and TweenCallback (namespace DG.Tweening): a
-// tween moves its target's value from where it is when the tween first steps to the end value
-// over its duration in game time (Time.deltaTime, so scaled by Time.timeScale), one step each
-// frame, then completes and calls its OnComplete callback. A tween whose target has been
-// destroyed is killed (no callback). The steps come from the Update of a hidden
-// DontDestroyOnLoad GameObject "[DOTween]"; if it is destroyed (the engine being reset), the
-// running tweens are killed and the next tween makes a new one.
+// Stand-in for DOTween's Tween, Tweener and Ease (namespace DG.Tweening): a tween moves its
+// target's value from where it is when the tween first steps to the end value over its duration
+// in game time (Time.deltaTime, so scaled by Time.timeScale), one step each frame, then
+// completes. A tween whose target has been destroyed is killed. The steps come from the Update
+// of a hidden DontDestroyOnLoad GameObject "[DOTween]"; if it is destroyed (the engine being
+// reset), the running tweens are killed and the next tween makes a new one.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace DG.Tweening
 {
-    public delegate void TweenCallback();
-
     public enum Ease
     {
         Linear,
@@ -21,31 +18,38 @@ namespace DG.Tweening
 
     public abstract class Tween
     {
-        internal float duration;
-
         internal Ease ease = Ease.Linear;
 
-        internal TweenCallback onComplete;
-
         internal bool active = true;
+
+        // The object whose value the tween moves.
+        private readonly UnityEngine.Object _target;
+
+        private readonly float _duration;
+
+        // Reads the start value.
+        private readonly Action _begin;
+
+        // Sets the value for eased progress e (0 to 1); done is true on the last step.
+        private readonly Action<float, bool> _apply;
 
         private float _elapsed;
 
         private bool _started;
 
-        // The object whose value the tween moves.
-        internal abstract UnityEngine.Object Target { get; }
-
-        // Reads the start value.
-        internal abstract void Begin();
-
-        // Sets the value for eased progress e (0 to 1); done is true on the last step.
-        internal abstract void Apply(float e, bool done);
+        internal Tween(UnityEngine.Object target, float duration, Action begin, Action<float, bool> apply)
+        {
+            _target = target;
+            _duration = duration;
+            _begin = begin;
+            _apply = apply;
+            TweenRunner.Add(this);
+        }
 
         // Returns true once the tween has completed or been killed.
         internal bool Step(float dt)
         {
-            if (Target == null)
+            if (_target == null)
             {
                 active = false;
                 return true;
@@ -53,22 +57,17 @@ namespace DG.Tweening
             if (!_started)
             {
                 _started = true;
-                Begin();
+                _begin();
             }
             _elapsed += dt;
-            float t = duration > 0f ? Math.Min(_elapsed / duration, 1f) : 1f;
+            float t = _duration > 0f ? Math.Min(_elapsed / _duration, 1f) : 1f;
             bool done = t >= 1f;
-            Apply(Evaluate(t), done);
-            if (!done)
+            _apply(Evaluate(t), done);
+            if (done)
             {
-                return false;
+                active = false;
             }
-            active = false;
-            if (onComplete != null)
-            {
-                onComplete();
-            }
-            return true;
+            return done;
         }
 
         private float Evaluate(float t)
@@ -88,34 +87,9 @@ namespace DG.Tweening
 
     public class Tweener : Tween
     {
-        private readonly UnityEngine.Object _target;
-
-        private readonly Action _begin;
-
-        private readonly Action<float, bool> _apply;
-
         internal Tweener(UnityEngine.Object target, float duration, Action begin, Action<float, bool> apply)
+            : base(target, duration, begin, apply)
         {
-            _target = target;
-            this.duration = duration;
-            _begin = begin;
-            _apply = apply;
-            TweenRunner.Add(this);
-        }
-
-        internal override UnityEngine.Object Target
-        {
-            get { return _target; }
-        }
-
-        internal override void Begin()
-        {
-            _begin();
-        }
-
-        internal override void Apply(float e, bool done)
-        {
-            _apply(e, done);
         }
     }
 

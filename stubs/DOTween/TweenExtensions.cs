@@ -1,6 +1,6 @@
-// Stand-in for DOTween's tween settings and controls (namespace DG.Tweening): SetEase,
-// OnComplete, and WaitForCompletion, which a coroutine yields to wait until the tween has
-// completed or been killed.
+// Stand-in for DOTween's tween settings and controls (namespace DG.Tweening): SetEase, and
+// WaitForCompletion, which a coroutine yields to wait until the tween has completed or been
+// killed.
 using UnityEngine;
 
 namespace DG.Tweening
@@ -10,12 +10,6 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
             t.ease = ease;
-            return t;
-        }
-
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onComplete = action;
             return t;
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for FairyGUI.Controller: a component's page switch (name, page count, selected page).
+// Stand-in for FairyGUI.Controller: a component's page switch (name, selected page).
 // Setting selectedIndex to another page raises onChanged.
 
 namespace FairyGUI
@@ -6,8 +6,6 @@ namespace FairyGUI
     public class Controller
     {
         public string name;
-
-        public int pageCount;
 
         private int _selectedIndex;
 

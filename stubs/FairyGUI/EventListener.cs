@@ -49,13 +49,7 @@ namespace FairyGUI
             _callbacks.Add(callback);
         }
 
-        [OverloadResolutionPriority(1)]
         public void Remove(EventCallback0 callback)
-        {
-            _callbacks.Remove(callback);
-        }
-
-        public void Remove(EventCallback1 callback)
         {
             _callbacks.Remove(callback);
         }

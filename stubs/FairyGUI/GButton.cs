@@ -1,8 +1,8 @@
 // Stand-in for FairyGUI.GButton and ButtonMode: a button's title, icon and selected state. A
 // click on a Check button toggles `selected`, on a Radio button sets it, and raises onChanged,
 // before the click listeners run; a button inside a GList leaves its selection to the list.
-// Setting `selected` from code raises nothing. title/icon go to the child named "title"/"icon"
-// when the button has one.
+// Setting `selected` from code raises nothing. Its title and icon are kept as a GLabel's (here its
+// base class, which spares writing them twice).
 
 namespace FairyGUI
 {
@@ -13,69 +13,17 @@ namespace FairyGUI
         Radio
     }
 
-    public class GButton : GComponent
+    public class GButton : GLabel
     {
         public ButtonMode mode = ButtonMode.Common;
 
         public bool selected;
-
-        private string _title;
-
-        private string _icon;
 
         public EventListener onChanged { get; private set; }
 
         public GButton()
         {
             onChanged = new EventListener(this);
-        }
-
-        public string title
-        {
-            get
-            {
-                GObject t = GetChild("title");
-                return t != null ? t.text : _title;
-            }
-            set
-            {
-                GObject t = GetChild("title");
-                if (t != null)
-                {
-                    t.text = value;
-                }
-                else
-                {
-                    _title = value;
-                }
-            }
-        }
-
-        public override string text
-        {
-            get { return title; }
-            set { title = value; }
-        }
-
-        public override string icon
-        {
-            get
-            {
-                GObject i = GetChild("icon");
-                return i != null ? i.icon : _icon;
-            }
-            set
-            {
-                GObject i = GetChild("icon");
-                if (i != null)
-                {
-                    i.icon = value;
-                }
-                else
-                {
-                    _icon = value;
-                }
-            }
         }
 
         protected override void OnClickBuiltin(EventContext context)

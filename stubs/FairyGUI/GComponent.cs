@@ -70,14 +70,7 @@ namespace FairyGUI
 
         public GObject GetChild(string name)
         {
-            foreach (GObject child in _children)
-            {
-                if (child.name == name)
-                {
-                    return child;
-                }
-            }
-            return null;
+            return _children.Find(c => c.name == name);
         }
 
         public GObject GetChildAt(int index)
@@ -99,15 +92,7 @@ namespace FairyGUI
                 return;
             }
             _children.RemoveAt(old);
-            if (index < 0)
-            {
-                index = 0;
-            }
-            if (index > _children.Count)
-            {
-                index = _children.Count;
-            }
-            _children.Insert(index, child);
+            _children.Insert(System.Math.Clamp(index, 0, _children.Count), child);
         }
 
         internal void AddController(Controller controller)
@@ -117,14 +102,7 @@ namespace FairyGUI
 
         public Controller GetController(string name)
         {
-            foreach (Controller c in _controllers)
-            {
-                if (c.name == name)
-                {
-                    return c;
-                }
-            }
-            return null;
+            return _controllers.Find(c => c.name == name);
         }
 
         public Controller GetControllerAt(int index)
@@ -139,14 +117,7 @@ namespace FairyGUI
 
         public Transition GetTransition(string name)
         {
-            foreach (Transition t in _transitions)
-            {
-                if (t.name == name)
-                {
-                    return t;
-                }
-            }
-            return null;
+            return _transitions.Find(t => t.name == name);
         }
 
         public virtual void ConstructFromXML(XML xml)

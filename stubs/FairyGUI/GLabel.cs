@@ -5,16 +5,18 @@ namespace FairyGUI
 {
     public class GLabel : GComponent
     {
-        private string _title;
-
-        private string _icon;
-
         public string title
+        {
+            get { return text; }
+            set { text = value; }
+        }
+
+        public override string text
         {
             get
             {
                 GObject t = GetChild("title");
-                return t != null ? t.text : _title;
+                return t != null ? t.text : base.text;
             }
             set
             {
@@ -25,15 +27,9 @@ namespace FairyGUI
                 }
                 else
                 {
-                    _title = value;
+                    base.text = value;
                 }
             }
-        }
-
-        public override string text
-        {
-            get { return title; }
-            set { title = value; }
         }
 
         public override string icon
@@ -41,7 +37,7 @@ namespace FairyGUI
             get
             {
                 GObject i = GetChild("icon");
-                return i != null ? i.icon : _icon;
+                return i != null ? i.icon : base.icon;
             }
             set
             {
@@ -52,7 +48,7 @@ namespace FairyGUI
                 }
                 else
                 {
-                    _icon = value;
+                    base.icon = value;
                 }
             }
         }

@@ -26,8 +26,6 @@ namespace FairyGUI
 
         public bool touchable = true;
 
-        public float alpha = 1f;
-
         public float pivotX;
 
         public float pivotY;
@@ -51,17 +49,11 @@ namespace FairyGUI
 
         public EventListener onRightClick { get; private set; }
 
-        public EventListener onRollOver { get; private set; }
-
-        public EventListener onRollOut { get; private set; }
-
         public GObject()
         {
             onClick = new EventListener(this);
             onClick.builtin = OnClickBuiltin;
             onRightClick = new EventListener(this);
-            onRollOver = new EventListener(this);
-            onRollOut = new EventListener(this);
         }
 
         public GComponent parent { get; internal set; }
@@ -104,18 +96,6 @@ namespace FairyGUI
         {
             get { return _icon; }
             set { _icon = value; }
-        }
-
-        public float x
-        {
-            get { return _x; }
-            set { SetXY(value, _y); }
-        }
-
-        public float y
-        {
-            get { return _y; }
-            set { SetXY(_x, value); }
         }
 
         public Vector2 xy
@@ -229,15 +209,6 @@ namespace FairyGUI
             });
         }
 
-        public GTweener TweenFade(float endValue, float duration)
-        {
-            float start = alpha;
-            return GTweener.Start(duration, delegate(float t)
-            {
-                alpha = start + (endValue - start) * t;
-            });
-        }
-
         // A click on an object in a list makes the list handle it as a click on its item.
         protected virtual void OnClickBuiltin(EventContext context)
         {
@@ -279,34 +250,9 @@ namespace FairyGUI
             get { return this as GList; }
         }
 
-        public GComboBox asComboBox
-        {
-            get { return this as GComboBox; }
-        }
-
-        public GTextField asTextField
-        {
-            get { return this as GTextField; }
-        }
-
-        public GTextInput asTextInput
-        {
-            get { return this as GTextInput; }
-        }
-
         public GGraph asGraph
         {
             get { return this as GGraph; }
-        }
-
-        public GImage asImage
-        {
-            get { return this as GImage; }
-        }
-
-        public GLoader asLoader
-        {
-            get { return this as GLoader; }
         }
     }
 }

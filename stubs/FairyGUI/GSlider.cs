@@ -1,6 +1,5 @@
-// Stand-in for FairyGUI.GSlider: a value between 0 and max. Setting value from code raises
-// nothing; UserChange(v) is what the player dragging the grip does: it sets the value (kept
-// within 0..max) and raises onChanged.
+// Stand-in for FairyGUI.GSlider: a value kept within 0..max. Setting value from code raises
+// nothing; onChanged is for the player dragging the grip, which nothing here does.
 
 namespace FairyGUI
 {
@@ -21,12 +20,6 @@ namespace FairyGUI
         {
             get { return _value; }
             set { _value = value < 0 ? 0 : (value > max ? max : value); }
-        }
-
-        public void UserChange(double v)
-        {
-            value = v;
-            onChanged.Call();
         }
     }
 }

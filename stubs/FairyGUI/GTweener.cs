@@ -1,6 +1,6 @@
-// Stand-in for FairyGUI.GTweener: one running UI tween (TweenMove/TweenResize/TweenFade), moving
-// its value linearly to the end value over its duration in UI time (unscaled), stepped each
-// frame by the stage. IsPlaying is true until it reaches the end.
+// Stand-in for FairyGUI.GTweener: one running UI tween (TweenMove/TweenResize), moving its value
+// linearly to the end value over its duration in UI time (unscaled), stepped each frame by the
+// stage. IsPlaying is true until it reaches the end.
 using System;
 
 namespace FairyGUI

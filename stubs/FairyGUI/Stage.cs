@@ -20,8 +20,6 @@ namespace FairyGUI
 
         internal readonly List<Transition> transitions = new List<Transition>();
 
-        private readonly List<Window> windows = new List<Window>();
-
         public static Stage inst
         {
             get
@@ -69,6 +67,7 @@ namespace FairyGUI
                     transitions.Remove(transition);
                 }
             }
+            List<Window> windows = new List<Window>();
             for (int i = 0; i < GRoot.inst.numChildren; i++)
             {
                 Window window = GRoot.inst.GetChildAt(i) as Window;
@@ -84,7 +83,6 @@ namespace FairyGUI
                     window.UpdateShown();
                 }
             }
-            windows.Clear();
         }
 
         internal static void RunnerDestroyed(StageUpdater runner)

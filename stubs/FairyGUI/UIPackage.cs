@@ -9,7 +9,8 @@
 //   package <Name>                                  first line: the package's name
 //   component <Name> <BaseType> [attributes]        starts a component of the package
 //     child <name> <Type> [attributes]              a child of the component, in drawing order
-//     controller <name> <pageCount>                 a controller (selectedIndex starts at 0)
+//     controller <name> <pageCount>                 a controller (selectedIndex starts at 0; the
+//                                                   page count is not kept)
 //     transition <name> <duration>                  a transition; duration in seconds (e.g. 0.5)
 //
 // <BaseType> is GComponent, GButton, GLabel or GComboBox. A child's <Type> is one of the FairyGUI
@@ -124,7 +125,6 @@ namespace FairyGUI
                     case "component":
                         current = new XML();
                         current.name = words[1];
-                        current.package = pkg;
                         current.baseType = words[2];
                         current.attributes = words;
                         pkg._components[current.name] = current;
@@ -172,7 +172,6 @@ namespace FairyGUI
             {
                 Controller controller = new Controller();
                 controller.name = words[1];
-                controller.pageCount = int.Parse(words[2], CultureInfo.InvariantCulture);
                 obj.AddController(controller);
             }
             foreach (string[] words in xml.transitions)

@@ -1,7 +1,7 @@
 // Stand-in for FairyGUI.Window, with the members the game added to it. A window is shown by
 // being a child of GRoot. Show(), Show(object[]) and ShowOrUpdate(params object[]) all: run
-// OnInit the first time, add the window to GRoot (in front, see GRoot.LockBringTop) and run
-// OnShown if it was not shown, then pass the arguments to OnShowUpdate (every call, shown
+// OnInit the first time, add the window to GRoot (in front, see GRoot.LockBringTop) and raise
+// Shown if it was not shown, then pass the arguments to OnShowUpdate (every call, shown
 // already or not). Hide/HideImmediately take it off GRoot and run OnHide (once, only if it was
 // shown). OnUpdate runs every frame while it is shown (driven by Stage). The content pane is the
 // window's child and takes the window's size.
@@ -98,7 +98,6 @@ namespace FairyGUI
             {
                 UnityEngine.Debug.Log("[FairyGUI] window " + GetType().Name + " shown");
                 Shown?.Invoke(this);
-                OnShown();
             }
             OnShowUpdate(objs);
         }
@@ -138,10 +137,6 @@ namespace FairyGUI
         }
 
         protected virtual void OnInit()
-        {
-        }
-
-        protected virtual void OnShown()
         {
         }
 

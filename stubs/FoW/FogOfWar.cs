@@ -2,8 +2,7 @@
 // of cells, each fogged (dark, never opened) or open, and lit by a count of light sources. Its
 // queries read that grid. Cells are addressed by (x, y) with 0 <= x < mapResolution.x and
 // 0 <= y < mapResolution.y; a grid key maps to x = key % mapSize, y = key / mapSize. The stand-in
-// draws nothing: MakeTex fills a Texture2D from the grid (fog alpha 1 on dark cells, 0.5 on open
-// ones, 0 on lit ones) and works on the main thread whatever multithreaded says.
+// draws nothing, so it makes no fog texture (MakeTex) and has no drawing thread (multithreaded).
 using System;
 using UnityEngine;
 
@@ -26,14 +25,9 @@ namespace FoW
         public bool multithreaded;
 
         /// <summary>
-        /// While set and enabled, the fog texture is rebuilt in Update after the grid changed.
+        /// While set (and the fog enabled), the units open the fog around them.
         /// </summary>
         public bool Run;
-
-        /// <summary>
-        /// The fog texture MakeTex fills, one pixel a cell.
-        /// </summary>
-        public Texture2D texture;
 
         /// <summary>
         /// The fog the units open, the last one woken.
@@ -42,7 +36,6 @@ namespace FoW
 
         private bool[] m_open = new bool[0];
         private int[] m_light = new int[0];
-        private bool m_changed;
 
         /// <summary>
         /// Rebuilds the grid at mapResolution: every cell fogged, none lit.
@@ -52,7 +45,6 @@ namespace FoW
             int count = Math.Max(0, mapResolution.x) * Math.Max(0, mapResolution.y);
             m_open = new bool[count];
             m_light = new int[count];
-            m_changed = true;
         }
 
         public void Unfog(int x, int y)
@@ -71,7 +63,6 @@ namespace FoW
                 return;
             }
             m_light[i]++;
-            m_changed = true;
             Open(x, y, 1);
         }
 
@@ -86,7 +77,6 @@ namespace FoW
                 return;
             }
             m_light[i]--;
-            m_changed = true;
         }
 
         /// <summary>
@@ -106,25 +96,6 @@ namespace FoW
 
         public void MakeTex()
         {
-            int w = Math.Max(1, mapResolution.x);
-            int h = Math.Max(1, mapResolution.y);
-            if (texture == null || texture.width != w || texture.height != h)
-            {
-                texture = new Texture2D(w, h);
-            }
-            Color[] pixels = new Color[w * h];
-            for (int i = 0; i < pixels.Length; i++)
-            {
-                float alpha = 1f;
-                if (i < m_open.Length && m_open[i])
-                {
-                    alpha = m_light[i] > 0 ? 0f : 0.5f;
-                }
-                pixels[i] = new Color(0f, 0f, 0f, alpha);
-            }
-            texture.SetPixels(pixels);
-            texture.Apply();
-            m_changed = false;
         }
 
         private void Awake()
@@ -169,14 +140,6 @@ namespace FoW
             }
         }
 
-        private void Update()
-        {
-            if (Run && m_changed)
-            {
-                MakeTex();
-            }
-        }
-
         private void Open(int x, int y, int source)
         {
             int i = Index(x, y);
@@ -185,7 +148,6 @@ namespace FoW
                 return;
             }
             m_open[i] = true;
-            m_changed = true;
             if (bSendMessage && OnOpenFog != null)
             {
                 OnOpenFog(y * mapSize + x, source);

@@ -1,6 +1,6 @@
 // Stand-in for the SuperTilemapEditor asset's Tilemap (CreativeSpore.SuperTilemapEditor): a
-// behaviour that keeps its tiles, grid bounds, flags, visibility and material. The stand-in
-// builds no mesh and draws nothing.
+// behaviour that keeps which cells have a tile, its grid bounds, flags, visibility and material.
+// The stand-in builds no mesh and draws nothing, so a tile's ids and flags are not kept.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,13 +8,6 @@ namespace CreativeSpore.SuperTilemapEditor
 {
     public class Tilemap : MonoBehaviour
     {
-        private struct TileData
-        {
-            public int tileId;
-            public int brushId;
-            public int flags;
-        }
-
         /// <summary>
         /// Inclusive upper grid indices; the lower ones are 0.
         /// </summary>
@@ -24,7 +17,7 @@ namespace CreativeSpore.SuperTilemapEditor
         public bool IsBurshMode;
         public bool IsVisible = true;
 
-        private readonly Dictionary<(int, int), TileData> m_tiles = new Dictionary<(int, int), TileData>();
+        private readonly HashSet<(int, int)> m_tiles = new HashSet<(int, int)>();
         private Material m_material;
 
         public Material Material
@@ -60,11 +53,7 @@ namespace CreativeSpore.SuperTilemapEditor
                 MaxGridX = Mathf.Max(MaxGridX, gridX);
                 MaxGridY = Mathf.Max(MaxGridY, gridY);
             }
-            TileData data;
-            data.tileId = tileId;
-            data.brushId = brushId;
-            data.flags = flags;
-            m_tiles[(gridX, gridY)] = data;
+            m_tiles.Add((gridX, gridY));
         }
 
         /// <summary>
@@ -73,25 +62,15 @@ namespace CreativeSpore.SuperTilemapEditor
         /// </summary>
         public void RecalculateMapBounds()
         {
-            List<(int, int)> outside = new List<(int, int)>();
-            foreach ((int, int) cell in m_tiles.Keys)
+            if (!AllowPaintingOutOfBounds)
             {
-                if (!InBounds(cell.Item1, cell.Item2))
-                {
-                    outside.Add(cell);
-                }
+                m_tiles.RemoveWhere(c => !InBounds(c.Item1, c.Item2));
+                return;
             }
-            foreach ((int, int) cell in outside)
+            foreach ((int x, int y) in m_tiles)
             {
-                if (AllowPaintingOutOfBounds)
-                {
-                    MaxGridX = Mathf.Max(MaxGridX, cell.Item1);
-                    MaxGridY = Mathf.Max(MaxGridY, cell.Item2);
-                }
-                else
-                {
-                    m_tiles.Remove(cell);
-                        }
+                MaxGridX = Mathf.Max(MaxGridX, x);
+                MaxGridY = Mathf.Max(MaxGridY, y);
             }
         }
 

@@ -36,13 +36,10 @@ namespace UnityEngine.Audio
     {
         internal readonly string m_Path;
 
-        internal AudioMixerGroup(AudioMixer mixer, string path)
+        internal AudioMixerGroup(string path)
         {
-            audioMixer = mixer;
             m_Path = path;
             name = path.Substring(path.LastIndexOf('/') + 1);
         }
-
-        public AudioMixer audioMixer { get; private set; }
     }
 }

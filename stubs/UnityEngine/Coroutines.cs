@@ -17,24 +17,20 @@ namespace UnityEngine
             Seconds,
             FixedUpdate,
             EndOfFrame,
-            Routine,
             Operation
         }
 
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Routine;
         internal bool m_Done;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         Wait m_Wait;
         int m_Frame;
         double m_Until;
-        Coroutine m_Other;
         AsyncOperation m_Operation;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
-            m_Routine = routine;
             m_Stack.Push(routine);
         }
 
@@ -55,8 +51,6 @@ namespace UnityEngine
             {
                 case Wait.Seconds:
                     return Time.Now >= m_Until - 1e-6;
-                case Wait.Routine:
-                    return m_Other.m_Done;
                 case Wait.Operation:
                     return m_Operation.isDone;
                 default:
@@ -65,7 +59,6 @@ namespace UnityEngine
         }
 
         // Runs the routine to its next wait; a yielded IEnumerator (a CustomYieldInstruction too) runs nested.
-        // Routines waiting on this one go on at once when it ends.
         internal void Step()
         {
             while (m_Stack.Count > 0 && !m_Done)
@@ -107,11 +100,6 @@ namespace UnityEngine
                 {
                     m_Wait = Wait.EndOfFrame;
                 }
-                else if (current is Coroutine other)
-                {
-                    m_Wait = Wait.Routine;
-                    m_Other = other;
-                }
                 else if (current is AsyncOperation operation)
                 {
                     m_Wait = Wait.Operation;
@@ -120,14 +108,6 @@ namespace UnityEngine
                 return;
             }
             m_Done = true;
-            for (int i = 0, n = EngineLoop.s_Coroutines.Count; i < n; i++)
-            {
-                Coroutine waiting = EngineLoop.s_Coroutines[i];
-                if (!waiting.m_Done && waiting.m_Wait == Wait.Routine && waiting.m_Other == this)
-                {
-                    waiting.Step();
-                }
-            }
         }
     }
 
@@ -228,36 +208,12 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        Action<AsyncOperation> m_Completed;
-
         public bool isDone { get; private set; }
 
-        public float progress { get; internal set; }
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone)
-                {
-                    value(this);
-                }
-                else
-                {
-                    m_Completed += value;
-                }
-            }
-            remove { m_Completed -= value; }
-        }
-
-        // For the stand-ins that do the work (Resources, WWW ...): marks the operation done.
+        // For the stand-ins that do the work (Resources): marks the operation done.
         internal void Complete()
         {
             isDone = true;
-            progress = 1f;
-            Action<AsyncOperation> completed = m_Completed;
-            m_Completed = null;
-            completed?.Invoke(this);
         }
     }
 }

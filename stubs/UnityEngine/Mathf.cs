@@ -94,16 +94,6 @@ namespace UnityEngine
             return a > b ? a : b;
         }
 
-        public static int Max(params int[] values)
-        {
-            int m = values.Length > 0 ? values[0] : 0;
-            foreach (int v in values)
-            {
-                m = Max(m, v);
-            }
-            return m;
-        }
-
         public static float Min(float a, float b)
         {
             return a < b ? a : b;
@@ -122,16 +112,6 @@ namespace UnityEngine
         public static int Min(int a, int b)
         {
             return a < b ? a : b;
-        }
-
-        public static int Min(params int[] values)
-        {
-            int m = values.Length > 0 ? values[0] : 0;
-            foreach (int v in values)
-            {
-                m = Min(m, v);
-            }
-            return m;
         }
     }
 }

@@ -32,25 +32,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.m_Owner == this)
-            {
-                routine.m_Done = true;
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in EngineLoop.s_Coroutines)
-            {
-                if (c.m_Owner == this && c.m_Routine == routine)
-                {
-                    c.m_Done = true;
-                }
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in EngineLoop.s_Coroutines)

@@ -4,12 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Collider : Component
-    {
-        public bool enabled { get; set; } = true;
-    }
-
-    public class BoxCollider : Collider
+    public class BoxCollider : Component
     {
     }
 
@@ -22,8 +17,6 @@ namespace UnityEngine
             s_All.Add(this);
         }
 
-        public Vector2 offset { get; set; }
-
         // A collider without a shape covers no point; the shaped ones say what they cover.
         public virtual bool OverlapPoint(Vector2 point)
         {
@@ -33,9 +26,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = Vector2.one;
-
-        // An axis-aligned box around the position, sized by size and the world scale.
+        // An axis-aligned box of the default size (1 by 1) around the position, scaled by the world scale.
         public override bool OverlapPoint(Vector2 point)
         {
             float sx = 1f, sy = 1f;
@@ -44,8 +35,8 @@ namespace UnityEngine
                 sx *= t.localScale.x;
                 sy *= t.localScale.y;
             }
-            Vector2 c = (Vector2)transform.position + new Vector2(offset.x * sx, offset.y * sy);
-            return Math.Abs(point.x - c.x) <= Math.Abs(size.x * sx) / 2f && Math.Abs(point.y - c.y) <= Math.Abs(size.y * sy) / 2f;
+            Vector3 c = transform.position;
+            return Math.Abs(point.x - c.x) <= Math.Abs(sx) / 2f && Math.Abs(point.y - c.y) <= Math.Abs(sy) / 2f;
         }
     }
 

@@ -23,50 +23,17 @@ namespace UnityEngine
             get { return new Quaternion(0f, 0f, 0f, 1f); }
         }
 
-        public static Quaternion Euler(float x, float y, float z)
-        {
-            return Axis(0, y) * Axis(1, x) * Axis(2, z);
-        }
-
         public static Quaternion Euler(Vector3 euler)
         {
-            return Euler(euler.x, euler.y, euler.z);
+            return Axis(new Vector3(0f, 1f, 0f), euler.y) * Axis(new Vector3(1f, 0f, 0f), euler.x) * Axis(new Vector3(0f, 0f, 1f), euler.z);
         }
 
-        // axis 0: y, 1: x, 2: z
-        static Quaternion Axis(int axis, float degrees)
+        // The turn by the given degrees about a unit axis.
+        static Quaternion Axis(Vector3 axis, float degrees)
         {
             float h = degrees * Mathf.Deg2Rad * 0.5f;
             float s = (float)Math.Sin(h);
-            float c = (float)Math.Cos(h);
-            return axis == 0 ? new Quaternion(0f, s, 0f, c) : axis == 1 ? new Quaternion(s, 0f, 0f, c) : new Quaternion(0f, 0f, s, c);
-        }
-
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                float sx = Mathf.Clamp(2f * (w * x - y * z), -1f, 1f);
-                float ex = (float)Math.Asin(sx);
-                float ey, ez;
-                if (Math.Abs(sx) < 0.9999f)
-                {
-                    ey = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
-                    ez = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
-                }
-                else
-                {
-                    ey = (float)Math.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z));
-                    ez = 0f;
-                }
-                return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
-            }
-        }
-
-        static float Degrees(float radians)
-        {
-            float d = radians * Mathf.Rad2Deg % 360f;
-            return d < 0f ? d + 360f : d;
+            return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
         }
 
         internal static Quaternion Inverse(Quaternion q)
@@ -89,26 +56,6 @@ namespace UnityEngine
             Vector3 u = new Vector3(q.x, q.y, q.z);
             Vector3 t = 2f * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
-        }
-
-        public static bool operator ==(Quaternion a, Quaternion b)
-        {
-            return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w > 0.999999f;
-        }
-
-        public static bool operator !=(Quaternion a, Quaternion b)
-        {
-            return !(a == b);
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-        }
-
-        public override int GetHashCode()
-        {
-            return HashCode.Combine(x, y, z, w);
         }
     }
 }

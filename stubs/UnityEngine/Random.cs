@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Random (xorshift128, seeded by InitState or seed).
+// Stand-in for the Unity engine: Random (xorshift128, seeded from the clock).
 using System;
 
 namespace UnityEngine
@@ -6,26 +6,13 @@ namespace UnityEngine
     public static class Random
     {
         static uint s_X, s_Y, s_Z, s_W;
-        static int s_Seed;
 
         static Random()
         {
-            InitState(Environment.TickCount);
-        }
-
-        public static void InitState(int seed)
-        {
-            s_Seed = seed;
-            s_X = (uint)seed;
+            s_X = (uint)Environment.TickCount;
             s_Y = s_X * 1812433253u + 1u;
             s_Z = s_Y * 1812433253u + 1u;
             s_W = s_Z * 1812433253u + 1u;
-        }
-
-        public static int seed
-        {
-            get { return s_Seed; }
-            set { InitState(value); }
         }
 
         static uint Next()

@@ -1,17 +1,8 @@
 // Stand-in for the Unity engine: Camera (orthographic view maths from its transform, orthographicSize and the screen; draws nothing).
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        static readonly List<Camera> s_All = new List<Camera>();
-
-        public Camera()
-        {
-            s_All.Add(this);
-        }
-
         public float orthographicSize { get; set; } = 5f;
 
         public bool orthographic { get; set; } = true;
@@ -26,16 +17,6 @@ namespace UnityEngine
         public int pixelHeight
         {
             get { return targetTexture != null ? targetTexture.height : Screen.height; }
-        }
-
-        // The first enabled camera tagged MainCamera on an active object in the scene.
-        public static Camera main
-        {
-            get
-            {
-                s_All.RemoveAll(c => c == null);
-                return s_All.Find(c => c.m_GameObject != null && !c.m_GameObject.m_Asset && c.enabled && c.gameObject.activeInHierarchy && c.gameObject.CompareTag("MainCamera"));
-            }
         }
 
         // Draws nothing: the target texture keeps what it holds.

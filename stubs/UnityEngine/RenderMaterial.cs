@@ -1,21 +1,13 @@
-// Stand-in for the Unity engine: Material (keeps its shader and named textures) and Shader (found by name).
+// Stand-in for the Unity engine: Material (keeps its named textures) and Shader (a name; nothing is drawn with it).
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class Shader : Object
     {
-        static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
-
         public static Shader Find(string name)
         {
-            if (!s_Shaders.TryGetValue(name, out Shader shader))
-            {
-                shader = new Shader();
-                shader.name = name;
-                s_Shaders[name] = shader;
-            }
-            return shader;
+            return new Shader { name = name };
         }
     }
 
@@ -26,18 +18,14 @@ namespace UnityEngine
 
         public Material(Shader shader)
         {
-            this.shader = shader;
             name = "";
         }
 
         public Material(Material source)
         {
-            shader = source.shader;
             name = source.name;
             m_Textures.AddRange(source.m_Textures);
         }
-
-        public Shader shader { get; set; }
 
         public Texture mainTexture
         {

@@ -13,7 +13,6 @@ namespace UnityEngine
         internal TextAsset(string name, byte[] bytes)
         {
             this.name = name;
-            this.bytes = bytes;
             using (var reader = new StreamReader(new MemoryStream(bytes)))
             {
                 text = reader.ReadToEnd();
@@ -21,8 +20,6 @@ namespace UnityEngine
         }
 
         public string text { get; private set; }
-
-        public byte[] bytes { get; private set; }
     }
 
     public class ResourceRequest : AsyncOperation
@@ -125,13 +122,6 @@ namespace UnityEngine
                     return ReadMixer(file, name);
                 case ".clip":
                     return new AudioClip(name, float.Parse(File.ReadAllText(file).Trim(), CultureInfo.InvariantCulture));
-                case ".png":
-                    Texture2D tex = Png.Decode(File.ReadAllBytes(file));
-                    if (tex != null)
-                    {
-                        tex.name = name;
-                    }
-                    return tex;
                 default:
                     return new TextAsset(name, File.ReadAllBytes(file));
             }
@@ -196,7 +186,7 @@ namespace UnityEngine
                 string[] parts = line.Trim().Split(' ', 2);
                 if (parts[0] == "group")
                 {
-                    mixer.m_Groups.Add(new AudioMixerGroup(mixer, parts[1].Trim()));
+                    mixer.m_Groups.Add(new AudioMixerGroup(parts[1].Trim()));
                 }
                 else if (parts[0] == "param")
                 {

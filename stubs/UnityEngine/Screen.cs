@@ -14,8 +14,6 @@ namespace UnityEngine
 
         public static int height { get; private set; } = 1080;
 
-        public static bool fullScreen { get; set; } = true;
-
         // The display's own resolution, whatever the window's.
         public static Resolution currentResolution
         {
@@ -26,7 +24,6 @@ namespace UnityEngine
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
     }
 
@@ -44,16 +41,9 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int s_Level;
-
-        public static int GetQualityLevel()
-        {
-            return s_Level;
-        }
-
+        // The quality level only changes how things are drawn, and nothing is drawn here.
         public static void SetQualityLevel(int index)
         {
-            s_Level = index;
         }
     }
 }

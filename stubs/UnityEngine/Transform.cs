@@ -33,9 +33,9 @@ namespace UnityEngine
             set { m_LocalScale = value; }
         }
 
+        // Set only: no script reads the angles back.
         public Vector3 localEulerAngles
         {
-            get { return m_LocalRotation.eulerAngles; }
             set { m_LocalRotation = Quaternion.Euler(value); }
         }
 

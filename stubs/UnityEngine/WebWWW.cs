@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: WWW (scheme://host/path is read from <root>/stubs/web/host/path; done on the next frame).
+// Stand-in for the Unity engine: WWW (scheme://host/path is read from <root>/stubs/web/host/path, empty text when there
+// is no such file; done on the next frame).
 using System.IO;
 
 namespace UnityEngine
@@ -9,26 +10,13 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             m_Frame = Time.frameCount;
             int scheme = url.IndexOf("://");
             string file = Path.Combine(Application.dataPath, "stubs", "web", scheme < 0 ? url : url.Substring(scheme + 3));
-            if (File.Exists(file))
-            {
-                text = File.ReadAllText(file);
-            }
-            else
-            {
-                text = "";
-                error = "404 Not Found";
-            }
+            text = File.Exists(file) ? File.ReadAllText(file) : "";
         }
 
-        public string url { get; private set; }
-
         public string text { get; private set; }
-
-        public string error { get; private set; }
 
         public bool isDone
         {

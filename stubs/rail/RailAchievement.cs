@@ -6,19 +6,12 @@ namespace rail
     {
         public IRailPlayerAchievement CreatePlayerAchievement(RailID player)
         {
-            return new IRailPlayerAchievement(player);
+            return new IRailPlayerAchievement();
         }
     }
 
     public class IRailPlayerAchievement
     {
-        public readonly RailID player;
-
-        public IRailPlayerAchievement(RailID player)
-        {
-            this.player = player;
-        }
-
         /// <summary>
         /// Would ask the client for the player's achievements; the answer would come as
         /// KRAILAchievementPlayerAsyncRequestAchievementReceived. No client runs, so it fails.

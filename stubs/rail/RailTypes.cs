@@ -32,21 +32,15 @@ namespace rail
 
     public class RailID
     {
-        public ulong id_;
-
         public RailID(ulong id)
         {
-            id_ = id;
         }
     }
 
     public class RailDlcID
     {
-        public ulong id_;
-
         public RailDlcID(ulong id)
         {
-            id_ = id;
         }
     }
 
@@ -56,10 +50,5 @@ namespace rail
     public class RailDirtyWordsCheckResult
     {
         public EnumRailDirtyWordsType dirty_type = EnumRailDirtyWordsType.kRailDirtyWordsNone;
-
-        /// <summary>
-        /// The text with each listed word masked by '*', set when replacing was asked for.
-        /// </summary>
-        public string replace_string = string.Empty;
     }
 }

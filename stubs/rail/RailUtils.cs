@@ -13,26 +13,15 @@ namespace rail
         private List<string> m_words;
 
         /// <summary>
-        /// Marks check_result dirty when words holds a listed word; with replace_sensitive the
-        /// listed words are masked by '*' in check_result.replace_string.
+        /// Marks check_result dirty when words holds a listed word; no masked copy of the text is
+        /// made (replace_sensitive).
         /// </summary>
         public RailResult DirtyWordsFilter(string words, bool replace_sensitive, RailDirtyWordsCheckResult check_result)
         {
             string text = words ?? string.Empty;
-            string replaced = text;
-            check_result.dirty_type = EnumRailDirtyWordsType.kRailDirtyWordsNone;
-            foreach (string w in GetWords())
-            {
-                if (text.IndexOf(w, StringComparison.OrdinalIgnoreCase) >= 0)
-                {
-                    check_result.dirty_type = EnumRailDirtyWordsType.kRailDirtyWordsBanned;
-                    if (replace_sensitive)
-                    {
-                        replaced = replaced.Replace(w, new string('*', w.Length), StringComparison.OrdinalIgnoreCase);
-                    }
-                }
-            }
-            check_result.replace_string = replace_sensitive ? replaced : string.Empty;
+            check_result.dirty_type = GetWords().Exists(w => text.Contains(w, StringComparison.OrdinalIgnoreCase))
+                ? EnumRailDirtyWordsType.kRailDirtyWordsBanned
+                : EnumRailDirtyWordsType.kRailDirtyWordsNone;
             return RailResult.kSuccess;
         }
 

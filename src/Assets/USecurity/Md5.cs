@@ -10,11 +10,7 @@ namespace Assets.USecurity
         /// </summary>
         public static string ComputeHash(string text)
         {
-            byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(text));
-            var sb = new StringBuilder(32);
-            foreach (byte b in hash)
-                sb.Append(b.ToString("x2"));
-            return sb.ToString();
+            return System.Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(text)));
         }
     }
 }

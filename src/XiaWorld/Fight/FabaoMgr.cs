@@ -69,20 +69,9 @@ namespace XiaWorld.Fight
                     target = null;
                 }
                 Vector3 to = target != null ? target.BindThing.ViewPos : owner.ViewPos;
-                float d = Vector3.Distance(new Vector3(fb.X, fb.Y, 0f), new Vector3(to.x, to.y, 0f));
-                float step = fb.GetP(g_emFaBaoP.FlySpeed) * dt;
-                if (d > step)
-                {
-                    fb.X += (to.x - fb.X) / d * step;
-                    fb.Y += (to.y - fb.Y) / d * step;
-                }
-                else
-                {
-                    fb.X = to.x;
-                    fb.Y = to.y;
-                }
+                bool there = MissileMgr.FlyTo(ref fb.X, ref fb.Y, to, fb.GetP(g_emFaBaoP.FlySpeed) * dt);
                 fb.AtkCD -= dt;
-                if (target == null || d > step || fb.AtkCD > 0f)
+                if (target == null || !there || fb.AtkCD > 0f)
                 {
                     continue;
                 }

@@ -29,12 +29,10 @@ namespace XiaWorld.Fight
 
         public List<Missile> Missiles = new List<Missile>();
 
-        public Missile Shoot(FightBody caster, FightSkillDef def, FightBody target, int key)
+        public void Shoot(FightBody caster, FightSkillDef def, FightBody target, int key)
         {
             Vector3 pos = caster.BindThing.ViewPos;
-            var m = new Missile { Skill = def.Name, CasterID = caster.BindThing.ID, TargetID = target != null ? target.BindThing.ID : 0, TargetKey = key, X = pos.x, Y = pos.y };
-            Missiles.Add(m);
-            return m;
+            Missiles.Add(new Missile { Skill = def.Name, CasterID = caster.BindThing.ID, TargetID = target != null ? target.BindThing.ID : 0, TargetKey = key, X = pos.x, Y = pos.y });
         }
 
         public override void Step(float dt)
@@ -50,17 +48,28 @@ namespace XiaWorld.Fight
                     continue;
                 }
                 Vector3 to = target != null ? target.ViewPos : GridMgr.Inst.Grid2Postion(m.TargetKey);
-                Vector3 pos = new Vector3(m.X, m.Y, 0f);
-                float d = Vector3.Distance(pos, new Vector3(to.x, to.y, 0f));
-                if (d > SPEED * dt)
+                if (!FlyTo(ref m.X, ref m.Y, to, SPEED * dt))
                 {
-                    m.X += (to.x - m.X) / d * SPEED * dt;
-                    m.Y += (to.y - m.Y) / d * SPEED * dt;
                     continue;
                 }
                 Missiles.RemoveAt(i);
                 Hit(m, target, to);
             }
+        }
+
+        /// <summary>Moves (x, y) toward to by step at most (FabaoMgr's fabao too); true once it is there.</summary>
+        public static bool FlyTo(ref float x, ref float y, Vector3 to, float step)
+        {
+            float d = Vector3.Distance(new Vector3(x, y, 0f), new Vector3(to.x, to.y, 0f));
+            if (d <= step)
+            {
+                x = to.x;
+                y = to.y;
+                return true;
+            }
+            x += (to.x - x) / d * step;
+            y += (to.y - y) / d * step;
+            return false;
         }
 
         private void Hit(Missile m, Thing target, Vector3 pos)

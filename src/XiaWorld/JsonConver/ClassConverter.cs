@@ -12,8 +12,7 @@ namespace XiaWorld.JsonConver
     /// [JsonProperty], callbacks run); reading creates that class (parameterless constructor,
     /// public or not) and fills it.
     /// Which types: every type that is, or derives from, a class named Thing, Command, JobBase,
-    /// ModifierBase or ReplayData, or from a class marked [XiaWorld.SaveClass] (put it on the
-    /// base class of any other family saved through its base type).
+    /// ModifierBase or ReplayData.
     /// A reference that loops back to an object being written is left out.
     /// Every type in this namespace is made into a converter by GameWatch (Activator): keep here
     /// only converters, with no lambdas, iterators or nested types.
@@ -30,7 +29,7 @@ namespace XiaWorld.JsonConver
             if (!m_mapCan.TryGetValue(objectType, out bool can))
             {
                 for (Type t = objectType; t != null && !can; t = t.BaseType)
-                    can = BaseNames.Contains(t.Name) || t.IsDefined(typeof(SaveClassAttribute), false);
+                    can = BaseNames.Contains(t.Name);
                 can = can && objectType.IsClass;
                 m_mapCan[objectType] = can;
             }

@@ -9,8 +9,6 @@ namespace FairyGUI.Utils
     {
         public string name;
 
-        internal UIPackage package;
-
         internal string baseType;
 
         internal string[] attributes = new string[0];

@@ -8,11 +8,6 @@ namespace XiaWorld.UI.InGame
         public Controller m_Fouls;
         public const string URL = "ui://InGame/Element";
 
-        public static UI_Element CreateInstance()
-        {
-            return (UI_Element)UIPackage.CreateObject("InGame", "Element");
-        }
-
         public override void ConstructFromXML(XML xml)
         {
             base.ConstructFromXML(xml);

@@ -9,11 +9,6 @@ namespace XiaWorld.UI.InGame
         public GButton m_n5;
         public const string URL = "ui://InGame/Frame";
 
-        public static UI_Frame CreateInstance()
-        {
-            return (UI_Frame)UIPackage.CreateObject("InGame", "Frame");
-        }
-
         public override void ConstructFromXML(XML xml)
         {
             base.ConstructFromXML(xml);

@@ -8,11 +8,6 @@ namespace XiaWorld.UI.InGame
         public GTextInput m_title;
         public const string URL = "ui://InGame/InputLabel";
 
-        public static UI_InputLabel CreateInstance()
-        {
-            return (UI_InputLabel)UIPackage.CreateObject("InGame", "InputLabel");
-        }
-
         public override void ConstructFromXML(XML xml)
         {
             base.ConstructFromXML(xml);

@@ -8,11 +8,6 @@ namespace XiaWorld.UI.InGame
         public GButton m_n113;
         public const string URL = "ui://InGame/LoadLable";
 
-        public static UI_LoadLable CreateInstance()
-        {
-            return (UI_LoadLable)UIPackage.CreateObject("InGame", "LoadLable");
-        }
-
         public override void ConstructFromXML(XML xml)
         {
             base.ConstructFromXML(xml);

@@ -10,11 +10,6 @@ namespace XiaWorld.UI.InGame
         public GList m_StuffList;
         public const string URL = "ui://InGame/MainList";
 
-        public static UI_MainList CreateInstance()
-        {
-            return (UI_MainList)UIPackage.CreateObject("InGame", "MainList");
-        }
-
         public override void ConstructFromXML(XML xml)
         {
             base.ConstructFromXML(xml);

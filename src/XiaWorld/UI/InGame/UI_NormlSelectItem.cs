@@ -9,11 +9,6 @@ namespace XiaWorld.UI.InGame
         public UI_Element m_element;
         public const string URL = "ui://InGame/NormlSelectItem";
 
-        public static UI_NormlSelectItem CreateInstance()
-        {
-            return (UI_NormlSelectItem)UIPackage.CreateObject("InGame", "NormlSelectItem");
-        }
-
         public override void ConstructFromXML(XML xml)
         {
             base.ConstructFromXML(xml);

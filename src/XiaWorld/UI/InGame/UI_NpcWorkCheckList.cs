@@ -9,11 +9,6 @@ namespace XiaWorld.UI.InGame
         public GList m_n13;
         public const string URL = "ui://InGame/NpcWorkCheckList";
 
-        public static UI_NpcWorkCheckList CreateInstance()
-        {
-            return (UI_NpcWorkCheckList)UIPackage.CreateObject("InGame", "NpcWorkCheckList");
-        }
-
         public override void ConstructFromXML(XML xml)
         {
             base.ConstructFromXML(xml);

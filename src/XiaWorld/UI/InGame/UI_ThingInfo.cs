@@ -11,11 +11,6 @@ namespace XiaWorld.UI.InGame
         public GList m_cmdbnts;
         public const string URL = "ui://InGame/ThingInfo";
 
-        public static UI_ThingInfo CreateInstance()
-        {
-            return (UI_ThingInfo)UIPackage.CreateObject("InGame", "ThingInfo");
-        }
-
         public override void ConstructFromXML(XML xml)
         {
             base.ConstructFromXML(xml);
