@@ -5,8 +5,7 @@ namespace XiaWorld.UI.InGame
 {
     /// <summary>
     /// The full-screen layer under the windows that takes the mouse on the map: a click (left 0,
-    /// right 1) goes to UILogicMgr with the world point and grid key under the mouse, unless the
-    /// tutorial has locked input.
+    /// right 1) goes to UILogicMgr with the world point and grid key under the mouse.
     /// </summary>
     public class UI_WorldLayer : Window
     {
@@ -42,10 +41,6 @@ namespace XiaWorld.UI.InGame
 
         private void Click(int bnt)
         {
-            if (TeachExMgr.Instance != null && TeachExMgr.Instance.IsLockInput)
-            {
-                return;
-            }
             Vector3 pos = MousePostion;
             UILogicMgr.Instance.OnMapClick(pos, GridMgr.Inst.Postion2Key(pos), bnt);
         }
