@@ -308,10 +308,20 @@ public class MainMenuTest
         GameRun.Frames(2);
         Assert.Equal("激活码错误或者网络异常", Msg().m_text.text);
         Assert.Equal(string.Empty, PlayerPrefs.GetString("GameKey"));
-        // With none stored a key is asked for; the typed one is refused too, and OK quits.
+        // With none stored a key is asked for, in front of the menu; an empty one is refused.
+        Wnd_Message refused = GameRun.Msg();
         NewProcess();
         Wnd_MainMenu.Show();
         Assert.Equal("请输入激活码", Msg().m_title.text);
+        Assert.Same(GameRun.Msg(), GRoot.inst.GetChildAt(GRoot.inst.numChildren - 1));
+        Ok();
+        GameRun.Frames(2);
+        Assert.NotSame(refused, GameRun.Msg());
+        Assert.Equal("激活码错误或者网络异常", Msg().m_text.text);
+        Assert.Equal(string.Empty, PlayerPrefs.GetString("GameKey"));
+        // The typed one is refused too, and OK quits.
+        NewProcess();
+        Wnd_MainMenu.Show();
         Msg().m_input.text = "CCCC-DDDD";
         Ok();
         GameRun.Frames(2);

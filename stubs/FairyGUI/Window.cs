@@ -1,7 +1,7 @@
 // Stand-in for FairyGUI.Window, with the members the game added to it. A window is shown by
-// being a child of GRoot. Show(), Show(object[]) and ShowOrUpdate(params object[]) all: run
-// OnInit the first time, add the window to GRoot (in front, see GRoot.LockBringTop) and raise
-// Shown if it was not shown, then pass the arguments to OnShowUpdate (every call, shown
+// being a child of GRoot. Show(), Show(object[]) and ShowOrUpdate(params object[]) all: add the
+// window to GRoot (in front, see GRoot.LockBringTop), run OnInit the first time (so a window it
+// shows stands in front of it), raise Shown if it was not shown, then pass the arguments to OnShowUpdate (every call, shown
 // already or not). Hide/HideImmediately take it off GRoot and run OnHide (once, only if it was
 // shown). OnUpdate runs every frame while it is shown (driven by Stage). The content pane is the
 // window's child and takes the window's size.
@@ -87,13 +87,13 @@ namespace FairyGUI
         {
             // Makes sure the stage is there to run OnUpdate each frame.
             _ = Stage.inst;
+            bool wasShowing = isShowing;
+            GRoot.inst.ShowWindow(this);
             if (!_inited)
             {
                 _inited = true;
                 OnInit();
             }
-            bool wasShowing = isShowing;
-            GRoot.inst.ShowWindow(this);
             if (!wasShowing)
             {
                 UnityEngine.Debug.Log("[FairyGUI] window " + GetType().Name + " shown");

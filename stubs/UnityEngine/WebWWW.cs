@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: WWW (scheme://host/path is read from <root>/stubs/web/host/path, empty text when there
-// is no such file; done on the next frame).
+// Stand-in for the Unity engine: WWW (scheme://host/path is read from <root>/stubs/web/host/path; where there is no
+// such file it answers as a web server answers a missing page, a 404 in error and in text; done on the next frame).
 using System.IO;
 
 namespace UnityEngine
@@ -13,10 +13,20 @@ namespace UnityEngine
             m_Frame = Time.frameCount;
             int scheme = url.IndexOf("://");
             string file = Path.Combine(Application.dataPath, "stubs", "web", scheme < 0 ? url : url.Substring(scheme + 3));
-            text = File.Exists(file) ? File.ReadAllText(file) : "";
+            if (File.Exists(file))
+            {
+                text = File.ReadAllText(file);
+            }
+            else
+            {
+                error = "404 Not Found";
+                text = "<html><body>404 Not Found</body></html>";
+            }
         }
 
         public string text { get; private set; }
+
+        public string error { get; private set; }
 
         public bool isDone
         {
