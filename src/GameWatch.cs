@@ -757,7 +757,7 @@ public class GameWatch : MonoBehaviour
             isSubmitting = true;
 
             CurrentBugReport.Summary = t;
-            yield return XiaWorld.MainManager.Instance.Save(true, "_Bug", true, false);
+            yield return XiaWorld.MainManager.Instance.Save(false, "_Bug", true, false);
 
             try
             {

@@ -166,8 +166,7 @@ public class Wnd_ThingHUD : Window
 					{
 						this.UIInfo.m_Progress.visible = false;
 					}
-					// The NPC branch ends hidden even after positioning and filling the bar.
-					base.visible = false;
+					base.visible = true;
 				}
 			}
 			else if (this.thing.ThingType == g_emThingType.Item)

@@ -9,10 +9,9 @@ using Xunit;
 
 public class BugReportTest
 {
-    [Fact]
-    public void BugReportGoesOutWithThePackedSaveAndPlayResumes()
+    /// <summary>The game menu's bug button, the form filled, OK; the folder of the report that went out.</summary>
+    static string Send()
     {
-        GameRun.NewGame("8");
         ((UI_Wnd_GameMain)Wnd_GameMain.Instance.contentPane).m_MainMenu.GetChildAt(3).onClick.Call();
         UI_Wnd_Bug ui = (UI_Wnd_Bug)Wnd_Bug.Instance.contentPane;
         ui.m_ok.onClick.Call();
@@ -26,8 +25,14 @@ public class BugReportTest
         ui.m_ok.onClick.Call();
         GameRun.Until(() => GameRun.Msg("错误报告已提交") != null, 600);
         Assert.False(Wnd_Bug.Instance.isShowing);
+        return Directory.GetDirectories(outbox).Except(sent).Single();
+    }
 
-        string dir = Directory.GetDirectories(outbox).Except(sent).Single();
+    [Fact]
+    public void BugReportGoesOutWithThePackedSaveAndPlayResumes()
+    {
+        GameRun.NewGame("8");
+        string dir = Send();
         JsonElement report = JsonDocument.Parse(File.ReadAllText(Path.Combine(dir, "report.json"))).RootElement;
         string Values(string list) => string.Join(";", report.GetProperty(list).EnumerateArray().Select(v => v.GetProperty("Name").GetString() + "=" + v.GetProperty("Value").GetString()));
         Assert.Equal("卡住了", report.GetProperty("Summary").GetString());
@@ -41,5 +46,17 @@ public class BugReportTest
         int frame = World.Instance.FrameCount;
         GameRun.Frames(5);
         Assert.True(World.Instance.FrameCount > frame);
+    }
+
+    [Fact]
+    public void AHardcoreGamesReportPacksItsOwnSaveAndLeavesTheHardcoreSaveUsable()
+    {
+        GameRun.NewGame("8", mode: g_emGameMode.HardCore);
+        MainManager.Instance.DoSave("ignored");
+        GameRun.Until(() => GameRun.Msg("存档完毕") != null, 300);
+        Assert.True(File.Exists(Path.Combine(Send(), "SaveFile.7z")));
+        SaveLoadTest.LoadFromMenu(GameWatch.Instance.LoadFile);
+        Assert.Equal(g_emGameMode.HardCore, World.Instance.GameMode);
+        Assert.Null(GameRun.Msg("逆转因果"));
     }
 }

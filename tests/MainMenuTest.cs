@@ -421,7 +421,13 @@ public class MainMenuTest
         World.Instance.GameMode = g_emGameMode.HardCore;
         Assert.Equal(15f, GW.GetAutoSaveTime());
         World.Instance.GameMode = g_emGameMode.Normal;
-        // The progress dialog: one window with a random tip until the text is emptied.
+        // The progress dialog: one window with a random tip, never an empty one, until the text is emptied.
+        for (int i = 0; i < 50; i++)
+        {
+            GW.CoroutineTip = "甲";
+            Assert.NotEqual("", Msg().m_tip.text);
+            GW.CoroutineTip = null;
+        }
         GW.CoroutineTip = "甲";
         UI_Wnd_Message msg = Msg();
         Wnd_Message wnd = (Wnd_Message)msg.parent;

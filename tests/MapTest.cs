@@ -45,6 +45,13 @@ public class MapTest
         Assert.Equal(0f, map.Effect.GetEffect(mid, g_emMapEffectKind.Beauty));
         ThingMgr.Instance.RemoveThing(walls[2]);
         Assert.Null(AreaMgr.Instance.CheckArea(mid, "Room"));
+        // Five equal elements on a cell give each element the same power for practice.
+        var five = new[] { g_emElementKind.Jin, g_emElementKind.Mu, g_emElementKind.Shui, g_emElementKind.Huo, g_emElementKind.Tu };
+        foreach (var e in five)
+        {
+            map.Effect.SetEffectBase(mid, (g_emMapEffectKind)System.Enum.Parse(typeof(g_emMapEffectKind), e.ToString()), 2f);
+        }
+        Assert.Single(five.Select(e => map.GetElementPower(mid, e)).Distinct());
 
         // Lightning hurts what stands on the cell, sets it on fire and shows a bolt.
         float hp = walls[0].Health;

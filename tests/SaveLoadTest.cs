@@ -41,7 +41,7 @@ public class SaveLoadTest
     }
 
     /// <summary>Back to the menu, then the menu's load page: the save's row, then load; runs until the world is running.</summary>
-    static void LoadFromMenu(string name)
+    public static void LoadFromMenu(string name)
     {
         GameWatch.Instance.Back2Menu();
         GameRun.Frames(2);
@@ -115,12 +115,16 @@ public class SaveLoadTest
         GameRun.NewGame("3");
         GameRun.Until(() => World.Instance.HasTeacher);
         GameRun.Frames(30);
+        World.Instance.map.Ling.AddLingSource(new List<int> { World.Instance.map.BornCenter }, 300f);
         MainManager.Instance.Pause();
         MainManager.Instance.DoSave("world");
         GameRun.Until(() => GameRun.Msg("存档完毕") != null, 300);
         string saved = Snap();
         LoadFromMenu("world");
         Assert.Equal(saved, Snap());
+        // A ling source keeps its strength through the save: it holds, it does not sink.
+        GameRun.Frames(1000);
+        Assert.Equal(300f, World.Instance.map.Ling.GetLing(World.Instance.map.BornCenter));
     }
 
     [Fact]

@@ -49,6 +49,7 @@ public class ThingHUDTest
         GameRun.Frames(1);
         Assert.True(npc.m_Progress.visible);
         Assert.Equal(1f - a.JobEngine.CurJob.GetCurToil().Progress, npc.m_Progress.fillAmount, 2);
+        Assert.True(npc.parent.visible);
 
         // An area's name shows zoomed out, or while its kind is shown.
         AreaBase area = AreaMgr.Instance.CreateArea("Storage", free[1], m);

@@ -51,6 +51,11 @@ public class WorldTest
         Assert.Equal(g_emNpcRank.Worker, born.Rank);
         Assert.True(w.YearCount >= 3);
         Assert.Contains(GridMgr.Inst.GetAroundGrid(born.Key, 2), k => map.Things.GetItemAtGrid(k)?.def.Name == "Item_Wheat");
+        // The last day of a year turns into the first day of the next.
+        int year = w.YearCount;
+        w.SetDay(w.Weather.YearLength - 1, 23.99f);
+        GameRun.Until(() => w.YearDayCount != w.Weather.YearLength - 1, 100);
+        Assert.Equal((0, year + 1), (w.YearDayCount, w.YearCount));
     }
 
     [Fact]

@@ -359,10 +359,9 @@ namespace XiaWorld
                 }
                 if (lQData.issource)
                 {
-                    // Source tiles keep their saved SValue only if the entry has more than three
-                    // fields. The entries written here have exactly three, so SValue falls back to
-                    // min(value, 200).
-                    if (val.Length > 3)
+                    // Source tiles keep their saved SValue from the entry's third field; without
+                    // one, SValue falls back to min(value, 200).
+                    if (val.Length > 2)
                     {
                         lQData.SValue = val[2];
                     }

@@ -1839,9 +1839,9 @@ namespace XiaWorld
         }
 
         /// <summary>
-        /// The two temp arrays are shared, so this is not reentrant. Slots 2 to 6 add the shared
-        /// amount back in before dividing, but slot 1 doesn't, and slot 0 stays at 0. All entries
-        /// are 0 when the total is 0.
+        /// The two temp arrays are shared, so this is not reentrant. Slots 1 to 6 add the shared
+        /// amount back in before dividing, and slot 0 stays at 0. All entries are 0 when the total
+        /// is 0.
         /// </summary>
         public void GetElementProportion(int key, ref float[] rs)
         {
@@ -1860,7 +1860,7 @@ namespace XiaWorld
                 for (int i = 0; i < rs.Length; i++)
                 {
                     var v = GetElementTemp[i];
-                    if(i>1)
+                    if(i>0)
                     {
                         v += GetElementTemp[6];
                     }

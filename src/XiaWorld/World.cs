@@ -797,9 +797,7 @@ namespace XiaWorld
                 DayCount++;
 
                 YearDayCount += 1;
-                // YearDayCount can reach YearLength itself before it wraps, so a year here has
-                // YearLength + 1 days.
-                if (YearDayCount > Weather.YearLength)
+                if (YearDayCount >= Weather.YearLength)
                 {
                     YearDayCount = 0;
                     YearCount++;
