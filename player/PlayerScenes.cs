@@ -31,7 +31,14 @@ public static class PlayerScenes
         MapCamera mc = root.AddComponent<MapCamera>();
         mc.MainCamera = main;
         mc.Listener = listener.transform;
-        new GameObject("GameMain", typeof(GameMain));
+        // The scene's debug field ReplayFile: a replay named after -replay on the command line.
+        GameMain game = new GameObject("GameMain", typeof(GameMain)).GetComponent<GameMain>();
+        string[] args = System.Environment.GetCommandLineArgs();
+        int i = System.Array.IndexOf(args, "-replay");
+        if (i > 0 && i + 1 < args.Length)
+        {
+            game.ReplayFile = args[i + 1];
+        }
     }
 
     static Camera NewCamera(string name, Transform parent)

@@ -127,6 +127,10 @@ public class GameMain : MonoBehaviour
         // NormalBegin false means test mode: the inspector values are kept instead of being
         // overwritten by the mode presets.
         yield return GameStart(!GameWatch.Instance.NormalBegin);
+        // A game made or loaded here, and not played back, records the player's commands.
+        if (!ReplayMgr.Instance.IsPlaying) {
+            ReplayMgr.Instance.StartRecord("/saves/Replay.rep");
+        }
 
         yield return new WaitForFixedUpdate();
         if (!string.IsNullOrEmpty(GameWatch.Instance.LoadFile)) {

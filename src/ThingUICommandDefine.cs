@@ -880,6 +880,7 @@ public class ThingUICommandDefine
                             // A cancelled or empty choice leaves the current crop unchanged.
                             if(!string.IsNullOrEmpty(rs))
                             {
+                                ReplayMgr.Instance.Record(new ReplayCommandPlantArea((AreaPlant)a, rs));
                                 ((AreaPlant)a).PlantName = rs;
                                 // In the tutorial, choosing "Wheat" completes task 3 and choosing
                                 // "MagicHerb" completes task 12.

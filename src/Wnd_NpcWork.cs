@@ -67,7 +67,12 @@ public class Wnd_NpcWork : Window
         GButton check = (GButton)context.data;
         Npc npc = (Npc)check.data;
         g_emBehaviourWorkKind kind = (g_emBehaviourWorkKind)check.data2;
-        npc.JobEngine.ChangeBehaviourEnable(kind, !npc.JobEngine.IsBehaviourEnable(kind));
+        ReplayCommandNpcJob cmd = new ReplayCommandNpcJob(npc, kind, !npc.JobEngine.IsBehaviourEnable(kind));
+        if (ReplayMgr.Instance != null)
+        {
+            ReplayMgr.Instance.Record(cmd);
+        }
+        cmd.Do();
         GList list = check.parent as GList;
         for (int i = 0; i < list.numChildren; i++)
         {

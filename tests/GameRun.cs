@@ -4,6 +4,8 @@ using System.Reflection;
 using FairyGUI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using XiaWorld;
+using XiaWorld.UI.InGame;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -62,23 +64,33 @@ public static class GameRun
     /// <summary>
     /// A new game as the main menu's start button begins it: the menu first (GameWatch set up),
     /// then scene GameWorld with GameWatch's fields set, run until the disciples are shown and
-    /// confirmed with OK and the world is running. A replay file, if given, is played in it.
+    /// confirmed with OK and the world is running. A replay file, if given, is played in it, named
+    /// on the command line as the player takes it.
     /// paint: GameMain's flag for the certificate page, set as a scene would have it.
     /// </summary>
     public static void NewGame(string seed = "1", int size = 0, string replay = "", bool paint = false, XiaWorld.g_emGameMode mode = XiaWorld.g_emGameMode.Normal)
     {
-        Start("MainMenu", "-st");
+        Start("MainMenu", replay == "" ? new[] { "-st" } : new[] { "-st", "-replay", replay });
         Frames(2);
         GameWatch.Instance.Seed = seed;
         GameWatch.Instance.SizeLevel = size;
         GameWatch.Instance.Mode = mode;
         GameWatch.Instance.LoadFile = string.Empty;
-        GameWatch.Instance.ReplayFile = replay;
+        GameWatch.Instance.ReplayFile = string.Empty;
         SceneManager.LoadScene("GameWorld");
         GameObject.Find("GameMain").GetComponent<GameMain>().Paint = paint;
         Until(() => Wnd_NpcGentrate.Instance.isShowing, 5000);
         Wnd_NpcGentrate.Instance.__clickOK(null);
         Until(() => XiaWorld.MainManager.Instance != null && XiaWorld.MainManager.Instance.Runing, 5000);
+    }
+
+    /// <summary>The mouse over the cell, then a click (left 0, right 1) on the world layer, as the player clicks the map.</summary>
+    public static void ClickMap(int key, int bnt = 0)
+    {
+        Input.SetMousePosition(MapCamera.Instance.MainCamera.WorldToScreenPoint(GridMgr.Inst.Grid2Postion(key)));
+        Frames(1);
+        (bnt == 0 ? UI_WorldLayer.Instance.contentPane.onClick : UI_WorldLayer.Instance.contentPane.onRightClick).Call();
+        Frames(1);
     }
 
     /// <summary>The open message in front whose text holds part (any when null), or null.</summary>

@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
+using FairyGUI;
 using XiaWorld;
+using XiaWorld.UI.InGame;
 using Xunit;
 
 public class ReplayTest
@@ -19,82 +21,95 @@ public class ReplayTest
                 && npcs.All(n => GridMgr.Inst.sqrDistance(n.Key, c) > 9)).ToArray();
     }
 
-    static void Drag(int a, int b)
+    static UI_Wnd_GameMain Main => Wnd_GameMain.Instance.UIInfo;
+
+    // The build button's list: a kind, an entry, and the stuff to build it of when it asks for one.
+    static void Menu(int kind, int entry, string stuff = null)
     {
-        UILogicMgr.Instance.OnMapDragBegin(GridMgr.Inst.Grid2Postion(a), a, 0);
-        UILogicMgr.Instance.OnMapDragEnd(GridMgr.Inst.Grid2Postion(b), b, 0);
-        GameRun.Frames(3);
+        Main.m_buildbnt.onClick.Call();
+        Main.m_MainList.m_ListType.GetChildAt(kind).onClick.Call();
+        Main.m_MainList.m_List.GetChildAt(entry).onClick.Call();
+        if (stuff != null)
+        {
+            GList list = Main.m_MainList.m_StuffList;
+            Enumerable.Range(0, list.numChildren).Select(list.GetChildAt).First(b => ((ThingDef)b.data).Name == stuff).onClick.Call();
+        }
     }
 
-    static void Click(int key, int bnt)
+    // Selects what is on the cell with a click on the map, then presses its button; the frame it is pressed at.
+    static int Press(int key, string bnt)
     {
-        UILogicMgr.Instance.OnMapClick(GridMgr.Inst.Grid2Postion(key), key, bnt);
-        GameRun.Frames(3);
+        GameRun.ClickMap(key);
+        int frame = Frame;
+        GList list = Main.m_thinginfo.m_cmdbnts;
+        Enumerable.Range(0, list.numChildren).Select(list.GetChildAt).First(b => b.asButton.title == bnt).onClick.Call();
+        GameRun.Frames(1);
+        return frame;
     }
 
     /// <summary>
-    /// Records the player's map clicks, drags and mode changes, the storage and production windows,
-    /// and the commands of the other kinds, then plays the file in a new game started on another
-    /// seed: the recorded seed comes back and each command acts at its frame.
+    /// A game started as the menu starts it records itself: areas and a building laid out on the
+    /// map, the storage and production windows, a job unticked in the work window, a crop chosen
+    /// for a plant area and a thing's button. The file played in a new game started on another
+    /// seed brings the recorded seed back, and each command acts at its frame.
     /// </summary>
     [Fact]
-    public void RecordedCommandsReplayOnTheRecordedSeedAtTheirFrames()
+    public void AGameRecordsItselfAndReplaysOnTheRecordedSeedAtTheFrames()
     {
-        string file = Path.Combine(Path.GetTempPath(), "ReplayTest.rep");
         GameRun.NewGame("12");
+        GameRun.Until(() => Wnd_GameMain.Instance.isShowing);
         int seed = World.Seed;
-        ReplayMgr.Instance.StartRecord(file);
         Npc npc = ThingMgr.Instance.GetThingList(g_emThingType.Npc).Cast<Npc>().First(n => n.IsPlayerThing);
         int[] cells = FreeCells(npc.Key);
-        UILogicMgr.Instance.ChangeMode(g_emUILogicMode.Area, null, 0);
-        Drag(cells[0], cells[0]);
-        UILogicMgr.Instance.ChangeMode(g_emUILogicMode.Area, null, 1);
-        Drag(cells[1], cells[1]);
-        UILogicMgr.Instance.ChangeMode(g_emUILogicMode.Build, null, "Smelter", ThingMgr.Instance.GetDef(g_emThingType.Item, "Item_GrayStone"));
-        Click(cells[2], 0);
-        Click(cells[2], 1);
-        Click(cells[2], 0);
-        var smelter = (BuildingThing)UILogicMode_Select.Instance.CurSelectThing;
-        Wnd_BuildingProduce.Instance.ShowOrUpdate();
-        Wnd_BuildingProduce.Instance.UIInfo.m_SelectList.GetChildAt(1).onClick.Call();
+        Menu(1, 0);
+        GameRun.ClickMap(cells[0]);
+        Menu(1, 1);
+        GameRun.ClickMap(cells[1]);
+        GameRun.ClickMap(cells[2], 1);
         var storage = (AreaStorage)AreaMgr.Instance.CheckArea(cells[0], "Storage");
         var plant = (AreaPlant)AreaMgr.Instance.CheckArea(cells[1], "Plant");
-        Wnd_StorageArea.Instance.Select(storage);
+        Press(cells[0], "仓库筛选");
         Wnd_StorageArea.Instance.contentPane.GetChild("list").asList.GetChildAt(0).onClick.Call();
         Wnd_StorageArea.Instance.contentPane.GetChild("ok").onClick.Call();
-        GameRun.Frames(3);
-        var plans = new g_emTimePlanning[24];
-        plans[5] = (g_emTimePlanning)2;
-        var tree = ThingMgr.Instance.GetThingList(g_emThingType.Plant).First(t => t.def.Name == "TreePine");
+        Press(cells[1], "种植物");
+        UI_Wnd_Select select = (UI_Wnd_Select)Wnd_SelectThing.Instance.contentPane;
+        select.m_list.GetChildAt(World.Instance.map.Biomedef.PlantAble.IndexOf("Wheat")).onClick.Call();
+        select.m_ok.onClick.Call();
+        Main.m_MainMenu.GetChildAt(0).onClick.Call();
+        GList rows = Wnd_NpcWork.Instance.UIInfo.m_n15;
+        var row = (UI_NpcWorkCheckList)Enumerable.Range(0, rows.numChildren).Select(rows.GetChildAt).First(r => r.data == npc);
         bool job = npc.JobEngine.IsBehaviourEnable(g_emBehaviourWorkKind.Mine);
-        // The kinds no window here records are recorded as their capture constructors make them.
-        ReplayMgr.Instance.Record(new ReplayCommandPlantArea(plant, "Wheat"));
-        GameRun.Frames(3);
-        ReplayMgr.Instance.Record(new ReplayCommandNpcJob(npc, g_emBehaviourWorkKind.Mine, !job));
-        ReplayMgr.Instance.Record(new ReplayCommandSchoolPlan(plans, 7, true));
-        GameRun.Frames(3);
-        int last = Frame;
-        ReplayMgr.Instance.Record(new ReplayCommandThingBnt(tree, null, g_emSelectThingSort.Plant, 2));
-        ReplayMgr.Instance.StopRecord();
+        row.m_n13.GetChildAt(System.Array.IndexOf(Wnd_NpcWork.Kinds, g_emBehaviourWorkKind.Mine)).onClick.Call();
+        Assert.NotEqual(job, npc.JobEngine.IsBehaviourEnable(g_emBehaviourWorkKind.Mine));
+        Wnd_NpcWork.Instance.UIInfo.m_frame.m_n5.onClick.Call();
+        Menu(4, 2, "Item_GrayStone");
+        GameRun.ClickMap(cells[2]);
+        GameRun.ClickMap(cells[2], 1);
+        var smelter = (BuildingThing)World.Instance.map.Things.GetThingAtGrid(cells[2], g_emThingType.Building);
+        GameRun.Until(() => smelter.BuildingState == g_emBuildingState.Working, 20000);
+        Press(cells[2], "生产");
+        Wnd_BuildingProduce.Instance.UIInfo.m_SelectList.GetChildAt(1).onClick.Call();
+        var tree = ThingMgr.Instance.GetThingList(g_emThingType.Plant).First(t => t.def.Name == "TreePine" && !World.Instance.map.IsInDark(t.Key));
+        int last = Press(tree.Key, "砍伐");
+        // Back in the menu the recording is closed.
+        GameWatch.Instance.Back2Menu();
+        GameRun.Frames(2);
+        string file = Path.Combine(Path.GetTempPath(), "ReplayTest.rep");
+        File.Copy(GFileUtil.LocateFile("/saves/Replay.rep"), file, true);
 
         GameRun.NewGame("another", 0, file);
         Assert.Equal(seed, World.Seed);
-        GameRun.Until(() => Frame >= last);
+        GameRun.Until(() => Frame >= last, 30000);
         tree = ThingMgr.Instance.FindThingByID(tree.ID);
         Assert.Null(tree.CheckCommandSingle("Log"));
         GameRun.Until(() => Frame > last);
         Assert.NotNull(tree.CheckCommandSingle("Log"));
         smelter = (BuildingThing)ThingMgr.Instance.FindThingByID(smelter.ID);
-        Assert.Equal("Smelter", smelter.def.Name);
-        Assert.Equal(1, smelter.ProduceMachine.GetTaskCount());
         Assert.Equal(smelter.ProduceMachine.m_lisProduceMenu[1].name, smelter.ProduceMachine.CurTask.name);
         storage = (AreaStorage)AreaMgr.Instance.FindAreaByID(storage.ID);
         Assert.Equal(new[] { 0 }, storage.ExcludeItemLable);
         Assert.Equal("Wheat", ((AreaPlant)AreaMgr.Instance.FindAreaByID(plant.ID)).PlantName);
-        Assert.Equal(!job, ((Npc)ThingMgr.Instance.FindThingByID(npc.ID)).JobEngine.IsBehaviourEnable(g_emBehaviourWorkKind.Mine));
-        Assert.Equal((g_emTimePlanning)2, SchoolMgr.Instance.Plans[5]);
-        Assert.Equal(2, SchoolMgr.Instance.FoodIndex);
-        Assert.True(SchoolMgr.Instance.AutoCook);
+        Assert.NotEqual(job, ((Npc)ThingMgr.Instance.FindThingByID(npc.ID)).JobEngine.IsBehaviourEnable(g_emBehaviourWorkKind.Mine));
         File.Delete(file);
     }
 

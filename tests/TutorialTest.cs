@@ -42,16 +42,7 @@ public class TutorialTest
     {
         GameRun.Until(() => Main.m_teach.visible && Main.m_teach.title == task, 20000);
         GameRun.Frames(2);
-        ClickMap(t.Key);
-    }
-
-    /// <summary>The mouse over the cell, then a click on the world layer, as the player clicks the map.</summary>
-    static void ClickMap(int key)
-    {
-        Input.SetMousePosition(MapCamera.Instance.MainCamera.WorldToScreenPoint(GridMgr.Inst.Grid2Postion(key)));
-        GameRun.Frames(1);
-        UI_WorldLayer.Instance.contentPane.onClick.Call();
-        GameRun.Frames(1);
+        GameRun.ClickMap(t.Key);
     }
 
     [Fact]
@@ -115,7 +106,7 @@ public class TutorialTest
         Press(() => Main.m_MainList.m_List.GetChildAt(10));
         Press(() => Main.m_MainList.m_StuffList.GetChildAt(1));
         Assert.Equal(g_emUILogicMode.Build, UILogicMgr.Instance.GetCurMode().Mode);
-        ClickMap(13005);
+        GameRun.ClickMap(13005);
         BuildingThing ding = (BuildingThing)World.Instance.map.Things.GetThingAtGrid(13005, g_emThingType.Building);
         Assert.Equal(("ShuiDing", "Item_SilverBlock"), (ding.def.Name, ding.StuffName));
 
