@@ -105,7 +105,7 @@ public class FightTest
 
         var fire = new FightSkillDef { DisplayName = "火", Kind = g_emFightSkillKind.Damage, Element = g_emElementKind.Huo, Value = 0.5f };
         FM.SkillDamageApply(c.FightBody, a, fire);
-        Assert.Equal(99f, c.Health, 3);
+        Assert.Equal(99.4f, c.Health, 3);
         Assert.Equal(new[] { "LingHurt", "Burn" }, c.PropertyMgr.BodyData.Damages.Select(d => d.Name));
         Assert.All(c.PropertyMgr.BodyData.Damages, d => Assert.Equal(a.GetName() + "释放的火", d.From));
         for (int i = 0; i < 40 && c.map.Spread.GetFire(c.Key) == 0; i++)
@@ -117,6 +117,28 @@ public class FightTest
         b.HealthState = g_emNpcHealthState.Demon;
         FM.SkillDamageApply(b.FightBody, a, fire);
         Assert.True(b.IsDeath);
+    }
+
+    // A damage skill hurts by the caster's spell power, as its description says.
+    [Fact]
+    public void SpellPowerRaisesSkillDamageAndTheShieldLessensIt()
+    {
+        GameRun.NewGame("4");
+        List<Npc> p = People();
+        Npc a = p[0], c = p[2];
+        FightSkillDef fire = FM.GetSkillDef("Skill_Fireball");
+        float Hurt(Npc t)
+        {
+            float h = t.Health;
+            FM.SkillDamageApply(t.FightBody, a, fire);
+            return h - t.Health;
+        }
+        Assert.Equal(60f, Hurt(p[1]), 3);
+        a.AddLing(80);
+        Assert.True(a.CastSkill("Skill_SpellPower", null) && a.CastSkill("Skill_Sheild", c));
+        GameRun.Until(() => c.PropertyMgr.FindModifier("Sys_SheildPowerAdd") != null, 300);
+        Assert.EndsWith("造成72点灵气伤害", FightDefine.GetSkillDesc("Skill_Fireball", a));
+        Assert.Equal(72f, Hurt(Wolf(c)), 3);
     }
 
     // Select helpers score candidates, FitFightRelation sorts them by camp; hit sounds; tooltips; a SkillCastData read back.

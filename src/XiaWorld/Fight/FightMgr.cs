@@ -277,7 +277,7 @@ namespace XiaWorld.Fight
                         return;
                     }
                 }
-                if (Target.BindThing.ReduceDamage(skilldef, npc, 1f, (string)null))
+                if (Target.BindThing.ReduceDamage(skilldef, npc, npc.GetProperty("NpcFight_SpellPowerAddP") - 1f, (string)null))
                 {
                     GameDefine.RandomDamage(Target.BindThing as Npc, GetFightDamages_Skill(), 1,string.Format("{0}释放的{1}", npc.GetName(),skilldef.DisplayName), true);
                     GameDefine.RandomDamage(Target.BindThing as Npc, GetFightDamages_Element(skilldef.Element), 1, string.Format("{0}释放的{1}", npc.GetName(), skilldef.DisplayName), true);
