@@ -119,7 +119,7 @@ public class FightTest
         Assert.True(b.IsDeath);
     }
 
-    // A damage skill hurts by the caster's spell power, as its description says.
+    // A damage skill hurts by the caster's spell power, as its description says; a shield of strength 0.3 takes 30% off.
     [Fact]
     public void SpellPowerRaisesSkillDamageAndTheShieldLessensIt()
     {
@@ -139,6 +139,7 @@ public class FightTest
         GameRun.Until(() => c.PropertyMgr.FindModifier("Sys_SheildPowerAdd") != null, 300);
         Assert.EndsWith("造成72点灵气伤害", FightDefine.GetSkillDesc("Skill_Fireball", a));
         Assert.Equal(72f, Hurt(Wolf(c)), 3);
+        Assert.Equal(72f * 0.7f, Hurt(c), 3);
     }
 
     // Select helpers score candidates, FitFightRelation sorts them by camp; hit sounds; tooltips; a SkillCastData read back.

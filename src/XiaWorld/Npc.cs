@@ -311,6 +311,12 @@ namespace XiaWorld
             Die();
         }
 
+        /// <summary>Damage from a foe is lessened by the shield: NpcFight_SheildPowerAddP is the part taken off.</summary>
+        public override bool ReduceDamage(float damage, Npc from, g_emElementKind element, g_emDamageSource source)
+        {
+            return base.ReduceDamage(from == null ? damage : damage * (1f - GetProperty("NpcFight_SheildPowerAddP")), from, element, source);
+        }
+
         /// <summary>Death: jobs and fights stop; a wise npc lingers before it is a corpse.</summary>
         public void Die()
         {
