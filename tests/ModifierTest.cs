@@ -117,6 +117,23 @@ public class ModifierTest
         Assert.Equal(1, GameEventMgr.Instance.GetEventCount("10025"));
     }
 
+    // The teacher killed in a fight leaves with its death farewell.
+    [Fact]
+    public void TeacherKilledInAFightSaysItsDeathFarewell()
+    {
+        GameRun.NewGame("11");
+        GameRun.Until(() => Teacher() != null, 3000);
+        Npc t = Teacher();
+        Assert.True(FightTest.Wolf(t).CastSkill("DamageSkill_Teach", t));
+        GameRun.Until(() => t.IsDeath, 300);
+        GameRun.Frames(2);
+        var talk = (UI_Wnd_TalkPanel)Wnd_TalkPanel.Instance.contentPane;
+        Assert.Equal(UILogicMgr.Instance.GetTeacherData(10006), talk.m_text.text);
+        talk.m_n3.onClick.Call();
+        GameRun.Frames(3);
+        Assert.Equal(1, GameEventMgr.Instance.GetEventCount("10030"));
+    }
+
     // GodMonster: off the map at the end; Item_Laxative: Item_Shit; JieNanHuangu: a bone wound now and every 300 s; SysNewYear:
     // its effect every 6 s; Link: a chain; Vistor: a friendly joiner on leaving unless it joined.
     [Fact]

@@ -317,7 +317,7 @@ namespace XiaWorld
             return base.ReduceDamage(from == null ? damage : damage * (1f - GetProperty("NpcFight_SheildPowerAddP")), from, element, source);
         }
 
-        /// <summary>Death: jobs and fights stop; a wise npc lingers before it is a corpse.</summary>
+        /// <summary>Death: jobs and fights stop, modifiers leave; a wise npc lingers before it is a corpse.</summary>
         public void Die()
         {
             if (IsCorpse || CorpseTime > 0f)
@@ -326,6 +326,8 @@ namespace XiaWorld
             Health = 0f;
             JobEngine.InterruptJob("Death", true);
             FightBody.InterruptFight();
+            foreach (var m in PropertyMgr.Modifiers.ToArray())
+                PropertyMgr.RemoveModifier(m.Name, false);
             IsFlying = false;
             CorpseTime = Race != null && Race.RaceType == g_emNpcRaceType.Wisdom ? LINGER_TIME : 0f;
             PlayAnimation("Death", false);
