@@ -311,7 +311,13 @@ namespace XiaWorld
             Die();
         }
 
-        /// <summary>Death: jobs and fights stop; a wise npc lingers before it is a corpse.</summary>
+        /// <summary>Damage from a foe is lessened by the shield: NpcFight_SheildPowerAddP is the part taken off.</summary>
+        public override bool ReduceDamage(float damage, Npc from, g_emElementKind element, g_emDamageSource source)
+        {
+            return base.ReduceDamage(from == null ? damage : damage * (1f - GetProperty("NpcFight_SheildPowerAddP")), from, element, source);
+        }
+
+        /// <summary>Death: jobs and fights stop, modifiers leave; a wise npc lingers before it is a corpse.</summary>
         public void Die()
         {
             if (IsCorpse || CorpseTime > 0f)
@@ -320,6 +326,8 @@ namespace XiaWorld
             Health = 0f;
             JobEngine.InterruptJob("Death", true);
             FightBody.InterruptFight();
+            foreach (var m in PropertyMgr.Modifiers.ToArray())
+                PropertyMgr.RemoveModifier(m.Name, false);
             IsFlying = false;
             CorpseTime = Race != null && Race.RaceType == g_emNpcRaceType.Wisdom ? LINGER_TIME : 0f;
             PlayAnimation("Death", false);
