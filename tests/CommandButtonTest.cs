@@ -29,10 +29,11 @@ public class CommandButtonTest
         free = new Queue<int>(GridMgr.Inst.GetAroundGrid(M.BornCenter, 12).Where(k => M.CheckDatakeyWalkAble(k) && M.Things.GetThingsAtGrid(k) == null));
     }
 
-    // Selects the thing (or the area on key) as a click on the map does; the buttons shown then.
+    // Selects the thing (or the area on key) with a click on the map; the buttons shown then.
     static string Select(Thing t, int key = 0)
     {
-        UILogicMgr.Instance.OnMapClick(t != null ? t.Pos : GridMgr.Inst.Grid2Postion(key), t != null ? t.Key : key, 0);
+        UnityEngine.Input.SetMousePosition(MapCamera.Instance.MainCamera.WorldToScreenPoint(t != null ? t.Pos : GridMgr.Inst.Grid2Postion(key)));
+        UI_WorldLayer.Instance.contentPane.onClick.Call();
         GameRun.Frames(1);
         return Shown();
     }
