@@ -158,16 +158,21 @@ public class CommandButtonTest
         Press("收获");
         Assert.True(Press("移除") && !Lit("收获"));
 
-        // Storage: its window, and tidying sends what lies there to be carried again.
+        // Storage: tidying sends what lies there to be carried again; a kind left out goes to a store that takes it.
         int k = free.Dequeue();
-        ItemThing stored = Item("Item_Wood");
-        AreaMgr.Instance.CreateArea("Storage", k, M).AddGrid(stored.Key);
+        ItemThing stored = Item("Item_Wood"), blade = Item("Item_Sword");
+        AreaBase store = AreaMgr.Instance.CreateArea("Storage", k, M), other = AreaMgr.Instance.CreateArea("Storage", free.Dequeue(), M);
+        store.AddGrid(stored.Key);
+        store.AddGrid(blade.Key);
         stored.RemoveCommand("Carry");
         Assert.Equal("仓库筛选,重新整理,删除区域", Select(null, k));
-        Press("仓库筛选");
-        Assert.True(Wnd_StorageArea.Instance.isShowing);
         Press("重新整理");
         Assert.NotNull(stored.CheckCommandSingle("Carry"));
+        for (int i = 0; i < 6; i++) // room for the other things lying about
+            other.AddGrid(free.Dequeue());
+        Press("仓库筛选");
+        Pick(Wnd_StorageArea.Instance, (int)g_emItemLable.Weapon);
+        GameRun.Until(() => AreaMgr.Instance.CheckArea(blade.Key, null) == other);
         AreaPlant field = (AreaPlant)AreaMgr.Instance.CreateArea("Plant", k = free.Dequeue(), M);
         Assert.Equal("种植物,删除区域", Select(null, k));
         Press("种植物");

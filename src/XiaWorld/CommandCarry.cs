@@ -47,7 +47,7 @@ namespace XiaWorld
             get { return Thing; }
         }
 
-        // The key to carry to: a free cell of a storage area (none when it already lies in one).
+        // The key to carry to: a free cell of a storage area (none when it already lies in one that takes it).
         public virtual int CarryTo(Npc npc)
         {
             Thing t = CarryThing;
@@ -60,7 +60,7 @@ namespace XiaWorld
 
         private static bool InStore(ItemThing item)
         {
-            return AreaMgr.Instance.CheckArea(item.Key, null) is AreaStorage;
+            return AreaMgr.Instance.CheckArea(item.Key, null) is AreaStorage store && store.CanStore(item);
         }
 
         // Takes the thing (its part to carry) off the ground.
