@@ -123,6 +123,17 @@ public class CommandButtonTest
         Assert.Equal(sword, M.Things.GetPlayerActiveNpcs()[1].CheckCommandSingle("EquipItem").Target);
         Assert.True(Press("禁用") && !sword.Actable && Bnt("熔炼") == null);
         Assert.False(Press("禁用") || !sword.Actable);
+        // Only an inner disciple melts an item: its ling comes out as ling stones, one for each 500.
+        ItemThing herb = Item("Item_MagicHerb");
+        herb.AddLing(1000);
+        Select(herb);
+        Press("熔炼");
+        GameRun.Frames(600);
+        Assert.True(herb.IsValid);
+        M.Things.GetPlayerActiveNpcs()[0].ChangeRank(g_emNpcRank.Disciple, true);
+        GameRun.Until(() => !herb.IsValid);
+        ItemThing stones = M.Things.GetItemAtGrid(herb.Key);
+        Assert.Equal(("Item_LingStone", 2), (stones.def.Name, stones.Count));
         // A fabao goes to the array once there is one; the array's button takes it back.
         ItemThing fabao = Item("Item_FlySword");
         BuildingThing zhen = Building("ZhenEye");

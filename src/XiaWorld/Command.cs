@@ -179,14 +179,16 @@ namespace XiaWorld
             WaitTime = wait;
         }
 
-        // The doer of an open command: the Npc it is on, or any player NPC that can act.
+        // The doer of an open command: the Npc it is on, or any player NPC that can act (for
+        // Melting an inner disciple).
         public virtual bool CanTake(Npc npc)
         {
             if (TakerID != 0 || WaitTime > 0f || WorkTime < 0f || !IsValid())
                 return false;
             if (Self)
                 return npc == Thing;
-            if (Name == "MakeItem" && TargetID > 0 && TargetID != npc.ID || Name == "Harvest" && ((PlantThing)Thing).HarvestProgress <= 50f)
+            if (Name == "MakeItem" && TargetID > 0 && TargetID != npc.ID || Name == "Harvest" && ((PlantThing)Thing).HarvestProgress <= 50f
+                || Name == "Melting" && !npc.IsDisciple)
                 return false;
             return npc != Thing && npc.IsPlayerThing;
         }
@@ -266,8 +268,12 @@ namespace XiaWorld
                 case "Cutoff":
                     ((PlantThing)t).Cut(npc);
                     break;
-                case "Dismantle":
                 case "Melting":
+                    // its ling comes out as ling stones, one for each 500
+                    ThingMgr.Instance.RemoveThing(t);
+                    t.map.DropItems("Item_LingStone", null, (int)(t.LingV / 500f), t.Key);
+                    break;
+                case "Dismantle":
                     // half of what it was made of comes back
                     ThingDef.BeMadeData made = t.def.Building != null ? t.def.Building.BeMade : t.def.Item?.BeMade;
                     if (made != null && t.StuffDef != null && made.CostStuffCount > 0)
