@@ -263,6 +263,13 @@ public class CommandButtonTest
         Assert.True(Press("狩猎"));
         rabbit.PropertyMgr.BodyData.Kill();
         Assert.Equal("屠宰,移动,埋葬", Select(rabbit));
+        // A slaughtered body goes, its race's products drop.
+        Npc wolf = ThingMgr.Instance.AddNpc("Wolf", free.Dequeue(), M, g_emFightCamp.Enemy);
+        wolf.PropertyMgr.BodyData.Kill();
+        Select(wolf);
+        Press("屠宰");
+        GameRun.Until(() => !wolf.IsValid);
+        Assert.Equal("Item_Meat", M.Things.GetItemAtGrid(wolf.Key).def.Name);
         Npc bandit = ThingMgr.Instance.AddNpc("Human", free.Dequeue(), M, g_emFightCamp.Enemy);
         bandit.PropertyMgr.BodyData.Kill();
         Assert.Equal("喂食,搜索,移动", Select(bandit));

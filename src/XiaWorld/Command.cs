@@ -286,7 +286,10 @@ namespace XiaWorld
                     ThingMgr.Instance.RemoveThing(t);
                     break;
                 case "Slaughter":
-                    ((Npc)t).PropertyMgr.BodyData.Kill();
+                    // the body goes; its race's products drop
+                    ThingMgr.Instance.RemoveThing(t);
+                    if (((Npc)t).Race.SlaughterItems != null)
+                        t.map.DropItems(((Npc)t).Race.SlaughterItems, npc, t.Key);
                     break;
                 case "Seach":
                     t.Bag.DropAll();
