@@ -243,6 +243,18 @@ public class CommandButtonTest
         c.AddCommand("GoMapExplore");
         GameRun.Frames(1);
         Assert.False(Press("历练"));
+        // Asked once all is taught (TeachFlag 4), the teacher goes with its farewell.
+        GameRun.Until(() => Wnd_TalkPanel.Instance.isShowing);
+        var talk = (UI_Wnd_TalkPanel)Wnd_TalkPanel.Instance.contentPane;
+        talk.m_n3.onClick.Call();
+        Npc teacher = ModifierTest.Teacher();
+        teacher.SetSpecialFlag(g_emNpcSpecailFlag.TeachFlag, 4);
+        Select(teacher);
+        Press("请教");
+        GameRun.Until(() => talk.m_text.text == UILogicMgr.Instance.GetTeacherData(10004));
+        talk.m_n3.onClick.Call();
+        GameRun.Frames(2);
+        Assert.Equal(1, GameEventMgr.Instance.GetEventCount("10025"));
 
         // Walkers: persuaded by a chosen disciple, or taken in.
         M.AddWalker("Human", 1, "求助", 1);

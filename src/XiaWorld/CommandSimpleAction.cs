@@ -58,6 +58,11 @@ namespace XiaWorld
                 case "DrewWater":
                     npc.Needs.AddNeedValue(g_emNeedType.Water, 100f);
                     break;
+                case "NeedTeach":
+                    // at TeachFlag 4 all is taught: asked then, the teacher goes
+                    if (Math.Abs(npc.CheckSpecialFlag(g_emNpcSpecailFlag.TeachFlag)) >= 4)
+                        npc.PropertyMgr.RemoveModifier("SysTeacherModifier", true);
+                    break;
             }
         }
     }
