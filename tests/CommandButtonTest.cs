@@ -285,6 +285,11 @@ public class CommandButtonTest
         Npc bandit = ThingMgr.Instance.AddNpc("Human", free.Dequeue(), M, g_emFightCamp.Enemy);
         bandit.PropertyMgr.BodyData.Kill();
         Assert.Equal("喂食,搜索,移动", Select(bandit));
+        // A body that can't act is carried to the cell picked for it.
+        Press("移动");
+        int to = free.Dequeue();
+        Select(null, to);
+        GameRun.Until(() => bandit.Key == to && bandit.AtG);
         c.PropertyMgr.Practice.Magics.Add("RobBodyLow");
         c.PropertyMgr.BodyData.Kill();
         Assert.Equal("喂食,阴神夺舍", Select(c));
