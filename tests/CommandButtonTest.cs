@@ -29,10 +29,11 @@ public class CommandButtonTest
         free = new Queue<int>(GridMgr.Inst.GetAroundGrid(M.BornCenter, 12).Where(k => M.CheckDatakeyWalkAble(k) && M.Things.GetThingsAtGrid(k) == null));
     }
 
-    // Selects the thing (or the area on key) as a click on the map does; the buttons shown then.
+    // Selects the thing (or the area on key) with a click on the map; the buttons shown then.
     static string Select(Thing t, int key = 0)
     {
-        UILogicMgr.Instance.OnMapClick(t != null ? t.Pos : GridMgr.Inst.Grid2Postion(key), t != null ? t.Key : key, 0);
+        UnityEngine.Input.SetMousePosition(MapCamera.Instance.MainCamera.WorldToScreenPoint(t != null ? t.Pos : GridMgr.Inst.Grid2Postion(key)));
+        UI_WorldLayer.Instance.contentPane.onClick.Call();
         GameRun.Frames(1);
         return Shown();
     }
@@ -122,6 +123,17 @@ public class CommandButtonTest
         Assert.Equal(sword, M.Things.GetPlayerActiveNpcs()[1].CheckCommandSingle("EquipItem").Target);
         Assert.True(Press("禁用") && !sword.Actable && Bnt("熔炼") == null);
         Assert.False(Press("禁用") || !sword.Actable);
+        // Only an inner disciple melts an item: its ling comes out as ling stones, one for each 500.
+        ItemThing herb = Item("Item_MagicHerb");
+        herb.AddLing(1000);
+        Select(herb);
+        Press("熔炼");
+        GameRun.Frames(600);
+        Assert.True(herb.IsValid);
+        M.Things.GetPlayerActiveNpcs()[0].ChangeRank(g_emNpcRank.Disciple, true);
+        GameRun.Until(() => !herb.IsValid);
+        ItemThing stones = M.Things.GetItemAtGrid(herb.Key);
+        Assert.Equal(("Item_LingStone", 2), (stones.def.Name, stones.Count));
         // A fabao goes to the array once there is one; the array's button takes it back.
         ItemThing fabao = Item("Item_FlySword");
         BuildingThing zhen = Building("ZhenEye");
@@ -157,16 +169,21 @@ public class CommandButtonTest
         Press("收获");
         Assert.True(Press("移除") && !Lit("收获"));
 
-        // Storage: its window, and tidying sends what lies there to be carried again.
+        // Storage: tidying sends what lies there to be carried again; a kind left out goes to a store that takes it.
         int k = free.Dequeue();
-        ItemThing stored = Item("Item_Wood");
-        AreaMgr.Instance.CreateArea("Storage", k, M).AddGrid(stored.Key);
+        ItemThing stored = Item("Item_Wood"), blade = Item("Item_Sword");
+        AreaBase store = AreaMgr.Instance.CreateArea("Storage", k, M), other = AreaMgr.Instance.CreateArea("Storage", free.Dequeue(), M);
+        store.AddGrid(stored.Key);
+        store.AddGrid(blade.Key);
         stored.RemoveCommand("Carry");
         Assert.Equal("仓库筛选,重新整理,删除区域", Select(null, k));
-        Press("仓库筛选");
-        Assert.True(Wnd_StorageArea.Instance.isShowing);
         Press("重新整理");
         Assert.NotNull(stored.CheckCommandSingle("Carry"));
+        for (int i = 0; i < 6; i++) // room for the other things lying about
+            other.AddGrid(free.Dequeue());
+        Press("仓库筛选");
+        Pick(Wnd_StorageArea.Instance, (int)g_emItemLable.Weapon);
+        GameRun.Until(() => AreaMgr.Instance.CheckArea(blade.Key, null) == other);
         AreaPlant field = (AreaPlant)AreaMgr.Instance.CreateArea("Plant", k = free.Dequeue(), M);
         Assert.Equal("种植物,删除区域", Select(null, k));
         Press("种植物");
@@ -226,6 +243,18 @@ public class CommandButtonTest
         c.AddCommand("GoMapExplore");
         GameRun.Frames(1);
         Assert.False(Press("历练"));
+        // Asked once all is taught (TeachFlag 4), the teacher goes with its farewell.
+        GameRun.Until(() => Wnd_TalkPanel.Instance.isShowing);
+        var talk = (UI_Wnd_TalkPanel)Wnd_TalkPanel.Instance.contentPane;
+        talk.m_n3.onClick.Call();
+        Npc teacher = ModifierTest.Teacher();
+        teacher.SetSpecialFlag(g_emNpcSpecailFlag.TeachFlag, 4);
+        Select(teacher);
+        Press("请教");
+        GameRun.Until(() => talk.m_text.text == UILogicMgr.Instance.GetTeacherData(10004));
+        talk.m_n3.onClick.Call();
+        GameRun.Frames(2);
+        Assert.Equal(1, GameEventMgr.Instance.GetEventCount("10025"));
 
         // Walkers: persuaded by a chosen disciple, or taken in.
         M.AddWalker("Human", 1, "求助", 1);
@@ -246,9 +275,21 @@ public class CommandButtonTest
         Assert.True(Press("狩猎"));
         rabbit.PropertyMgr.BodyData.Kill();
         Assert.Equal("屠宰,移动,埋葬", Select(rabbit));
+        // A slaughtered body goes, its race's products drop.
+        Npc wolf = ThingMgr.Instance.AddNpc("Wolf", free.Dequeue(), M, g_emFightCamp.Enemy);
+        wolf.PropertyMgr.BodyData.Kill();
+        Select(wolf);
+        Press("屠宰");
+        GameRun.Until(() => !wolf.IsValid);
+        Assert.Equal("Item_Meat", M.Things.GetItemAtGrid(wolf.Key).def.Name);
         Npc bandit = ThingMgr.Instance.AddNpc("Human", free.Dequeue(), M, g_emFightCamp.Enemy);
         bandit.PropertyMgr.BodyData.Kill();
         Assert.Equal("喂食,搜索,移动", Select(bandit));
+        // A body that can't act is carried to the cell picked for it.
+        Press("移动");
+        int to = free.Dequeue();
+        Select(null, to);
+        GameRun.Until(() => bandit.Key == to && bandit.AtG);
         c.PropertyMgr.Practice.Magics.Add("RobBodyLow");
         c.PropertyMgr.BodyData.Kill();
         Assert.Equal("喂食,阴神夺舍", Select(c));
