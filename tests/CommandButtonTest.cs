@@ -290,6 +290,13 @@ public class CommandButtonTest
         int to = free.Dequeue();
         Select(null, to);
         GameRun.Until(() => bandit.Key == to && bandit.AtG);
+        // One that can't act is fed: another brings the item and it is eaten.
+        c.HealthState = g_emNpcHealthState.Dying;
+        ItemThing wheat = Item("Item_Wheat");
+        Select(c);
+        Press("喂食");
+        Select(wheat);
+        GameRun.Until(() => !wheat.IsValid);
         c.PropertyMgr.Practice.Magics.Add("RobBodyLow");
         c.PropertyMgr.BodyData.Kill();
         Assert.Equal("喂食,阴神夺舍", Select(c));
