@@ -273,7 +273,8 @@ public class CommandButtonTest
         Npc rabbit = LastNpc(n => n.def.Name == "Rabbit");
         Select(rabbit);
         Assert.True(Press("狩猎"));
-        rabbit.PropertyMgr.BodyData.Kill();
+        // The hunted body gets the Slaughter order.
+        GameRun.Until(() => rabbit.CheckCommandSingle("Slaughter") != null);
         Assert.Equal("屠宰,移动,埋葬", Select(rabbit));
         // A slaughtered body goes, its race's products drop.
         Npc wolf = ThingMgr.Instance.AddNpc("Wolf", free.Dequeue(), M, g_emFightCamp.Enemy);

@@ -285,6 +285,10 @@ namespace XiaWorld
                     }
                     ThingMgr.Instance.RemoveThing(t);
                     break;
+                case "Hunting":
+                    // the kill's body is to be slaughtered
+                    t.AddCommand("Slaughter");
+                    break;
                 case "Slaughter":
                     // the body goes; its race's products drop
                     ThingMgr.Instance.RemoveThing(t);
