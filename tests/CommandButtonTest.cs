@@ -237,8 +237,10 @@ public class CommandButtonTest
         Assert.Equal(sword.ViewPos, UnityEngine.GameObject.Find("SelectObj(Clone)").transform.position);
         Assert.False(Press("装备道具") || a.CheckCommandSingle("EquipItem") != null);
         c.JobEngine.BeginJobImmediately(JobMgr.Instance.CreateJob("JobSleep", null));
+        c.Needs.AddNeedValue(g_emNeedType.Rest, -90f);
         Select(c);
         Press("叫醒");
+        GameRun.Frames(100); // called up, it doesn't go back to sleep
         Assert.False(c.IsSleeping || c.PropertyMgr.FindModifier("SysCallUp") == null);
         c.AddCommand("GoMapExplore");
         GameRun.Frames(1);

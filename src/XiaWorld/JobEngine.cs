@@ -133,7 +133,9 @@ namespace XiaWorld
                 return;
             m_fIdle = 0.5f;
             bool needs = npc.IsPlayerThing && !npc.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_NONEED);
-            if (needs && npc.Needs.GetNeedValue(g_emNeedType.Rest) < 20f)
+            // one called up (SysCallUp) doesn't go back to sleep while it lasts
+            bool sleep = needs && npc.PropertyMgr.FindModifier("SysCallUp") == null;
+            if (sleep && npc.Needs.GetNeedValue(g_emNeedType.Rest) < 20f)
             {
                 StartJob(JobMgr.Instance.CreateJob("JobSleep", null));
                 return;
@@ -148,7 +150,7 @@ namespace XiaWorld
             Command c = FindWork();
             if (c != null)
                 StartJob(c.MakeJob());
-            else if (needs && npc.Needs.GetNeedValue(g_emNeedType.Rest) < 60f)
+            else if (sleep && npc.Needs.GetNeedValue(g_emNeedType.Rest) < 60f)
                 StartJob(JobMgr.Instance.CreateJob("JobSleep", null));
         }
 
