@@ -189,6 +189,7 @@ public class CommandButtonTest
         Press("种植物");
         Pick(Wnd_SelectThing.Instance, M.Biomedef.PlantAble.IndexOf("Wheat"));
         Assert.Equal("Wheat", field.PlantName);
+        GameRun.Until(() => M.Things.GetThingAtGrid(k, g_emThingType.Plant)?.def.Name == "Wheat"); // workers sow it
         Press("删除区域");
         Assert.False(field.m_lisGrids.Count > 0 || Wnd_GameMain.Instance.UIInfo.m_thinginfo.visible);
     }

@@ -198,6 +198,7 @@ namespace XiaWorld
             foreach (var a in m_lisAreas)
             {
                 (a as AreaRoom)?.UpdateRoom();
+                (a as AreaPlant)?.Sow();
             }
         }
 

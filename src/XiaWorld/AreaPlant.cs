@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 
 namespace XiaWorld
 {
-    /// <summary>A field: the plant its cells are sown with (PlantName; null = none yet).</summary>
+    /// <summary>A field: the plant its cells are sown with (PlantName; null = none yet); workers sow its empty cells.</summary>
     [JsonObject(MemberSerialization.OptIn)]
     public class AreaPlant : AreaBase
     {
@@ -17,6 +17,24 @@ namespace XiaWorld
             {
                 m_sPlantName = value;
                 EventMgr.Instance.EventTrigger(g_emEvent.AreaUpdate, null, this);
+            }
+        }
+
+        /// <summary>A cell of the field with no plant, once its plant is chosen, is to be sown.</summary>
+        public bool NeedSow(int key)
+        {
+            return PlantName != null && m_lisGrids.Contains(key) && map.Things.GetThingAtGrid(key, g_emThingType.Plant) == null;
+        }
+
+        /// <summary>Each cell to be sown gets a Sow order (AreaMgr.Step calls it now and then).</summary>
+        public void Sow()
+        {
+            foreach (var k in m_lisGrids)
+            {
+                if (NeedSow(k))
+                {
+                    CommandMgr.Instance.AddSingleCMD("Sow", k, k, ID);
+                }
             }
         }
     }

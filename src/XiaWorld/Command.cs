@@ -34,6 +34,7 @@ namespace XiaWorld
         {
             { "Mine", (g_emBehaviourWorkKind.Mine, false, 0f) },
             { "Harvest", (g_emBehaviourWorkKind.Plant, false, 3f) },
+            { "Sow", (g_emBehaviourWorkKind.Plant, false, 3f) },
             { "Log", (g_emBehaviourWorkKind.Cutoff, false, 6f) },
             { "Cutoff", (g_emBehaviourWorkKind.Cutoff, false, 3f) },
             { "Build", (g_emBehaviourWorkKind.Build, false, 0f) },
