@@ -110,6 +110,15 @@ public class CommandButtonTest
         GameRun.Frames(1);
         Press("丢下物品");
         Assert.True(shelf.Bag.m_lisItems.Count == 0 && wood.AtG && !wood.IsHide);
+        // The disciple owning a practice mat practises there.
+        M.Things.GetPlayerActiveNpcs()[0].ChangeRank(g_emNpcRank.Disciple, true);
+        BuildingThing mat = Building("PracticeMat");
+        Select(mat);
+        Press("指定归属");
+        Pick(Wnd_SelectNpc.Instance, 0);
+        NpcPractice p = mat.Owners[0].PropertyMgr.Practice;
+        float v = p.Value;
+        GameRun.Until(() => mat.Owners[0].Key == mat.Key && p.Value > v);
     }
 
     [Fact]

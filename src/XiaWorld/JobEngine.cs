@@ -7,7 +7,8 @@ namespace XiaWorld
     /// An NPC's jobs (Npc.JobEngine, made with new JobEngine(npc); Npc.Step calls Step(dt) unless
     /// LockStep). It runs the current job; when idle it takes its own commands first, then work of
     /// its VIP kind, then open commands of no kind, then work of the enabled kinds in the order of
-    /// its work plan. Saved with the Npc: the plan, the bans and the VIP kind.
+    /// its work plan; with none it sleeps when tired, or practises at its practice place. Saved
+    /// with the Npc: the plan, the bans and the VIP kind.
     /// </summary>
     [JsonObject(MemberSerialization.OptIn)]
     public class JobEngine
@@ -152,6 +153,8 @@ namespace XiaWorld
                 StartJob(c.MakeJob());
             else if (sleep && npc.Needs.GetNeedValue(g_emNeedType.Rest) < 60f)
                 StartJob(JobMgr.Instance.CreateJob("JobSleep", null));
+            else if (npc.PracticePlace != null)
+                StartJob(JobMgr.Instance.CreateJob("JobPractice", null));
         }
 
         private Command FindWork()
