@@ -110,6 +110,15 @@ public class CommandButtonTest
         GameRun.Frames(1);
         Press("丢下物品");
         Assert.True(shelf.Bag.m_lisItems.Count == 0 && wood.AtG && !wood.IsHide);
+        // The disciple owning a practice mat practises there.
+        M.Things.GetPlayerActiveNpcs()[0].ChangeRank(g_emNpcRank.Disciple, true);
+        BuildingThing mat = Building("PracticeMat");
+        Select(mat);
+        Press("指定归属");
+        Pick(Wnd_SelectNpc.Instance, 0);
+        NpcPractice p = mat.Owners[0].PropertyMgr.Practice;
+        float v = p.Value;
+        GameRun.Until(() => mat.Owners[0].Key == mat.Key && p.Value > v);
     }
 
     [Fact]
@@ -189,6 +198,7 @@ public class CommandButtonTest
         Press("种植物");
         Pick(Wnd_SelectThing.Instance, M.Biomedef.PlantAble.IndexOf("Wheat"));
         Assert.Equal("Wheat", field.PlantName);
+        GameRun.Until(() => M.Things.GetThingAtGrid(k, g_emThingType.Plant)?.def.Name == "Wheat"); // workers sow it
         Press("删除区域");
         Assert.False(field.m_lisGrids.Count > 0 || Wnd_GameMain.Instance.UIInfo.m_thinginfo.visible);
     }
@@ -237,8 +247,10 @@ public class CommandButtonTest
         Assert.Equal(sword.ViewPos, UnityEngine.GameObject.Find("SelectObj(Clone)").transform.position);
         Assert.False(Press("装备道具") || a.CheckCommandSingle("EquipItem") != null);
         c.JobEngine.BeginJobImmediately(JobMgr.Instance.CreateJob("JobSleep", null));
+        c.Needs.AddNeedValue(g_emNeedType.Rest, -90f);
         Select(c);
         Press("叫醒");
+        GameRun.Frames(100); // called up, it doesn't go back to sleep
         Assert.False(c.IsSleeping || c.PropertyMgr.FindModifier("SysCallUp") == null);
         c.AddCommand("GoMapExplore");
         GameRun.Frames(1);
@@ -273,7 +285,8 @@ public class CommandButtonTest
         Npc rabbit = LastNpc(n => n.def.Name == "Rabbit");
         Select(rabbit);
         Assert.True(Press("狩猎"));
-        rabbit.PropertyMgr.BodyData.Kill();
+        // The hunted body gets the Slaughter order.
+        GameRun.Until(() => rabbit.CheckCommandSingle("Slaughter") != null);
         Assert.Equal("屠宰,移动,埋葬", Select(rabbit));
         // A slaughtered body goes, its race's products drop.
         Npc wolf = ThingMgr.Instance.AddNpc("Wolf", free.Dequeue(), M, g_emFightCamp.Enemy);
@@ -290,6 +303,13 @@ public class CommandButtonTest
         int to = free.Dequeue();
         Select(null, to);
         GameRun.Until(() => bandit.Key == to && bandit.AtG);
+        // One that can't act is fed: another brings the item and it is eaten.
+        c.HealthState = g_emNpcHealthState.Dying;
+        ItemThing wheat = Item("Item_Wheat");
+        Select(c);
+        Press("喂食");
+        Select(wheat);
+        GameRun.Until(() => !wheat.IsValid);
         c.PropertyMgr.Practice.Magics.Add("RobBodyLow");
         c.PropertyMgr.BodyData.Kill();
         Assert.Equal("喂食,阴神夺舍", Select(c));

@@ -34,6 +34,7 @@ namespace XiaWorld
         {
             { "Mine", (g_emBehaviourWorkKind.Mine, false, 0f) },
             { "Harvest", (g_emBehaviourWorkKind.Plant, false, 3f) },
+            { "Sow", (g_emBehaviourWorkKind.Plant, false, 3f) },
             { "Log", (g_emBehaviourWorkKind.Cutoff, false, 6f) },
             { "Cutoff", (g_emBehaviourWorkKind.Cutoff, false, 3f) },
             { "Build", (g_emBehaviourWorkKind.Build, false, 0f) },
@@ -284,6 +285,10 @@ namespace XiaWorld
                             t.map.DropItems(g.Name, g.Stuff, Mathf.Max(1, g.Count * t.Count / 2), t.Key);
                     }
                     ThingMgr.Instance.RemoveThing(t);
+                    break;
+                case "Hunting":
+                    // the kill's body is to be slaughtered
+                    t.AddCommand("Slaughter");
                     break;
                 case "Slaughter":
                     // the body goes; its race's products drop

@@ -7,7 +7,8 @@ namespace XiaWorld
     /// An NPC's jobs (Npc.JobEngine, made with new JobEngine(npc); Npc.Step calls Step(dt) unless
     /// LockStep). It runs the current job; when idle it takes its own commands first, then work of
     /// its VIP kind, then open commands of no kind, then work of the enabled kinds in the order of
-    /// its work plan. Saved with the Npc: the plan, the bans and the VIP kind.
+    /// its work plan; with none it sleeps when tired, or practises at its practice place. Saved
+    /// with the Npc: the plan, the bans and the VIP kind.
     /// </summary>
     [JsonObject(MemberSerialization.OptIn)]
     public class JobEngine
@@ -133,7 +134,9 @@ namespace XiaWorld
                 return;
             m_fIdle = 0.5f;
             bool needs = npc.IsPlayerThing && !npc.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_NONEED);
-            if (needs && npc.Needs.GetNeedValue(g_emNeedType.Rest) < 20f)
+            // one called up (SysCallUp) doesn't go back to sleep while it lasts
+            bool sleep = needs && npc.PropertyMgr.FindModifier("SysCallUp") == null;
+            if (sleep && npc.Needs.GetNeedValue(g_emNeedType.Rest) < 20f)
             {
                 StartJob(JobMgr.Instance.CreateJob("JobSleep", null));
                 return;
@@ -148,8 +151,10 @@ namespace XiaWorld
             Command c = FindWork();
             if (c != null)
                 StartJob(c.MakeJob());
-            else if (needs && npc.Needs.GetNeedValue(g_emNeedType.Rest) < 60f)
+            else if (sleep && npc.Needs.GetNeedValue(g_emNeedType.Rest) < 60f)
                 StartJob(JobMgr.Instance.CreateJob("JobSleep", null));
+            else if (npc.PracticePlace != null)
+                StartJob(JobMgr.Instance.CreateJob("JobPractice", null));
         }
 
         private Command FindWork()
