@@ -77,7 +77,11 @@ public class CommandButtonTest
         Assert.Equal(bed, M.Things.GetPlayerActiveNpcs()[0].Bed);
         Assert.True(Press("拆除"));
         Assert.False(Press("拆除") || bed.CheckCommandSingle("Dismantle") != null);
-        In(g_emUILogicMode.Build, "移动");
+        // A move lays a blueprint; cancelling the move takes it away.
+        Press("移动");
+        GameRun.ClickMap(free.Peek());
+        Thing to = M.Things.GetThingAtGrid(free.Dequeue(), g_emThingType.Building);
+        Assert.False(Press("移动") || to.IsValid);
         Select(Building("Smelter"));
         Press("生产");
         Assert.True(Wnd_BuildingProduce.Instance.isShowing);

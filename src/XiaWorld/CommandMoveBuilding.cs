@@ -4,7 +4,8 @@ namespace XiaWorld
 {
     /// <summary>
     /// On a building: move it to the new place build mode laid out (MoveToID, the building placed
-    /// there); done when the building is idle and someone has moved it.
+    /// there); done when the building is idle and someone has moved it. Cancelled, the blueprint
+    /// goes too.
     /// </summary>
     [JsonObject(MemberSerialization.OptIn)]
     public class CommandMoveBuilding : Command
@@ -29,6 +30,12 @@ namespace XiaWorld
             BuildingThing to = Target as BuildingThing;
             to.BuildingState = g_emBuildingState.Working;
             ThingMgr.Instance.RemoveThing(Thing);
+        }
+
+        protected override void OnFinish(bool fail)
+        {
+            if (fail)
+                ThingMgr.Instance.RemoveThing(Target);
         }
     }
 }
