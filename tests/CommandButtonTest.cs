@@ -217,6 +217,13 @@ public class CommandButtonTest
         Pick(Wnd_SelectNpc.Instance, 0);
         Assert.True(Lit("拜师") && a.PropertyMgr.Practice.WaitMasterID == b.ID);
         Assert.False(Press("拜师") || a.PropertyMgr.Practice.IsWaitReceive());
+        // Asked again, the master takes the apprentice, who may then be taught.
+        Press("拜师");
+        Pick(Wnd_SelectNpc.Instance, 0);
+        GameRun.Until(() => !a.PropertyMgr.Practice.IsWaitReceive());
+        Assert.True(a.PropertyMgr.Practice.MasterID == b.ID && b.PropertyMgr.Practice.ApprenticeList.Contains(a.ID));
+        Assert.Contains("传授", Select(b));
+        Select(a);
         // The pill list marks what the alchemist lacks; with the ling a pill is picked, then its furnace.
         Building("DanFurnace");
         GameRun.Until(() => Bnt("炼丹").enabled, 300);

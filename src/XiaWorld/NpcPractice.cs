@@ -168,12 +168,13 @@ namespace XiaWorld
         }
 
         #region master and apprentices
-        /// <summary>Asks to become master's apprentice (it waits to be received).</summary>
+        /// <summary>Asks to become master's apprentice: it waits until it has gone to the master, who takes it.</summary>
         public void PreApprentice(BuildingThing place, Npc master)
         {
             if (master == null || master == Mgr.me)
                 return;
             WaitMasterID = master.ID;
+            Mgr.me.AddCommand("Apprentice", master);
         }
 
         public bool IsWaitReceive()
@@ -184,6 +185,7 @@ namespace XiaWorld
         public void CancelApprentice()
         {
             WaitMasterID = 0;
+            Mgr.me.RemoveCommand("Apprentice");
         }
         #endregion
 
