@@ -236,6 +236,26 @@ public class CommandButtonTest
         Pick(Wnd_SelectCommon.Instance, 0);
         In(g_emUILogicMode.IndividualCommand);
         a.PropertyMgr.Practice.TouchNeck = true;
+        // Refined at the furnace for Rate² × 500 ling (kept at the neck), at the rate shown (here sure), a sword becomes a fabao.
+        a.PropertyMgr.SkillData.AddSkillExp(g_emNpcSkillType.Manual, 40000);
+        a.AddLing(500);
+        float ling = a.LingV;
+        BuildingThing furnace = ThingMgr.Instance.AddBuilding(free.Last(k => !M.IsInDark(k)), "RefiningFurnace", M, "Item_Wood", true);
+        ItemThing blade = Item("Item_Sword"), paper = Item("Item_SpellLv3");
+        GameRun.Until(() => Bnt("炼宝").enabled, 300);
+        void Refine(ItemThing it)
+        {
+            Press("炼宝");
+            GameRun.ClickMap(it.Key);
+            GameRun.Until(() => !Lit("炼宝"));
+        }
+        Refine(blade);
+        // Unskilled, a Rate 3 paper's rate is 0: its 4500 ling go, it stays paper.
+        a.PropertyMgr.SkillData.AddSkillExp(g_emNpcSkillType.Manual, -40000);
+        a.AddLing(4500);
+        Refine(paper);
+        Assert.True(GridMgr.Inst.GetNeighbor(furnace.Key).Contains(a.Key) && a.CheckEquipCell(blade) == EquipCellType.Fabao && paper.EquptData == null);
+        Assert.Equal(ling - 500, a.LingV, 5f); // the map's ling seeps in meanwhile
         GameRun.Frames(1);
         Press("突破");
         Assert.True(Wnd_BrokenNeck.Instance.isShowing);

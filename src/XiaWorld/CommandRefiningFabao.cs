@@ -1,11 +1,13 @@
 using System.Collections.Generic;
+using UnityEngine;
 using XiaWorld.Fight;
 
 namespace XiaWorld
 {
     /// <summary>
-    /// On an Npc: refine the item (Pos) into a fabao of the label WorkParam2: it gets the base
-    /// properties of that kind, by its quality, and the refiner's name.
+    /// On an Npc: refine the item (Pos) at the nearest Refining building into a fabao of the label
+    /// WorkParam2, for Rate² × 500 ling, at the success rate the picking showed: it gets that label
+    /// and the base properties of that kind (EquptData), by its quality, and the refiner's name.
     /// </summary>
     public class CommandRefiningFabao : Command
     {
@@ -18,12 +20,27 @@ namespace XiaWorld
 
         public override bool IsValid()
         {
-            return base.IsValid() && Target != null && Target.IsValid;
+            return base.IsValid() && Target != null && Target.IsValid && WorkKey > 0;
         }
+
+        public override int WorkKey
+        {
+            get
+            {
+                BuildingThing b = Thing.map.Things.FindBuilding(null, 9999, "Refining", Thing.Key, true);
+                return b != null ? b.Key : 0;
+            }
+        }
+
+        public override bool Touch => true;
 
         public override void OnDone(Npc npc)
         {
             ItemThing item = (ItemThing)Target;
+            // the ling is spent; the success rate the picking showed is rolled
+            npc.AddLing(-item.Rate * item.Rate * 500);
+            if (!World.RandomRate(Mathf.Clamp(0.6f - 0.4f * item.Rate + 0.1f * npc.PropertyMgr.SkillData.GetSkillLevel(g_emNpcSkillType.Manual) + GameDefine.MindState2Refining[npc.Needs.GetNeedLevel(g_emNeedType.MindState)] + npc.GetProperty("FabaoMake_SuccessRateAddV"), 0f, 1f)))
+                return;
             var baseP = (g_emItemLable)WorkParam2 == g_emItemLable.FightFabao ? FightDefine.FightFaBaoBaseP : FightDefine.TreasureFabaoBaseP;
             item.EquptData = new Dictionary<string, float> { { "Lable", WorkParam2 } };
             foreach (var kv in baseP)

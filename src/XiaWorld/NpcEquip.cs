@@ -21,7 +21,11 @@ namespace XiaWorld
 
         static EquipCellType CellOf(ItemThing item)
         {
-            switch (item.def.Item != null ? item.def.Item.Lable : g_emItemLable.None)
+            g_emItemLable lable = item.def.Item != null ? item.def.Item.Lable : g_emItemLable.None;
+            // a refined item takes the label it was refined to
+            if (item.EquptData != null && item.EquptData.TryGetValue("Lable", out float refined))
+                lable = (g_emItemLable)(int)refined;
+            switch (lable)
             {
                 case g_emItemLable.Weapon: return EquipCellType.Weapon;
                 case g_emItemLable.FightFabao: return EquipCellType.Fabao;
