@@ -256,6 +256,21 @@ public class CommandButtonTest
         Refine(paper);
         Assert.True(GridMgr.Inst.GetNeighbor(furnace.Key).Contains(a.Key) && a.CheckEquipCell(blade) == EquipCellType.Fabao && paper.EquptData == null);
         Assert.Equal(ling - 500, a.LingV, 5f); // the map's ling seeps in meanwhile
+        // A painted charm spends 200 ling; a cancelled one is gone.
+        void Paint()
+        {
+            Press("画符");
+            GameRun.ClickMap(paper.Key);
+            Pick(Wnd_FuPatinter.Instance, 0);
+            ((UI_Wnd_Message)GameRun.Msg().contentPane).m_slider.value = 50;
+            GameRun.OK();
+        }
+        Paint();
+        Thing charm = ThingMgr.Instance.FindThingByID(a.CheckCommandSingle("PaintCharm").WorkParam2);
+        Assert.False(Press("画符") || charm.IsValid);
+        Paint();
+        GameRun.Until(() => !paper.IsValid);
+        Assert.Equal(ling - 700, a.LingV, 5f);
         GameRun.Frames(1);
         Press("突破");
         Assert.True(Wnd_BrokenNeck.Instance.isShowing);

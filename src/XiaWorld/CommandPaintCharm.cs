@@ -2,7 +2,7 @@ namespace XiaWorld
 {
     /// <summary>
     /// On an Npc: paint the charm (item WorkParam2, already in its bag) on the paper item (Pos):
-    /// one paper is used up.
+    /// one paper and 200 ling are used up. Cancelled, the charm goes.
     /// </summary>
     public class CommandPaintCharm : Command
     {
@@ -22,6 +22,13 @@ namespace XiaWorld
         {
             ItemThing paper = (ItemThing)Target;
             paper.ChangeCount(paper.Count - 1);
+            npc.AddLing(-200f);
+        }
+
+        protected override void OnFinish(bool fail)
+        {
+            if (fail)
+                ThingMgr.Instance.RemoveThing(ThingMgr.Instance.FindThingByID(WorkParam2));
         }
     }
 }
