@@ -77,7 +77,11 @@ public class CommandButtonTest
         Assert.Equal(bed, M.Things.GetPlayerActiveNpcs()[0].Bed);
         Assert.True(Press("拆除"));
         Assert.False(Press("拆除") || bed.CheckCommandSingle("Dismantle") != null);
-        In(g_emUILogicMode.Build, "移动");
+        // A move lays a blueprint; cancelling the move takes it away.
+        Press("移动");
+        GameRun.ClickMap(free.Peek());
+        Thing to = M.Things.GetThingAtGrid(free.Dequeue(), g_emThingType.Building);
+        Assert.False(Press("移动") || to.IsValid);
         Select(Building("Smelter"));
         Press("生产");
         Assert.True(Wnd_BuildingProduce.Instance.isShowing);
@@ -223,6 +227,13 @@ public class CommandButtonTest
         Pick(Wnd_SelectNpc.Instance, 0);
         Assert.True(Lit("拜师") && a.PropertyMgr.Practice.WaitMasterID == b.ID);
         Assert.False(Press("拜师") || a.PropertyMgr.Practice.IsWaitReceive());
+        // Asked again, the master takes the apprentice, who may then be taught.
+        Press("拜师");
+        Pick(Wnd_SelectNpc.Instance, 0);
+        GameRun.Until(() => !a.PropertyMgr.Practice.IsWaitReceive());
+        Assert.True(a.PropertyMgr.Practice.MasterID == b.ID && b.PropertyMgr.Practice.ApprenticeList.Contains(a.ID));
+        Assert.Contains("传授", Select(b));
+        Select(a);
         // The pill list marks what the alchemist lacks; with the ling a pill is picked, then its furnace.
         Building("DanFurnace");
         GameRun.Until(() => Bnt("炼丹").enabled, 300);
@@ -235,6 +246,41 @@ public class CommandButtonTest
         Pick(Wnd_SelectCommon.Instance, 0);
         In(g_emUILogicMode.IndividualCommand);
         a.PropertyMgr.Practice.TouchNeck = true;
+        // Refined at the furnace for Rate² × 500 ling (kept at the neck), at the rate shown (here sure), a sword becomes a fabao.
+        a.PropertyMgr.SkillData.AddSkillExp(g_emNpcSkillType.Manual, 40000);
+        a.AddLing(500);
+        float ling = a.LingV;
+        BuildingThing furnace = ThingMgr.Instance.AddBuilding(free.Last(k => !M.IsInDark(k)), "RefiningFurnace", M, "Item_Wood", true);
+        ItemThing blade = Item("Item_Sword"), paper = Item("Item_SpellLv3");
+        GameRun.Until(() => Bnt("炼宝").enabled, 300);
+        void Refine(ItemThing it)
+        {
+            Press("炼宝");
+            GameRun.ClickMap(it.Key);
+            GameRun.Until(() => !Lit("炼宝"));
+        }
+        Refine(blade);
+        // Unskilled, a Rate 3 paper's rate is 0: its 4500 ling go, it stays paper.
+        a.PropertyMgr.SkillData.AddSkillExp(g_emNpcSkillType.Manual, -40000);
+        a.AddLing(4500);
+        Refine(paper);
+        Assert.True(GridMgr.Inst.GetNeighbor(furnace.Key).Contains(a.Key) && a.CheckEquipCell(blade) == EquipCellType.Fabao && paper.EquptData == null);
+        Assert.Equal(ling - 500, a.LingV, 5f); // the map's ling seeps in meanwhile
+        // A painted charm spends 200 ling; a cancelled one is gone.
+        void Paint()
+        {
+            Press("画符");
+            GameRun.ClickMap(paper.Key);
+            Pick(Wnd_FuPatinter.Instance, 0);
+            ((UI_Wnd_Message)GameRun.Msg().contentPane).m_slider.value = 50;
+            GameRun.OK();
+        }
+        Paint();
+        Thing charm = ThingMgr.Instance.FindThingByID(a.CheckCommandSingle("PaintCharm").WorkParam2);
+        Assert.False(Press("画符") || charm.IsValid);
+        Paint();
+        GameRun.Until(() => !paper.IsValid);
+        Assert.Equal(ling - 700, a.LingV, 5f);
         GameRun.Frames(1);
         Press("突破");
         Assert.True(Wnd_BrokenNeck.Instance.isShowing);
