@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 using XiaWorld.Fight;
 
 namespace XiaWorld
@@ -39,7 +38,7 @@ namespace XiaWorld
             ItemThing item = (ItemThing)Target;
             // the ling is spent; the success rate the picking showed is rolled
             npc.AddLing(-item.Rate * item.Rate * 500);
-            if (!World.RandomRate(Mathf.Clamp(0.6f - 0.4f * item.Rate + 0.1f * npc.PropertyMgr.SkillData.GetSkillLevel(g_emNpcSkillType.Manual) + GameDefine.MindState2Refining[npc.Needs.GetNeedLevel(g_emNeedType.MindState)] + npc.GetProperty("FabaoMake_SuccessRateAddV"), 0f, 1f)))
+            if (!World.RandomRate(GameDefine.RefiningRate(npc, item.Rate)))
                 return;
             var baseP = (g_emItemLable)WorkParam2 == g_emItemLable.FightFabao ? FightDefine.FightFaBaoBaseP : FightDefine.TreasureFabaoBaseP;
             item.EquptData = new Dictionary<string, float> { { "Lable", WorkParam2 } };

@@ -18,6 +18,12 @@ namespace XiaWorld
 
         public static readonly string[] MindState2Txt = { "崩溃", "低落", "平稳", "愉悦", "空明" };
 
+        /// <summary>The chance, 0..1, that npc refines an item of the rate: what the picking shows and the work rolls.</summary>
+        public static float RefiningRate(Npc npc, int rate)
+        {
+            return Mathf.Clamp(0.6f - 0.4f * rate + 0.1f * npc.PropertyMgr.SkillData.GetSkillLevel(g_emNpcSkillType.Manual) + MindState2Refining[npc.Needs.GetNeedLevel(g_emNeedType.MindState)] + npc.GetProperty("FabaoMake_SuccessRateAddV"), 0f, 1f);
+        }
+
         /// <summary>
         /// Map.CallEnemies by power level: total power min, max, top grade, special members, their
         /// level cap, their bonus percent, ling per year of age.

@@ -1520,7 +1520,7 @@ namespace XiaWorld
 				// The success chance is clamped to 0..1. It is 0.6, minus 0.4 per Rate, plus 0.1
 				// per Manual level, plus the mind-state bonus and FabaoMake_SuccessRateAddV.
 				// Example: Rate 1 and Manual 3 give 0.5 before the bonuses.
-				float num4 = Mathf.Clamp(0.6f - 0.4f * t.Rate + 0.1f * npc9.PropertyMgr.SkillData.GetSkillLevel(g_emNpcSkillType.Manual) + GameDefine.MindState2Refining[npc9.Needs.GetNeedLevel(g_emNeedType.MindState)] + npc9.GetProperty("FabaoMake_SuccessRateAddV"), 0f, 1f);
+				float num4 = GameDefine.RefiningRate(npc9, t.Rate);
 				// The Ling cost is Rate² × 500. Example: Rate 2 costs 2000.
 				int num5 = t.Rate * t.Rate * 500;
 				if (num5 > npc9.LingV)
