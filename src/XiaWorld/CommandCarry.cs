@@ -37,9 +37,10 @@ namespace XiaWorld
             return base.CanTake(npc) && CarryTo(npc) > 0;
         }
 
+        // One the Npc does itself (a move or a meal of its own) is worked at the spot like any command.
         public override JobBase MakeJob()
         {
-            return JobMgr.Instance.CreateJob("JobCarry", this);
+            return Self ? base.MakeJob() : JobMgr.Instance.CreateJob("JobCarry", this);
         }
 
         public virtual Thing CarryThing

@@ -21,11 +21,6 @@ namespace XiaWorld
             return base.IsValid() && Target is ItemThing item && item.IsValid && item.Count > 0;
         }
 
-        public override JobBase MakeJob()
-        {
-            return Self ? JobMgr.Instance.CreateJob("JobDoCommand", this) : base.MakeJob();
-        }
-
         public override void PutDown(Npc npc, Thing t)
         {
             ((Npc)Thing).EatItem((ItemThing)t);

@@ -35,11 +35,6 @@ namespace XiaWorld
             get { return false; }
         }
 
-        public override JobBase MakeJob()
-        {
-            return Self ? JobMgr.Instance.CreateJob("JobDoCommand", this) : base.MakeJob();
-        }
-
         public override int CarryTo(Npc npc)
         {
             return Key;
