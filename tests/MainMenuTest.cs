@@ -156,6 +156,7 @@ public class MainMenuTest
     public void ClassicAndNewbeeOpenAfterTheTutorialIsBegun()
     {
         UI_GameMenu ui = Menu();
+        Assert.True(ui.m_n6.grayed && ui.m_n64.grayed);
         ui.m_n6.onClick.Call();
         Assert.Contains("经典模式需要", Msg().m_text.text);
         Ok();
@@ -169,6 +170,7 @@ public class MainMenuTest
         Assert.Equal(1, GlobleDataMgr.Instance.GetInt("Teach"));
         // Unlocked now; classic before any new game advises newbee first.
         ui = BackToMenu();
+        Assert.False(ui.m_n6.grayed || ui.m_n64.grayed);
         ui.m_n6.onClick.Call();
         Assert.Equal(0, ui.GetControllerAt(0).selectedIndex);
         Assert.Contains("新人模式", Msg().m_text.text);

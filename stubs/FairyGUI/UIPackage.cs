@@ -20,6 +20,7 @@
 //   size=W,H        width and height (default 0,0)
 //   xy=X,Y          position in the parent (default 0,0)
 //   visible=false   starts hidden
+//   grayed=true     starts grayed (it can still be clicked)
 //   mode=Check      GButton: Common (default), Check or Radio
 //   item=<Name>     GList: its defaultItem, a component of the package or a ui:// URL
 //   items=a,b,c     GComboBox: item texts (comma separated)
@@ -224,6 +225,9 @@ namespace FairyGUI
                         break;
                     case "visible":
                         obj.visible = bool.Parse(value);
+                        break;
+                    case "grayed":
+                        obj.grayed = bool.Parse(value);
                         break;
                     case "mode":
                         ((GButton)obj).mode = (ButtonMode)Enum.Parse(typeof(ButtonMode), value);
