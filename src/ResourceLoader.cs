@@ -38,7 +38,7 @@ public class ResourceLoader : MonoBehaviour
 
     IEnumerator _GetHTTPText(string url, Action<string> Callback)
     {
-        var tr=new WWW(url);
+        using var tr=new WWW(url);
         yield return tr;
         Callback(tr.text);
     }
@@ -72,9 +72,7 @@ public class ResourceLoader : MonoBehaviour
             subroot.SetActive(false);
         }
 
-        // ex is not passed on, so the instance is named with an empty ex; an object requested with
-        // a non-empty ex is later recycled into the pool keyed by path plus "|".
-        StartCoroutine(_NewGameObjectAsync(path, Callback));
+        StartCoroutine(_NewGameObjectAsync(path, Callback, ex));
     }
 
     IEnumerator _NewGameObjectAsync(string path, Action<GameObject> Callback, string ex = "")
@@ -234,8 +232,8 @@ public class ResourceLoader : MonoBehaviour
 
     IEnumerator BuildBody(string race, int bodytype, g_emNpcSex sex, int Up, int Down, int hair, int other, Action<GameObject> CallBack, List<Color[]> colors, List<string> banparts = null, bool combie = true)
     {
-        // colors must hold at least two arrays, and the one at index 1 at least two colours, which
-        // are read for the mask tint below.
+        // colors must hold at least two arrays, the upper and the lower part's, each with at least
+        // two colours, which are read for the mask tint below.
         var UpMaskColor = colors[0];
         var DownMaskColor = colors[1];
         float t = Time.realtimeSinceStartup;
@@ -243,7 +241,7 @@ public class ResourceLoader : MonoBehaviour
         yield return pres;
         var presb = Resources.Load("Mod/Npc/humanscale");
         GameObject prefab = pres.asset as GameObject;
-        GameObject scale = presb as GameObject;
+        GameObject scale = Instantiate(presb) as GameObject;
         GameObject body = new GameObject("_body");
         List<Transform> part = new List<Transform>();
         var renderers=prefab.GetComponentsInChildren<SkinnedMeshRenderer>();
@@ -297,7 +295,7 @@ public class ResourceLoader : MonoBehaviour
                 {
                     var newMaskTex = new Texture2D(Mathf.Max(32, MaskTex.width), Mathf.Max(32, MaskTex.height));
                     var maskPs= MaskTex.GetPixels();
-                    var Colorss = DownMaskColor;
+                    var Colorss = UpPart.Contains(obj.name) ? UpMaskColor : DownMaskColor;
                     var c1 = Colorss[0];
                     var c2 = Colorss[1];
                     for (int o = 0; o < maskPs.Length; o++)
@@ -312,6 +310,7 @@ public class ResourceLoader : MonoBehaviour
                         maskPs[o].a = 0;
                     }
                     newMaskTex.SetPixels(maskPs);
+                    newMaskTex.Apply();
                     cmat.SetTexture("_MaskTex", newMaskTex);
 
                 }
@@ -327,9 +326,9 @@ public class ResourceLoader : MonoBehaviour
         if (banparts == null || !banparts.Contains("body"))
             part.Add(GameObject.Instantiate(body).transform);
 
-        // Unloads the loaded body prefab asset; the renderers copied from it earlier are separate
-        // instances.
-        DestroyImmediate(pres.asset as GameObject, true);
+        // Unloads the loaded body prefab asset once nothing holds it; the renderers copied from it
+        // earlier are separate instances.
+        Resources.UnloadUnusedAssets();
         var hairPre = Resources.LoadAsync("Mod/hair/" + (sex == g_emNpcSex.Female ? "lady" : "Man") + "hair_" + hair.ToString("00"));
         yield return hairPre;
         var otherPre = Resources.LoadAsync("Mod/hair/" + (sex == g_emNpcSex.Female ? "lady" : "Man") + "other_" + other.ToString("00"));
@@ -381,21 +380,22 @@ public class ResourceLoader : MonoBehaviour
             part[i].localScale = Vector3.one;
         
 
-        // Every collected part must carry a SkinnedMeshRenderer, since it is used without a null
-        // check.
+        // The plain body object carries no SkinnedMeshRenderer; it is only placed.
         var a = part[i].gameObject.GetComponent<SkinnedMeshRenderer>();
+        if (a == null)
+            continue;
         a.rootBone = obj_prefab.transform;
       
         if(a.sharedMesh!=null)
                 a.sharedMesh.RecalculateNormals();
         }
         scale.transform.localPosition = Vector3.zero;
-        scale.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        scale.transform.localRotation = Quaternion.identity;
         scale.transform.localScale = Vector3.one;
         scale.transform.SetParent( obj_prefab.transform);
-        // The assembled object must contain a "_Mesh_Root" child below the scale object; it
-        // becomes the target of the combined mesh.
-        var meshRoot = obj_prefab.transform.Find("_Mesh_Root");
+        // The scale object must contain a "_Mesh_Root" child; it becomes the target of the
+        // combined mesh.
+        var meshRoot = scale.transform.Find("_Mesh_Root");
         var pre = meshRoot.GetComponent<MeshFilter>();
         DestroyImmediate(pre.mesh);
         pre.mesh = null;
@@ -417,21 +417,24 @@ public class ResourceLoader : MonoBehaviour
         // The renderer being replaced is found by the short part name unless name is given; it is
         // destroyed at the end and its parent and pose are copied to the new part.
         var renderer = renderers[name!=null?name:GetName(part.name)];
-        var sma = GameObject.Instantiate(part);
+        var sma = part;
         sma.transform.SetParent(renderer.transform.parent);
         sma.transform.SetPositionAndRotation(renderer.transform.position,renderer.transform.rotation);
         sma.gameObject.SetActive(true);
         var sm = sma.GetComponent<SkinnedMeshRenderer>();
         List<Transform> cbones = new List<Transform>();
-        // Bones that the body skeleton lacks are dropped, which shifts the indices of the bones
-        // that follow.
+        // A bone that the body skeleton lacks keeps the part's own, so the bone indices stay as
+        // they are.
         foreach (var bone in sm.bones)
         {
             if (bones.ContainsKey(bone.name))
             {
                 cbones.Add(bones[bone.name]);
             }
-            
+            else
+            {
+                cbones.Add(bone);
+            }
         }
         sm.bones = cbones.ToArray();
         sm.rootBone = renderer.rootBone;
@@ -451,11 +454,11 @@ public class ResourceLoader : MonoBehaviour
         var pre1 = pre.asset as GameObject;
         var pg = pre1.transform.Find((sex == g_emNpcSex.Female ? "lady" : "man") + bodytype.ToString("000") + "_" + id + "_" + part);
        
-        // A missing part is logged but the callback still runs with null, so each caller's
-        // callback must deal with null.
+        // A missing part is logged and left out; the callback runs only for a part found.
         if (pg == null)
            KLog.Err($"race:{race} body:{bodytype} sex:{sex} id:{id} part:{part}");
-        CallBack(pg);
+        else
+            CallBack(pg);
     }
     
     public void Combine(Transform root,Transform[] transforms,bool mask=false)

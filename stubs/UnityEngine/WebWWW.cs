@@ -1,10 +1,11 @@
 // Stand-in for the Unity engine: WWW (scheme://host/path is read from <root>/stubs/web/host/path; where there is no
 // such file it answers as a web server answers a missing page, a 404 in error and in text; done on the next frame).
+using System;
 using System.IO;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly int m_Frame;
 
@@ -31,6 +32,11 @@ namespace UnityEngine
         public bool isDone
         {
             get { return Time.frameCount > m_Frame; }
+        }
+
+        // The answer is read at once, so a request holds nothing to release.
+        public void Dispose()
+        {
         }
 
         public override bool keepWaiting
