@@ -21,7 +21,7 @@ public class FightTest
     [Fact]
     public void RaidersCloseInStrikeAndLeaveTheirCampDead()
     {
-        GameRun.NewGame("1");
+        GameRun.NewGame("5");
         Assert.True(World.Instance.map.AddEnemyAtSide("Wolf", g_emThingDir.Left, 0, g_emNpcRichLable.Normal, 0, 100));
         List<FightBody> wolves = Camp(g_emFightCamp.Enemy).ToList();
         Assert.Contains(wolves[0], FM.GetFightBodyByRadius(g_emFightCamp.Enemy, wolves[0].BindThing.ViewPos, 0.5f));

@@ -166,6 +166,9 @@ public class ModifierTest
         la.SetLink(b);
         lb.SetLink(c);
         Assert.Equal((b, a.ID, c), (la.GetLink(), lb.Follow, la.GetLastLink()));
+        // The last one need not hold the chain's modifier itself.
+        c.PropertyMgr.RemoveModifier("SysNewYearLink", true);
+        Assert.Equal(c, la.GetLastLink());
         c.PropertyMgr.BodyData.Kill();
         Assert.Equal((b, 0), (la.GetLastLink(), lb.Link));
 

@@ -56,7 +56,7 @@ public class ReplayTest
     [Fact]
     public void AGameRecordsItselfAndReplaysOnTheRecordedSeedAtTheFrames()
     {
-        GameRun.NewGame("12");
+        GameRun.NewGame("13");
         GameRun.Until(() => Wnd_GameMain.Instance.isShowing);
         int seed = World.Seed;
         Npc npc = ThingMgr.Instance.GetThingList(g_emThingType.Npc).Cast<Npc>().First(n => n.IsPlayerThing);

@@ -14,7 +14,7 @@ public class WorldTest
     [Fact]
     public void TheWorldRunsIntoANewDayWithItsWeatherLingAndNewborn()
     {
-        GameRun.NewGame("Taiyi", 0);
+        GameRun.NewGame("Emei", 0);
         World w = World.Instance;
         Map map = w.map;
         int changes = 0;

@@ -205,8 +205,8 @@ namespace XiaWorld
                     float num4 = 0f;
                     float num5 = num - num3;
                     // The flow grows with the difference. For example a difference of 3 moves
-                    // 3/1.6 = 1.875. From 1.8 to 2.4 the curve rises from 0.2 to 3.2/5 = 0.64, so
-                    // the steps meet at 1.8.
+                    // 3/1.6 = 1.875. From 2 to 2.4 the curve rises from 0.2 to 4/5 = 0.8, so
+                    // the steps meet at 2.
                     if (num5 >= 15.6f)
                     {
                         num4 = num5 / 1.3f;
@@ -215,7 +215,7 @@ namespace XiaWorld
                     {
                         num4 = num5 / 1.6f;
                     }
-                    else if (num5 >= 1.8f)
+                    else if (num5 >= 2f)
                     {
                         num4 = Mathf.Pow(2f, num5 * 5f - 10f) / 5f;
                     }

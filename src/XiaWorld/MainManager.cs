@@ -366,7 +366,7 @@ namespace XiaWorld
                 if (GameWatch.Instance.LoadFile == ".Teach.")
                     loaddata = SaveMgr.Instance.LoadFromTxt<SL_GAME>(Resources.Load<TextAsset>("TeachSave").text);
                 else
-                    loaddata = SaveMgr.Instance.Load<SL_GAME>(GameWatch.Instance.LoadFile ?? "TestSave");
+                    loaddata = SaveMgr.Instance.Load<SL_GAME>(GameWatch.Instance.LoadFile ?? "TestSaveLoad");
             }
             catch (Exception e)
             {

@@ -84,7 +84,7 @@ namespace XiaWorld
                     xoff += 1;
                 }
 
-                if (yn > (Height / 2))
+                if (yoff > (Height / 2))
                 {
                     yoff += World.RandomRange(-fy, fx);
                 }

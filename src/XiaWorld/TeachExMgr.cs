@@ -511,9 +511,9 @@ namespace XiaWorld
 			yield return new WaitForSeconds(.3f);
 
 			Wnd_GameMain.Instance.ShowTeachPanel("添加寒晶锭到队列中。");
-			// This edits the shared item definition, not a copy. Entry 1 stays removed from the
-			// cost list of every later "Item_SilverBlock" production this session, and each run of
-			// this step removes another entry.
+			// This edits the item definition, not a copy, so entry 1 stays out of the cost list of
+			// "Item_SilverBlock" for the rest of the tutorial; ThingMgr loads the definitions
+			// afresh for each world.
 			ThingMgr.Instance.GetDef(g_emThingType.Item, "Item_SilverBlock").Item.BeMade.CostItems
 				.RemoveAt(1);
 

@@ -42,8 +42,8 @@ namespace XiaWorld.Fight
                 }
                 else
                 {
-                    // Setting a non-null value stores only the ID; the cache refills on the next
-                    // get, so a stale cached thing can be returned until it is cleared.
+                    // Setting a non-null value stores the thing and its ID.
+                    _Thing = value;
                     ThingID = value.ID;
                 }
             }

@@ -65,9 +65,10 @@ namespace XiaWorld.Modifier
                 {
                     break;
                 }
-                modifier_Link = (modifier_Link.GetLink().PropertyMgr.FindModifier("SysNewYearLink") as Modifier_Link);
+                link = modifier_Link.GetLink();
+                modifier_Link = (link.PropertyMgr.FindModifier("SysNewYearLink") as Modifier_Link);
             }
-            return modifier_Link.Mgr.me;
+            return link;
         }
 
         protected override void OnEnter()
