@@ -31,8 +31,9 @@ public class DES
         using (MemoryStream mStream = new MemoryStream())
         {
 
-            DESCryptoServiceProvider cryptoProvider = new DESCryptoServiceProvider();
-            CryptoStream cStream = new CryptoStream(mStream, cryptoProvider.CreateEncryptor(rgbKey, keyvi), CryptoStreamMode.Write);
+            using DESCryptoServiceProvider cryptoProvider = new DESCryptoServiceProvider();
+            using ICryptoTransform encryptor = cryptoProvider.CreateEncryptor(rgbKey, keyvi);
+            using CryptoStream cStream = new CryptoStream(mStream, encryptor, CryptoStreamMode.Write);
             cStream.Write(bytes, 0, bytes.Length);
             // Writes the final padded block. Without it, the last partial block is missing from
             // the output.
@@ -57,8 +58,9 @@ public class DES
             byte[] rgbKey = Encoding.UTF8.GetBytes(EncryptKey.PadLeft(8, '0').Substring(0, 8));
             using (MemoryStream mStream = new MemoryStream())
             {
-                DESCryptoServiceProvider cryptoProvider = new DESCryptoServiceProvider();
-                CryptoStream cStream = new CryptoStream(mStream, cryptoProvider.CreateDecryptor(rgbKey, keyvi), CryptoStreamMode.Write);
+                using DESCryptoServiceProvider cryptoProvider = new DESCryptoServiceProvider();
+                using ICryptoTransform decryptor = cryptoProvider.CreateDecryptor(rgbKey, keyvi);
+                using CryptoStream cStream = new CryptoStream(mStream, decryptor, CryptoStreamMode.Write);
                 cStream.Write(bytes, 0, bytes.Length);
                 cStream.FlushFinalBlock();
 

@@ -27,7 +27,8 @@ public class LightHepler : Light2D.LightSprite
         {
             // The grid's sunlight value is divided by 3 before it is turned into alpha.
             var sunlight = World.Instance.map.GetSunLight(World.Instance.Position2GridKey(this.transform.position))/3;
-            Color = Color1;
+            if (Flash <= 0)
+                Color = Color1;
 
             // At a scaled sunlight of 0.5 or more the alpha is 1. Below that it is 2 * sunlight,
             // so 0.2 gives 1 - (1 - 0.4) = 0.4.

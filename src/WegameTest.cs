@@ -28,7 +28,7 @@ public class WegameTest : MonoBehaviour
 
     private void OnGUI()
     {
-        if (GUILayout.Button("111"))
+        if (GUILayout.Button("111") && achievement != null)
         {
             string str = string.Empty;
             
@@ -76,6 +76,15 @@ public class WegameTest : MonoBehaviour
         // Reads the entry "2" into fvalue; the value stays empty if nothing is filled in.
         achievement.GetAchievementInfo("2", ref fvalue);
         KLog.Dbg(fvalue);
+    }
+
+    void OnDestroy()
+    {
+        if (RailManager.Initialized)
+        {
+            RailCallBackHelper.Instance.UnregisterCallback(RAILEventID.KRAILAchievementPlayerAsyncRequestAchievementReceived, OnPlayerAchievementReceived);
+            RailCallBackHelper.Instance.UnregisterCallback(RAILEventID.kRAILEventSystemStateChanged, OnSystemStateChanged);
+        }
     }
 
     void Update()

@@ -45,6 +45,12 @@ public class Wnd_MainMenu : Window
 		Instance.ShowOrUpdate();
 	}
 
+	public override void Dispose()
+	{
+		RemoteSettings.Updated -= CheckGameVaild;
+		base.Dispose();
+	}
+
 	protected override void OnInit()
 	{
 		// The remote-settings callback starts the update-notes fetch. ForceUpdate asks for the
@@ -408,7 +414,7 @@ public class Wnd_MainMenu : Window
 
 	private IEnumerator GetUpdate()
 	{
-		WWW versionGet = new WWW("https://updatehost.example/web/v.txt");
+		using WWW versionGet = new WWW("https://updatehost.example/web/v.txt");
 		yield return versionGet;
 		// float.Parse throws on a text that is not a number. The coroutine then ends and the
 		// update button stays disabled.
@@ -416,7 +422,7 @@ public class Wnd_MainMenu : Window
 		// Notes are marked new only when the remote version is above the stored "CurV". "CurV" is
 		// then raised, so the update panel opens only once per release.
 		bool flag = GlobleDataMgr.Instance.GetFloat("CurV", 0f) < num;
-		WWW get = new WWW("https://updatehost.example/web/update.txt");
+		using WWW get = new WWW("https://updatehost.example/web/update.txt");
 		yield return get;
 		// The coroutine runs on GameWatch rather than this window, so it can finish after the menu
 		// is gone. It stops here if the UI is null or the game scene is already active.

@@ -60,12 +60,14 @@ public class Wnd_PaintPage : Window
 
         rect.y = 0;
         KLog.Dbg("{0},{1},{2},{3}", rect.x, rect.y, rect.width, rect.height);
-        // File name is the NPC name plus its sex; newline, NUL and tab are stripped before it
-        // reaches the file system.
+        // File name is the NPC name plus its sex; newline, NUL and tab are stripped, and so is
+        // what the file system takes for a path separator or rejects in a name, so it stays one
+        // file name.
         string str = this.npc.GetName() + this.npc.Sex;
         str = str.Replace("\n", string.Empty);
         str = str.Replace("\0", string.Empty);
         str = str.Replace("\t", string.Empty);
+        str = string.Concat(str.Split(System.IO.Path.GetInvalidFileNameChars()));
 
         string path = "E:/";
         string[] arg = System.Environment.GetCommandLineArgs();

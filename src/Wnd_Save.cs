@@ -83,6 +83,7 @@ public class Wnd_Save : Window
                 if (rs == "1")
                 {
                     File.Delete(fileName);
+                    names.Remove(file);
                     UIInfo.m_n2.RemoveChild(line);
                 }
             },

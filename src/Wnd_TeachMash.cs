@@ -145,7 +145,7 @@ public class Wnd_TeachMash : Window
 	{
 		UILogicMgr.Instance.NoClick = false;
 		GRoot.inst.LockBringTop = false;
-		UILogicMode_Select.Instance.JustThing = -1;
+		UILogicMode_Select.Instance.JustThing = this.oldselect;
 		if (TeachExMgr.Instance != null)
 		{
 			TeachExMgr.Instance.UnLockInput();

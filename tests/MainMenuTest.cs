@@ -251,10 +251,14 @@ public class MainMenuTest
         Assert.Equal(1f, GlobleDataMgr.Instance.GetFloat("CurV"));
         ui.m_n26.onClick.Call();
         Assert.Equal(0, ui.m_Update.selectedIndex);
-        // The next menu of the run gets the notes, but the version is no longer new.
+        // The next menu of the run gets the notes, but the version is no longer new; the old menu
+        // gets nothing more.
+        UI_GameMenu old = ui;
+        old.m_n28.text = "";
         Wnd_MainMenu.Show();
         ui = (UI_GameMenu)Wnd_MainMenu.Instance.contentPane;
         GameRun.Frames(2);
+        Assert.Equal("", old.m_n28.text);
         Assert.Equal(notes, ui.m_n28.text);
         Assert.Equal(0, ui.m_Update.selectedIndex);
         Assert.False(ui.m_new.visible);

@@ -82,6 +82,11 @@ public class PaintPageTest
         GameRun.Frames(5);
         Assert.Contains("print " + file, WaitLog("print " + file));
         File.Delete(file);
+        // A name with a slash still makes one picture in the working folder.
+        Enter(page, "李", "青/莲");
+        GameRun.Until(() => page.m_n31.visible, 10);
+        Assert.True(File.Exists(file));
+        File.Delete(file);
         File.Delete("paint.log");
     }
 }

@@ -36,10 +36,10 @@ public class SmallHelpersTest
         GameRun.Start("MainMenu", "-st");
         var test = new GameObject("WegameTest", typeof(WegameTest)).GetComponent<WegameTest>();
         GameRun.Frames(2);
-        // "222" logs the filter's answers; "111" finds no achievement object, as Start made none.
+        // "222" logs the filter's answers; "111" does nothing, as Start made no achievement object.
         string words = Logged(() => { GUILayout.Press("222"); GameRun.Frames(1); });
         Assert.Contains(WegameTest.WordCheck("江泽民") + "\n" + WegameTest.WordCheck("123") + "\n", words);
-        Assert.Contains("NullReferenceException", Logged(() => { GUILayout.Press("111"); GameRun.Frames(1); }));
+        Assert.DoesNotContain("NullReferenceException", Logged(() => { GUILayout.Press("111"); GameRun.Frames(1); }));
 
         Assert.False(WegameTest.WordCheck("oh shit"));
         Assert.True(WegameTest.WordCheck("123"));

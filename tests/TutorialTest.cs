@@ -72,6 +72,8 @@ public class TutorialTest
 
         Click("选中需要装备符咒的角色。", zj);
         Press(() => Main.m_thinginfo.m_cmdbnts.GetChildAt(0));
+        // Once the mask goes, only zj may be selected again, as before it.
+        Assert.Equal(zj.ID, UILogicMode_Select.Instance.JustThing);
         Assert.Equal(g_emUILogicMode.IndividualCommand, UILogicMgr.Instance.GetCurMode().Mode);
         ItemThing charm = ThingMgr.Instance.GetThingList(g_emThingType.Item).OfType<ItemThing>().Single(i => i.def.Name == "Item_SpellLv3");
         Click("点击[太阳符]完成装备命令。", charm);

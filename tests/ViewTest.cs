@@ -74,6 +74,11 @@ public class ViewTest
         float sun = map.GetSunLight(w.Position2GridKey(go.transform.position)) / 3f;
         Assert.Equal(Mathf.Min(1f, sun * 2f), light.Color.a, 3);
         Assert.True(light.Globle.enabled);
+        // A flashing light blends from Color1 to Color2 (here at once, so slow is the flash).
+        light.Color2 = Color.red;
+        light.Flash = 0.0001f;
+        GameRun.Frames(1);
+        Assert.Equal(0f, light.Color.b, 3);
         go.SetActive(false);
         Assert.True(light.Color.a == 0f && !light.Globle.enabled);
 

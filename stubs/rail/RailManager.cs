@@ -25,4 +25,8 @@ public class RailCallBackHelper
     public void RegisterCallback(RAILEventID event_id, RailEventCallBackHandler callback)
     {
     }
+
+    public void UnregisterCallback(RAILEventID event_id, RailEventCallBackHandler callback)
+    {
+    }
 }
