@@ -69,7 +69,6 @@ namespace XiaWorld
         {
             int xoff = 0;
             int yoff = World.RandomRange(0, Height);
-            int yn = yoff;
             int endx = Width;
             int endy = World.RandomRange(0, Height);
             // endy is never read; the walk does not aim at an end height.
