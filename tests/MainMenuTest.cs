@@ -9,7 +9,7 @@ using XiaWorld;
 using XiaWorld.UI.InGame;
 using Xunit;
 
-// The start and the main menu (issue 7), the dialog its buttons go through, GameWatch's calls.
+// The start and the main menu, the dialog its buttons go through, GameWatch's calls.
 public class MainMenuTest
 {
     static GameWatch GW
