@@ -285,7 +285,7 @@ namespace XiaWorld
 				SelectObj = (UnityEngine.Object.Instantiate(Resources.Load("SelectObj")) as GameObject);
 			}
 			SelectObj.SetActive(value: false);
-			bool flag = false;
+			bool valid = false;
 			g_emThingType tT = GetThingType();
 			Thing thing = null;
 			// The prompt is cleared first, so CheckThing has to set it again every frame for it to
@@ -297,26 +297,26 @@ namespace XiaWorld
 				{
 					// Layer mask 1024 is layer 10, the only layer checked for Npc colliders. Npcs
 					// whose def has SelectAble of 0 or less are ignored.
-					Collider2D val = Physics2D.OverlapPoint(UI_WorldLayer.Instance.MousePostion, 1024);
-					if (val != null)
+					Collider2D col = Physics2D.OverlapPoint(UI_WorldLayer.Instance.MousePostion, 1024);
+					if (col != null)
 					{
-						Npc npc2 = val.GetComponentInParent<NpcView>().npc;
-						if (npc2.def.SelectAble > 0)
+						Npc npc = col.GetComponentInParent<NpcView>().npc;
+						if (npc.def.SelectAble > 0)
 						{
-							thing = npc2;
-							flag = CheckThing(key, thing);
+							thing = npc;
+							valid = CheckThing(key, thing);
 						}
 					}
 				}
 				else if (GridMgr.Inst.KeyVaild(key))
 				{
 					thing = World.Instance.map.Things.GetThingAtGrid(key, tT);
-					flag = CheckThing(key, thing);
+					valid = CheckThing(key, thing);
 				}
 			}
 			// Item and Npc targets get the line and marker even when CheckThing fails, so the
 			// player can see what is being rejected. Only the colour shows whether it is valid.
-			if ((flag || tT == g_emThingType.Item || tT == g_emThingType.Npc) && thing != null && !thing.IsHide)
+			if ((valid || tT == g_emThingType.Item || tT == g_emThingType.Npc) && thing != null && !thing.IsHide)
 			{
 				if (things != null)
 				{
@@ -347,24 +347,24 @@ namespace XiaWorld
 				}
 				// For point types (None), validity comes from CheckThing on the grid cell even
 				// when there is no Thing. Every other type needs a linked Thing.
-				if (tT != 0)
+				if (tT != g_emThingType.None)
 				{
-					flag = false;
+					valid = false;
 				}
 			}
 			if (things != null)
 			{
 				for (int l = 0; l < things.Count; l++)
 				{
-					MapRender.Instance.LineView.SetColor(flag ? Color.green : Color.red, 999 + l);
+					MapRender.Instance.LineView.SetColor(valid ? Color.green : Color.red, 999 + l);
 				}
 			}
 			else
 			{
-				MapRender.Instance.LineView.SetColor(flag ? Color.green : Color.red, 999);
+				MapRender.Instance.LineView.SetColor(valid ? Color.green : Color.red, 999);
 			}
 			// Listeners get the key and the final validity every frame.
-			EventMgr.Instance.EventTrigger(g_emEvent.IndividualUpdate, null, Type, key, flag);
+			EventMgr.Instance.EventTrigger(g_emEvent.IndividualUpdate, null, Type, key, valid);
 		}
 
 		/// <summary>
