@@ -421,11 +421,11 @@ namespace XiaWorld
 				case g_emIndividualCommandType.Attack:
 				{
 					Npc npc = BindThing as Npc;
-					Npc npc2 = t as Npc;
+					Npc target = t as Npc;
 					// Against a target that can still act, or one in the Demon state, the attacker
 					// fights and keeps picking new targets. A disciple whose job can be
 					// interrupted fights only this one. Everyone else is given a JobKill job.
-					if (npc2.CanDoAction || npc2.HealthState == g_emNpcHealthState.Demon)
+					if (target.CanDoAction || target.HealthState == g_emNpcHealthState.Demon)
 					{
 						npc.FightBody.RunAway = 0f;
 						npc.FightWith(t);
@@ -454,14 +454,14 @@ namespace XiaWorld
 					// The skill's SelectType picks a helper. Thing-type skills take the target,
 					// point and area skills take the grid key, and any other type casts nothing.
 					FightDefine.SelectHelper selectHelper = FightDefine.SelectHelpers[skillDef.SelectType];
-					Npc npc5 = BindThing as Npc;
+					Npc caster = BindThing as Npc;
 					if (selectHelper.Type == g_emFightSkillTargetType.Thing)
 					{
-						npc5.CastSkill(szParam, t);
+						caster.CastSkill(szParam, t);
 					}
 					if (selectHelper.Type == g_emFightSkillTargetType.Point || selectHelper.Type == g_emFightSkillTargetType.Area)
 					{
-						npc5.CastSkill(szParam, null, key);
+						caster.CastSkill(szParam, null, key);
 					}
 					break;
 				}
@@ -494,11 +494,11 @@ namespace XiaWorld
 						if (!string.IsNullOrEmpty(name) || p != 0f)
 						{
 							ItemThing itemThing = PracticeMgr.Instance.RandomSpellItem(t.def.Name, name, p, -1f, -1, notemp, t.Rate);
-							Npc npc3 = BindThing as Npc;
-							npc3.Bag.AddItem(itemThing);
-							itemThing.Author = npc3.GetName();
-							npc3.RemoveCommand("PaintCharm", fail: false);
-							npc3.AddCommand("PaintCharm", t, itemThing.ID);
+							Npc painter = BindThing as Npc;
+							painter.Bag.AddItem(itemThing);
+							itemThing.Author = painter.GetName();
+							painter.RemoveCommand("PaintCharm", fail: false);
+							painter.AddCommand("PaintCharm", t, itemThing.ID);
 							if (!string.IsNullOrEmpty(name))
 							{
 								World.Instance.SaveFuValue(name, p);
@@ -534,11 +534,11 @@ namespace XiaWorld
 						{
 							if ((BindThing as Npc).CanDoMagic())
 							{
-								Thing thingAtGrid2 = BindThing.map.Things.GetThingAtGrid(key, g_emThingType.Building);
+								Thing building = BindThing.map.Things.GetThingAtGrid(key, g_emThingType.Building);
 								BindThing.RemoveCommand("BrokenNeck", fail: false);
-								Command command2 = BindThing.AddCommand("BrokenNeck", key, thingAtGrid2);
-								JobBase job2 = JobMgr.Instance.CreateJob("JobBrokenNeck", command2);
-								(BindThing as Npc).JobEngine.BeginJobImmediately(job2);
+								Command command = BindThing.AddCommand("BrokenNeck", key, building);
+								JobBase job = JobMgr.Instance.CreateJob("JobBrokenNeck", command);
+								(BindThing as Npc).JobEngine.BeginJobImmediately(job);
 							}
 							EventMgr.Instance.EventTrigger(g_emEvent.IndividualApply, null, Type);
 						}
@@ -551,9 +551,9 @@ namespace XiaWorld
 						{
 							if ((BindThing as Npc).CanDoMagic())
 							{
-								Thing thingAtGrid = BindThing.map.Things.GetThingAtGrid(key, g_emThingType.Building);
+								Thing building = BindThing.map.Things.GetThingAtGrid(key, g_emThingType.Building);
 								BindThing.RemoveCommand("BrokenNeck", fail: false);
-								Command command = BindThing.AddCommand("BrokenNeck", key, thingAtGrid);
+								Command command = BindThing.AddCommand("BrokenNeck", key, building);
 								// Same as BrokenNeck except for the extra true argument passed to
 								// CreateJob.
 								JobBase job = JobMgr.Instance.CreateJob("JobBrokenNeck", command, true);
@@ -567,9 +567,9 @@ namespace XiaWorld
 				break;
 			case g_emIndividualCommandType.AbsorbLing:
 			{
-				Thing thingAtGrid3 = BindThing.map.Things.GetThingAtGrid(key, g_emThingType.Building);
+				Thing building = BindThing.map.Things.GetThingAtGrid(key, g_emThingType.Building);
 				BindThing.RemoveCommand("AbsorbLing", fail: false);
-				BindThing.AddCommand("AbsorbLing", key, thingAtGrid3).WorkParam3 = magicname;
+				BindThing.AddCommand("AbsorbLing", key, building).WorkParam3 = magicname;
 				break;
 			}
 			case g_emIndividualCommandType.CloseDoor:
@@ -594,11 +594,11 @@ namespace XiaWorld
 			{
 				// Buildings come before plants on the same cell, matching the order used in
 				// CheckThing.
-				Thing thing2 = BindThing.map.Things.GetThingAtGrid(key, g_emThingType.Building) ?? BindThing.map.Things.GetThingAtGrid(key, g_emThingType.Plant);
-				if (thing2 != null)
+				Thing thing = BindThing.map.Things.GetThingAtGrid(key, g_emThingType.Building) ?? BindThing.map.Things.GetThingAtGrid(key, g_emThingType.Plant);
+				if (thing != null)
 				{
 					BindThing.RemoveCommand("AbsorbLing_Thing", fail: false);
-					BindThing.AddCommand("AbsorbLing_Thing", thing2).WorkParam3 = magicname;
+					BindThing.AddCommand("AbsorbLing_Thing", thing).WorkParam3 = magicname;
 				}
 				break;
 			}
@@ -618,27 +618,27 @@ namespace XiaWorld
 			{
 				// The crystal is found and then locked to the new command, so other work cannot
 				// use it. Nothing is issued when none is found.
-				ItemThing itemThing2 = World.Instance.map.Things.FindItem(null, 9999, "Item_SoulCrystalYou", 0, false, null, 0, 9999, null, false);
-				if (itemThing2 != null)
+				ItemThing crystal = World.Instance.map.Things.FindItem(null, 9999, "Item_SoulCrystalYou", 0, false, null, 0, 9999, null, false);
+				if (crystal != null)
 				{
 					BindThing.RemoveCommand(szParam, fail: false);
-					Command command4 = BindThing.AddCommand(szParam, t);
-					itemThing2.Lock.Lock(command4);
-					command4.WorkParam2 = itemThing2.ID;
-					command4.WorkParam3 = magicname;
+					Command command = BindThing.AddCommand(szParam, t);
+					crystal.Lock.Lock(command);
+					command.WorkParam2 = crystal.ID;
+					command.WorkParam3 = magicname;
 				}
 				break;
 			}
 			case g_emIndividualCommandType.SoulCrystalLingPowerUp:
 			{
-				ItemThing itemThing = World.Instance.map.Things.FindItem(null, 9999, "Item_SoulCrystalLing", 0, false, null, 0, 9999, null, false);
-				if (itemThing != null)
+				ItemThing crystal = World.Instance.map.Things.FindItem(null, 9999, "Item_SoulCrystalLing", 0, false, null, 0, 9999, null, false);
+				if (crystal != null)
 				{
 					BindThing.RemoveCommand(szParam, fail: false);
-					Command command3 = BindThing.AddCommand(szParam, t);
-					itemThing.Lock.Lock(command3);
-					command3.WorkParam2 = itemThing.ID;
-					command3.WorkParam3 = magicname;
+					Command command = BindThing.AddCommand(szParam, t);
+					crystal.Lock.Lock(command);
+					command.WorkParam2 = crystal.ID;
+					command.WorkParam3 = magicname;
 				}
 				break;
 			}
@@ -660,13 +660,13 @@ namespace XiaWorld
 				// A positive value is the ID of the puppet already bound. If that puppet is still
 				// alive the player has to confirm replacing it. A dead or missing puppet is
 				// replaced without asking.
-				int num = (BindThing as Npc).CheckSpecialFlag(g_emNpcSpecailFlag.NpcBindPuppet);
-				if (num > 0)
+				int puppetId = (BindThing as Npc).CheckSpecialFlag(g_emNpcSpecailFlag.NpcBindPuppet);
+				if (puppetId > 0)
 				{
-					Npc npc4 = ThingMgr.Instance.FindThingByID(num) as Npc;
-					if (npc4 != null && !npc4.IsDeath)
+					Npc puppet = ThingMgr.Instance.FindThingByID(puppetId) as Npc;
+					if (puppet != null && !puppet.IsDeath)
 					{
-						Wnd_Message.Show($"旧的傀儡将会被替换掉，确定要继续吗？", 2, delegate(string rs)
+						Wnd_Message.Show("旧的傀儡将会被替换掉，确定要继续吗？", 2, delegate(string rs)
 						{
 							if (rs == "1")
 							{
@@ -690,15 +690,15 @@ namespace XiaWorld
 			{
 				// The target dies, so a confirm is needed. The caster is checked again because it
 				// may have died while the dialog was open.
-				Wnd_Message.Show($"确定要对{t.GetName()}施展吗？这将会导致死亡。", 2, delegate(string obj)
+				Wnd_Message.Show($"确定要对{t.GetName()}施展吗？这将会导致死亡。", 2, delegate(string rs)
 				{
-					if (obj == "1")
+					if (rs == "1")
 					{
-						Npc npc3 = BindThing as Npc;
-						if (!npc3.IsDeath)
+						Npc caster = BindThing as Npc;
+						if (!caster.IsDeath)
 						{
-							npc3.RemoveCommand(szParam, fail: false);
-							npc3.AddCommand(szParam, t).WorkParam3 = magicname;
+							caster.RemoveCommand(szParam, fail: false);
+							caster.AddCommand(szParam, t).WorkParam3 = magicname;
 						}
 					}
 				}, true, "凝珀之术");
@@ -707,24 +707,24 @@ namespace XiaWorld
 			case g_emIndividualCommandType.RobBodyLow:
 			case g_emIndividualCommandType.RobBodyHigh:
 			{
-				Wnd_Message.Show($"确定要夺舍{t.GetName()}吗？{((t as Npc).Race.RaceType == g_emNpcRaceType.Wisdom ? string.Empty : "\n(注意：妖修尚未开放，夺舍后果自负)")}", 2, delegate(string obj)
+				Wnd_Message.Show($"确定要夺舍{t.GetName()}吗？{((t as Npc).Race.RaceType == g_emNpcRaceType.Wisdom ? string.Empty : "\n(注意：妖修尚未开放，夺舍后果自负)")}", 2, delegate(string rs)
 				{
-					if (obj == "1")
+					if (rs == "1")
 					{
-						Npc npc3 = BindThing as Npc;
-						if (!npc3.IsDeath)
+						Npc caster = BindThing as Npc;
+						if (!caster.IsDeath)
 						{
 							// If the caster is alive, the body swap is queued as a command. If the
 							// caster died while the dialog was open, the swap happens right away
 							// with a fly-line effect instead.
-							npc3.RemoveCommand((Type != g_emIndividualCommandType.RobBodyLow) ? "RobBodyHigh" : "RobBodyLow", fail: false);
-							npc3.AddCommand((Type != g_emIndividualCommandType.RobBodyLow) ? "RobBodyHigh" : "RobBodyLow", t.ID).WorkParam3 = magicname;
+							caster.RemoveCommand((Type != g_emIndividualCommandType.RobBodyLow) ? "RobBodyHigh" : "RobBodyLow", fail: false);
+							caster.AddCommand((Type != g_emIndividualCommandType.RobBodyLow) ? "RobBodyHigh" : "RobBodyLow", t.ID).WorkParam3 = magicname;
 							return;
 						}
 						GameObject flyobj = UnityEngine.Object.Instantiate(Resources.Load("Effect/System/FlyLine")) as GameObject;
 						FlyLineRender component = flyobj.GetComponent<FlyLineRender>();
-						component.Begin(npc3.Pos, t.Pos, 0.3f, null);
-						JobRobBody.RobBody(npc3, t as Npc, (Type == g_emIndividualCommandType.RobBodyHigh) ? 1 : 0);
+						component.Begin(caster.Pos, t.Pos, 0.3f, null);
+						JobRobBody.RobBody(caster, t as Npc, (Type == g_emIndividualCommandType.RobBodyHigh) ? 1 : 0);
 					}
 				}, true, "夺舍");
 				break;
@@ -742,25 +742,25 @@ namespace XiaWorld
 				// The first group member that can act and has no JobKill is sent toward an
 				// inactive target, and then the loop stops. Against an active or Demon target,
 				// every member joins the fight.
-				foreach (Npc thing3 in things)
+				foreach (Npc member in things)
 				{
-					Npc npc2 = t as Npc;
-					if (npc2.CanDoAction || npc2.HealthState == g_emNpcHealthState.Demon)
+					Npc target = t as Npc;
+					if (target.CanDoAction || target.HealthState == g_emNpcHealthState.Demon)
 					{
-						thing3.FightBody.RunAway = 0f;
-						thing3.FightWith(t);
-						thing3.FightBody.AutoNext = true;
+						member.FightBody.RunAway = 0f;
+						member.FightWith(t);
+						member.FightBody.AutoNext = true;
 					}
-					else if (thing3.CanDoAction && !thing3.JobEngine.IsInJob("JobKill"))
+					else if (member.CanDoAction && !member.JobEngine.IsInJob("JobKill"))
 					{
-						if (thing3.IsDisciple && thing3.JobEngine.CanInterruptJob())
+						if (member.IsDisciple && member.JobEngine.CanInterruptJob())
 						{
-							thing3.FightBody.RunAway = 0f;
-							thing3.FightWith(t);
+							member.FightBody.RunAway = 0f;
+							member.FightWith(t);
 						}
 						else
 						{
-							thing3.JobEngine.BeginJob(JobMgr.Instance.CreateJob("JobKill", null, t));
+							member.JobEngine.BeginJob(JobMgr.Instance.CreateJob("JobKill", null, t));
 						}
 						break;
 					}
