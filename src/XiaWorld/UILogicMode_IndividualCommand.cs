@@ -791,13 +791,13 @@ namespace XiaWorld
 		private void CloseDoor(Npc t, BuildingThing bd, int key)
 		{
 			MainManager.Instance.Pause();
-			float val = t.MaxAge - t.Age - 1f;
+			float sliderMax = t.MaxAge - t.Age - 1f;
 			MagicDef magicDef = PracticeMgr.Instance.GetMagicDef("ClosedDoor");
-			float value = t.Needs.GetNeedValue(g_emNeedType.Practice) / 2f;
-			val = Mathf.Min(value * magicDef.Param2, val);
+			float halfNeed = t.Needs.GetNeedValue(g_emNeedType.Practice) / 2f;
+			sliderMax = Mathf.Min(halfNeed * magicDef.Param2, sliderMax);
 			// Under one unit there is nothing to choose, so the game resumes at once without
 			// showing the slider.
-			if (val < 1f)
+			if (sliderMax < 1f)
 			{
 				Wnd_Message.Show("寿命或者精元不足，无法入定。");
 				MainManager.Instance.Play(0f);
@@ -808,14 +808,14 @@ namespace XiaWorld
 				{
 					// The slider value is cut to an int. Zero cancels, and the game resumes either
 					// way.
-					int num = (int)rs;
-					if (num > 0)
+					int duration = (int)rs;
+					if (duration > 0)
 					{
 						t.RemoveCommand("ClosedDoor", fail: false);
-						t.AddCommand("ClosedDoor", key, bd, num).WorkParam3 = magicname;
+						t.AddCommand("ClosedDoor", key, bd, duration).WorkParam3 = magicname;
 					}
 					MainManager.Instance.Play(0f);
-				}, true, (float v) => $"时长:{GameDefine.Time2String(v / magicDef.Param2)}\n消耗寿元:{v:N0}/{t.MaxAge - t.Age:N0}   消耗精元：{v / magicDef.Param2 * 2f:N0}/{t.Needs.GetNeedValue(g_emNeedType.Practice):N0}", (int)val);
+				}, true, (float v) => $"时长:{GameDefine.Time2String(v / magicDef.Param2)}\n消耗寿元:{v:N0}/{t.MaxAge - t.Age:N0}   消耗精元：{v / magicDef.Param2 * 2f:N0}/{t.Needs.GetNeedValue(g_emNeedType.Practice):N0}", (int)sliderMax);
 			}
 		}
 
@@ -834,9 +834,9 @@ namespace XiaWorld
 			List<Teachdata> datas = new List<Teachdata>();
 			if (npc.PropertyMgr.Practice.LearnedTree.Count > 0)
 			{
-				foreach (string item in npc.PropertyMgr.Practice.LearnedTree)
+				foreach (string treeName in npc.PropertyMgr.Practice.LearnedTree)
 				{
-					NpcSkillTreeDef def = PracticeMgr.Instance.SkillTree.GetDef(item);
+					NpcSkillTreeDef def = PracticeMgr.Instance.SkillTree.GetDef(treeName);
 					if (def == null)
 					{
 						continue;
@@ -849,12 +849,12 @@ namespace XiaWorld
 					EsoteriacDef esotericaTemplate = EsotericaMgr.Instance.GetEsotericaTemplate(sysEsoterica.TID);
 					if (esotericaTemplate != null && esotericaTemplate.Hide <= 0 && sysEsoterica.GLevel <= him.PropertyMgr.Practice.GongStateLevel && him.PropertyMgr.Practice.CanBeTeach(def.Esoteriac))
 					{
-						float num = him.PropertyMgr.Practice.GetTreeExpNeed(sysEsoterica.Difficulty) / 2f;
-						string text = $"参悟经验：{num:F0}/{him.PropertyMgr.Practice.TreeExp:F0}";
+						float expNeed = him.PropertyMgr.Practice.GetTreeExpNeed(sysEsoterica.Difficulty) / 2f;
+						string expText = $"参悟经验：{expNeed:F0}/{him.PropertyMgr.Practice.TreeExp:F0}";
 						bool enable = true;
-						if (num > him.PropertyMgr.Practice.TreeExp)
+						if (expNeed > him.PropertyMgr.Practice.TreeExp)
 						{
-							text = "[color=#ff0000]" + text + "[/color]";
+							expText = "[color=#ff0000]" + expText + "[/color]";
 							enable = false;
 						}
 						datas.Add(new Teachdata
@@ -863,38 +863,38 @@ namespace XiaWorld
 							enable = enable,
 							name = esotericaTemplate.DisplayName,
 							icon = esotericaTemplate.GetIcon(),
-							tip = text + "\n" + esotericaTemplate.Desc + esotericaTemplate.GetEffectDesc(sysEsoterica)
+							tip = expText + "\n" + esotericaTemplate.Desc + esotericaTemplate.GetEffectDesc(sysEsoterica)
 						});
 					}
 				}
 			}
 			if (npc.PropertyMgr.Practice.EsotericaList != null)
 			{
-				foreach (string item2 in npc.PropertyMgr.Practice.EsotericaList)
+				foreach (string esotericaId in npc.PropertyMgr.Practice.EsotericaList)
 				{
-					EsotericaData esoterica = EsotericaMgr.Instance.GetEsoterica(item2);
+					EsotericaData esoterica = EsotericaMgr.Instance.GetEsoterica(esotericaId);
 					if (esoterica == null)
 					{
 						continue;
 					}
-					EsoteriacDef esotericaTemplate2 = EsotericaMgr.Instance.GetEsotericaTemplate(esoterica.TID);
-					if (esotericaTemplate2 != null && esotericaTemplate2.Hide <= 0 && esoterica.GLevel <= him.PropertyMgr.Practice.GongStateLevel && him.PropertyMgr.Practice.CanBeTeach(item2))
+					EsoteriacDef esotericaTemplate = EsotericaMgr.Instance.GetEsotericaTemplate(esoterica.TID);
+					if (esotericaTemplate != null && esotericaTemplate.Hide <= 0 && esoterica.GLevel <= him.PropertyMgr.Practice.GongStateLevel && him.PropertyMgr.Practice.CanBeTeach(esotericaId))
 					{
-						float num2 = him.PropertyMgr.Practice.GetTreeExpNeed(esoterica.Difficulty) / 2f;
-						string text2 = $"参悟经验：{num2:F0}/{him.PropertyMgr.Practice.TreeExp:F0}";
-						bool enable2 = true;
-						if (num2 > him.PropertyMgr.Practice.TreeExp)
+						float expNeed = him.PropertyMgr.Practice.GetTreeExpNeed(esoterica.Difficulty) / 2f;
+						string expText = $"参悟经验：{expNeed:F0}/{him.PropertyMgr.Practice.TreeExp:F0}";
+						bool enable = true;
+						if (expNeed > him.PropertyMgr.Practice.TreeExp)
 						{
-							text2 = "[color=#ff0000]" + text2 + "[/color]";
-							enable2 = false;
+							expText = "[color=#ff0000]" + expText + "[/color]";
+							enable = false;
 						}
 						datas.Add(new Teachdata
 						{
-							id = item2,
-							enable = enable2,
+							id = esotericaId,
+							enable = enable,
 							name = esoterica.DisplayName,
-							icon = esotericaTemplate2.GetIcon(),
-							tip = text2 + "\n" + esotericaTemplate2.Desc + "\n[size=10][color=#D06508]" + esotericaTemplate2.GetEffectDesc(esoterica) + "[/color][/size]"
+							icon = esotericaTemplate.GetIcon(),
+							tip = expText + "\n" + esotericaTemplate.Desc + "\n[size=10][color=#D06508]" + esotericaTemplate.GetEffectDesc(esoterica) + "[/color][/size]"
 						});
 					}
 				}
@@ -902,21 +902,21 @@ namespace XiaWorld
 			// Entries that can be picked come first, so indexes in the callback refer to the
 			// sorted datas.
 			datas.Sort((Teachdata d1, Teachdata d2) => d2.enable.CompareTo(d1.enable));
-			List<string> list = new List<string>();
-			List<bool> list2 = new List<bool>();
-			foreach (Teachdata item3 in datas)
+			List<string> names = new List<string>();
+			List<bool> enables = new List<bool>();
+			foreach (Teachdata data in datas)
 			{
-				list.Add(item3.name);
-				list2.Add(item3.enable);
+				names.Add(data.name);
+				enables.Add(data.enable);
 			}
-			Wnd_SelectCommon.Instance.Select(list, delegate(List<int> rs)
+			Wnd_SelectCommon.Instance.Select(names, delegate(List<int> rs)
 			{
 				if (rs != null && rs.Count != 0)
 				{
 					npc.RemoveCommand("TeachHim", fail: false);
 					npc.AddCommand("TeachHim", him.ID, datas[rs[0]].id);
 				}
-			}, 1, 1, null, null, null, list2, "请选择秘籍", delegate(UI_NormlSelectItem item, int index)
+			}, 1, 1, null, null, null, enables, "请选择秘籍", delegate(UI_NormlSelectItem item, int index)
 			{
 				Teachdata teachdata = datas[index];
 				item.icon = teachdata.icon;
@@ -929,24 +929,24 @@ namespace XiaWorld
 		{
 			List<NpcBodyData.NpcBodyPart> removedParts = t.PropertyMgr.BodyData.RemovedParts;
 			List<NpcBodyData.NpcBodyPart> parts = new List<NpcBodyData.NpcBodyPart>();
-			foreach (NpcBodyData.NpcBodyPart item in removedParts)
+			foreach (NpcBodyData.NpcBodyPart part in removedParts)
 			{
 				// Only the top-most removed parts are offered (those whose parent is still
 				// present), and meridians are never offered.
-				if ((item.Parent == null || !removedParts.Contains(item.Parent)) && item.def.Kind != g_emBodyPartKind.Meridian)
+				if ((part.Parent == null || !removedParts.Contains(part.Parent)) && part.def.Kind != g_emBodyPartKind.Meridian)
 				{
-					parts.Add(item);
+					parts.Add(part);
 				}
 			}
-			List<string> list = new List<string>();
+			List<string> names = new List<string>();
 			if (parts != null)
 			{
-				foreach (NpcBodyData.NpcBodyPart item2 in parts)
+				foreach (NpcBodyData.NpcBodyPart part in parts)
 				{
-					list.Add(item2.def.DisplayName);
+					names.Add(part.def.DisplayName);
 				}
 			}
-			Wnd_SelectCommon.Instance.Select(list, delegate(List<int> rs)
+			Wnd_SelectCommon.Instance.Select(names, delegate(List<int> rs)
 			{
 				if (rs != null && rs.Count != 0)
 				{
