@@ -976,7 +976,7 @@ namespace XiaWorld
 		/// </summary>
 		protected override bool CheckThing(int key, Thing t)
 		{
-			if (GetThingType() != 0 && t == null)
+			if (GetThingType() != g_emThingType.None && t == null)
 			{
 				return false;
 			}
@@ -993,13 +993,13 @@ namespace XiaWorld
 			case g_emIndividualCommandType.CloseDoor:
 			case g_emIndividualCommandType.AbsorbLing:
 			{
-				BuildingThing buildingThing3 = BindThing.map.Things.GetThingAtGrid(key, g_emThingType.Building) as BuildingThing;
-				if (buildingThing3 != null)
+				BuildingThing building = BindThing.map.Things.GetThingAtGrid(key, g_emThingType.Building) as BuildingThing;
+				if (building != null)
 				{
 					// The building the Npc is already in is accepted even if it is locked or full.
 					// Any building must still carry the Practice tag and have a walkable touch
 					// grid that can be reached from the Npc.
-					if (((BindThing as Npc).InBuilding != buildingThing3 && ((buildingThing3.Lock.FreeCount == 0 || buildingThing3.CheckWorkSpace() <= 0) && (BindThing as Npc).InBuilding != buildingThing3)) || buildingThing3.TagData.CheckTag("Practice") <= 0 || buildingThing3.GetWalkAbleTouchGrid(BindThing.Key, pathfind: false) == 0)
+					if (((BindThing as Npc).InBuilding != building && ((building.Lock.FreeCount == 0 || building.CheckWorkSpace() <= 0) && (BindThing as Npc).InBuilding != building)) || building.TagData.CheckTag("Practice") <= 0 || building.GetWalkAbleTouchGrid(BindThing.Key, pathfind: false) == 0)
 					{
 						SetHeadMsg("不适合或者已被占用");
 						return false;
@@ -1009,8 +1009,8 @@ namespace XiaWorld
 				}
 				// Open ground is accepted when it is out of the dark and the Npc can path onto the
 				// cell.
-				bool flag2 = !BindThing.map.IsInDark(key) && BindThing.map.CheckPath(BindThing, key, g_emPathEndMode.OnPos) > 0;
-				if (!flag2)
+				bool reachable = !BindThing.map.IsInDark(key) && BindThing.map.CheckPath(BindThing, key, g_emPathEndMode.OnPos) > 0;
+				if (!reachable)
 				{
 					SetHeadMsg("地点不可达");
 				}
@@ -1018,7 +1018,7 @@ namespace XiaWorld
 				{
 					SetHeadMsg(null);
 				}
-				return flag2;
+				return reachable;
 			}
 			case g_emIndividualCommandType.AbsorbLing_Thing:
 			{
@@ -1035,8 +1035,8 @@ namespace XiaWorld
 				}
 				if (thing != null)
 				{
-					bool flag8 = !BindThing.map.IsInDark(key) && BindThing.map.CheckPath(BindThing, key, g_emPathEndMode.Touch) > 0;
-					if (!flag8)
+					bool reachable = !BindThing.map.IsInDark(key) && BindThing.map.CheckPath(BindThing, key, g_emPathEndMode.Touch) > 0;
+					if (!reachable)
 					{
 						SetHeadMsg("地点不可达");
 						return false;
@@ -1057,8 +1057,8 @@ namespace XiaWorld
 			}
 			case g_emIndividualCommandType.SoulCrystalLingPowerUp:
 			{
-				bool flag4 = (t as ItemThing).FreeCount > 0;
-				if (!flag4)
+				bool free = (t as ItemThing).FreeCount > 0;
+				if (!free)
 				{
 					SetHeadMsg("该物品正在被使用");
 					return false;
@@ -1073,23 +1073,23 @@ namespace XiaWorld
 					SetHeadMsg("找不到物品[灵珀]");
 					return false;
 				}
-				ItemThing itemThing2 = World.Instance.map.Things.FindItem(null, 9999, "Item_SoulCrystalLing", 0, false, null, 0, 9999, null, false);
-				if (itemThing2 == null)
+				ItemThing crystal = World.Instance.map.Things.FindItem(null, 9999, "Item_SoulCrystalLing", 0, false, null, 0, 9999, null, false);
+				if (crystal == null)
 				{
 					SetHeadMsg("找不到物品[灵珀]");
 					return false;
 				}
-				ItemThing itemThing3 = t as ItemThing;
+				ItemThing item = t as ItemThing;
 				// The displayed chance is 0.8 to the power of Rate plus LingPower. Example: 2 + 1
 				// gives 0.8^3 = 0.512.
-				float num = Mathf.Pow(0.8f, itemThing3.Rate + itemThing3.LingPower);
-				SetHeadMsg($"灵淬成功率：{GameUlt.GetRateString(num)}", error: false);
-				return flag4;
+				float rate = Mathf.Pow(0.8f, item.Rate + item.LingPower);
+				SetHeadMsg($"灵淬成功率：{GameUlt.GetRateString(rate)}", error: false);
+				return free;
 			}
 			case g_emIndividualCommandType.SoulCrystalYouPowerUp:
 			{
-				bool flag14 = (t as ItemThing).FreeCount > 0;
-				if (!flag14)
+				bool free = (t as ItemThing).FreeCount > 0;
+				if (!free)
 				{
 					SetHeadMsg("该物品正在被使用");
 					return false;
@@ -1105,21 +1105,21 @@ namespace XiaWorld
 					SetHeadMsg("找不到物品[幽珀]");
 					return false;
 				}
-				ItemThing itemThing4 = World.Instance.map.Things.FindItem(null, 9999, "Item_SoulCrystalYou", 0, false, null, 0, 9999, null, false);
-				if (itemThing4 == null)
+				ItemThing crystal = World.Instance.map.Things.FindItem(null, 9999, "Item_SoulCrystalYou", 0, false, null, 0, 9999, null, false);
+				if (crystal == null)
 				{
 					SetHeadMsg("找不到物品[幽珀]");
 					return false;
 				}
-				ItemThing itemThing5 = t as ItemThing;
-				float num2 = Mathf.Pow(0.8f, itemThing5.Rate + itemThing5.YouPower);
-				SetHeadMsg($"幽淬成功率：{GameUlt.GetRateString(num2)}", error: false);
-				return flag14;
+				ItemThing item = t as ItemThing;
+				float rate = Mathf.Pow(0.8f, item.Rate + item.YouPower);
+				SetHeadMsg($"幽淬成功率：{GameUlt.GetRateString(rate)}", error: false);
+				return free;
 			}
 			case g_emIndividualCommandType.AbsorbLing_Item:
 			{
-				bool flag19 = (t as ItemThing).FreeCount > 0;
-				if (!flag19)
+				bool free = (t as ItemThing).FreeCount > 0;
+				if (!free)
 				{
 					SetHeadMsg("该物品正在被使用");
 					return false;
@@ -1130,7 +1130,7 @@ namespace XiaWorld
 					return false;
 				}
 				SetHeadMsg(null);
-				return flag19;
+				return free;
 			}
 			case g_emIndividualCommandType.RebornSelf:
 			{
@@ -1139,19 +1139,19 @@ namespace XiaWorld
 					SetHeadMsg("该物品不是玄牝珠");
 					return false;
 				}
-				bool flag18 = (t as ItemThing).FreeCount > 0;
-				if (!flag18)
+				bool free = (t as ItemThing).FreeCount > 0;
+				if (!free)
 				{
 					SetHeadMsg("该物品正在被使用");
 					return false;
 				}
 				SetHeadMsg(null);
-				return flag18;
+				return free;
 			}
 			case g_emIndividualCommandType.BuildPuppet:
 			{
-				bool flag15 = (t as ItemThing).FreeCount > 0;
-				if (!flag15)
+				bool free = (t as ItemThing).FreeCount > 0;
+				if (!free)
 				{
 					SetHeadMsg("该物品正在被使用");
 					return false;
@@ -1162,7 +1162,7 @@ namespace XiaWorld
 					return false;
 				}
 				SetHeadMsg(null);
-				return flag15;
+				return free;
 			}
 			case g_emIndividualCommandType.Plant:
 			{
@@ -1172,8 +1172,8 @@ namespace XiaWorld
 					SetHeadMsg(null);
 					return false;
 				}
-				bool flag10 = plantThing.Lock.FreeCount > 0;
-				if (!flag10)
+				bool free = plantThing.Lock.FreeCount > 0;
+				if (!free)
 				{
 					SetHeadMsg("该植物正在被使用");
 					return false;
@@ -1187,8 +1187,8 @@ namespace XiaWorld
 			case g_emIndividualCommandType.Npc:
 			case g_emIndividualCommandType.NpcWithSelf:
 			{
-				Npc npc2 = t as Npc;
-				if (npc2.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_MAGIC))
+				Npc npc = t as Npc;
+				if (npc.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_MAGIC))
 				{
 					SetHeadMsg("该角色正在被施展神通");
 					return false;
@@ -1196,12 +1196,12 @@ namespace XiaWorld
 				// Rejects puppets, zombies, the caster itself (unless NpcWithSelf), dead, invalid
 				// or locked Npcs, and disciples (unless Npc or NpcWithSelf). Race types need the
 				// same race, and RaceSex also needs the opposite sex.
-				if (npc2.IsPuppet || npc2.IsZombie || (Type != g_emIndividualCommandType.NpcWithSelf && npc2 == BindThing) || !npc2.IsValid || npc2.IsDeath || npc2.Lock.FreeCount <= 0 || (Type != g_emIndividualCommandType.Npc && Type != g_emIndividualCommandType.NpcWithSelf && npc2.IsDisciple) || ((Type == g_emIndividualCommandType.NormalRaceSexNpc || Type == g_emIndividualCommandType.NormalNpcRace) && npc2.Race != (BindThing as Npc).Race) || (Type == g_emIndividualCommandType.NormalRaceSexNpc && npc2.Sex == (BindThing as Npc).Sex))
+				if (npc.IsPuppet || npc.IsZombie || (Type != g_emIndividualCommandType.NpcWithSelf && npc == BindThing) || !npc.IsValid || npc.IsDeath || npc.Lock.FreeCount <= 0 || (Type != g_emIndividualCommandType.Npc && Type != g_emIndividualCommandType.NpcWithSelf && npc.IsDisciple) || ((Type == g_emIndividualCommandType.NormalRaceSexNpc || Type == g_emIndividualCommandType.NormalNpcRace) && npc.Race != (BindThing as Npc).Race) || (Type == g_emIndividualCommandType.NormalRaceSexNpc && npc.Sex == (BindThing as Npc).Sex))
 				{
 					SetHeadMsg("该角色不能作为目标");
 					return false;
 				}
-				if (flag != 0 && npc2.HasSpecialFlag(flag))
+				if (flag != g_emNpcSpecailFlag.None && npc.HasSpecialFlag(flag))
 				{
 					SetHeadMsg("该角色不能再次作为目标了");
 					return false;
@@ -1211,20 +1211,20 @@ namespace XiaWorld
 			}
 			case g_emIndividualCommandType.MakeSoulCrystal:
 			{
-				Npc npc3 = t as Npc;
-				if (npc3.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_MAGIC))
+				Npc npc = t as Npc;
+				if (npc.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_MAGIC))
 				{
 					SetHeadMsg("该角色正在被施展神通");
 					return false;
 				}
 				// Disciples are valid only while lingering. Anyone who has already dropped a soul
 				// crystal is rejected here.
-				if (npc3 == BindThing || !npc3.IsValid || npc3.IsCorpse || npc3.Lock.FreeCount <= 0 || npc3.IsPuppet || npc3.IsZombie || (npc3.IsDisciple && !npc3.IsLingering) || npc3.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_DROPSOULCRYSTAL))
+				if (npc == BindThing || !npc.IsValid || npc.IsCorpse || npc.Lock.FreeCount <= 0 || npc.IsPuppet || npc.IsZombie || (npc.IsDisciple && !npc.IsLingering) || npc.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_DROPSOULCRYSTAL))
 				{
 					SetHeadMsg("该角色不能作为目标");
 					return false;
 				}
-				if (npc3.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_DROPSOULCRYSTAL))
+				if (npc.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_DROPSOULCRYSTAL))
 				{
 					SetHeadMsg("该角色已经失去珀了");
 					return false;
@@ -1235,13 +1235,13 @@ namespace XiaWorld
 			case g_emIndividualCommandType.RobBodyLow:
 			case g_emIndividualCommandType.RobBodyHigh:
 			{
-				Npc npc5 = t as Npc;
-				if (npc5.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_MAGIC))
+				Npc npc = t as Npc;
+				if (npc.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_MAGIC))
 				{
 					SetHeadMsg("该角色正在被施展神通");
 					return false;
 				}
-				if (npc5 == BindThing || !npc5.IsValid || npc5.IsDeath || npc5.IsDisciple || npc5.Lock.FreeCount <= 0 || npc5.IsPuppet || npc5.IsZombie)
+				if (npc == BindThing || !npc.IsValid || npc.IsDeath || npc.IsDisciple || npc.Lock.FreeCount <= 0 || npc.IsPuppet || npc.IsZombie)
 				{
 					SetHeadMsg("该角色不能作为夺舍目标");
 					return false;
@@ -1251,13 +1251,13 @@ namespace XiaWorld
 			}
 			case g_emIndividualCommandType.AbsorbLing_Live:
 			{
-				Npc npc4 = t as Npc;
-				if (npc4.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_MAGIC))
+				Npc npc = t as Npc;
+				if (npc.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_MAGIC))
 				{
 					SetHeadMsg("该角色正在被施展神通");
 					return false;
 				}
-				if (npc4 == BindThing || !npc4.IsValid || npc4.IsDeath || npc4.Rank == g_emNpcRank.Disciple || npc4.Lock.FreeCount <= 0 || npc4.IsPuppet || npc4.IsZombie)
+				if (npc == BindThing || !npc.IsValid || npc.IsDeath || npc.Rank == g_emNpcRank.Disciple || npc.Lock.FreeCount <= 0 || npc.IsPuppet || npc.IsZombie)
 				{
 					SetHeadMsg("该角色不能被吸灵");
 					return false;
@@ -1267,25 +1267,25 @@ namespace XiaWorld
 			}
 			case g_emIndividualCommandType.DieStay:
 			{
-				Npc npc7 = t as Npc;
-				if (npc7.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_MAGIC))
+				Npc npc = t as Npc;
+				if (npc.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_MAGIC))
 				{
 					SetHeadMsg("该角色正在被施展神通");
 					return false;
 				}
 				// CorpseTime above zero marks a dying Npc. A full corpse is rejected with its own
 				// message.
-				if (npc7 == BindThing || npc7.CorpseTime <= 0f || npc7.Lock.FreeCount <= 0)
+				if (npc == BindThing || npc.CorpseTime <= 0f || npc.Lock.FreeCount <= 0)
 				{
 					SetHeadMsg("该角色不在弥留状态");
 					return false;
 				}
-				if (npc7.IsCorpse)
+				if (npc.IsCorpse)
 				{
 					SetHeadMsg("角色已经死亡");
 					return false;
 				}
-				if (flag != 0 && npc7.HasSpecialFlag(flag))
+				if (flag != g_emNpcSpecailFlag.None && npc.HasSpecialFlag(flag))
 				{
 					SetHeadMsg("该角色不能再次作为目标了");
 					return false;
@@ -1296,15 +1296,15 @@ namespace XiaWorld
 			case g_emIndividualCommandType.AbsorbLing_Body:
 			case g_emIndividualCommandType.MakePuppet:
 			{
-				Npc npc6 = t as Npc;
-				if (npc6.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_MAGIC))
+				Npc npc = t as Npc;
+				if (npc.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_MAGIC))
 				{
 					SetHeadMsg("该角色正在被施展神通");
 					return false;
 				}
 				// Only corpses are accepted, and a corpse that is already bound as a puppet is
 				// rejected.
-				if (npc6 == BindThing || !npc6.IsCorpse || npc6.Lock.FreeCount <= 0 || npc6.IsPuppet || npc6.IsZombie || npc6.CheckSpecialFlag(g_emNpcSpecailFlag.PuppetBindNpc) > 0)
+				if (npc == BindThing || !npc.IsCorpse || npc.Lock.FreeCount <= 0 || npc.IsPuppet || npc.IsZombie || npc.CheckSpecialFlag(g_emNpcSpecailFlag.PuppetBindNpc) > 0)
 				{
 					SetHeadMsg("该单位不能作为目标");
 					return false;
@@ -1326,8 +1326,8 @@ namespace XiaWorld
 					SetHeadMsg(null);
 					return true;
 				}
-				bool flag9 = !BindThing.map.IsInDark(key) && BindThing.map.CheckPath(BindThing, key, g_emPathEndMode.OnPos) > 0;
-				if (!flag9)
+				bool reachable = !BindThing.map.IsInDark(key) && BindThing.map.CheckPath(BindThing, key, g_emPathEndMode.OnPos) > 0;
+				if (!reachable)
 				{
 					SetHeadMsg("地点不可达");
 				}
@@ -1335,21 +1335,21 @@ namespace XiaWorld
 				{
 					SetHeadMsg(null);
 				}
-				return flag9;
+				return reachable;
 			}
 			case g_emIndividualCommandType.MoveNpc:
 			{
 				// Any building on the cell rules it out. Only open, walkable ground that is out of
 				// the dark is accepted.
-				BuildingThing buildingThing4 = BindThing.map.Things.GetThingAtGrid(key, g_emThingType.Building) as BuildingThing;
-				if (buildingThing4 != null)
+				BuildingThing building = BindThing.map.Things.GetThingAtGrid(key, g_emThingType.Building) as BuildingThing;
+				if (building != null)
 				{
 					SetHeadMsg("地点不可达");
 					return false;
 				}
 				SetHeadMsg(null);
-				bool flag20 = !BindThing.map.IsInDark(key) && BindThing.map.CheckGridWalkAble(key);
-				if (!flag20)
+				bool walkable = !BindThing.map.IsInDark(key) && BindThing.map.CheckGridWalkAble(key);
+				if (!walkable)
 				{
 					SetHeadMsg("地点不可达");
 				}
@@ -1357,41 +1357,41 @@ namespace XiaWorld
 				{
 					SetHeadMsg(null);
 				}
-				return flag20;
+				return walkable;
 			}
 			case g_emIndividualCommandType.ItemShelfFabo:
 			{
-				bool flag13 = t.def.Item != null && t.def.Item.Lable == g_emItemLable.FightFabao;
-				if (!flag13)
+				bool isFabao = t.def.Item != null && t.def.Item.Lable == g_emItemLable.FightFabao;
+				if (!isFabao)
 				{
 					SetHeadMsg("不是法宝");
 					return false;
 				}
-				bool flag17 = (t as ItemThing).FreeCount > 0;
-				if (!flag17)
+				bool free = (t as ItemThing).FreeCount > 0;
+				if (!free)
 				{
 					SetHeadMsg("没有多余的个数");
 					return false;
 				}
 				SetHeadMsg(null);
-				return flag17;
+				return free;
 			}
 			case g_emIndividualCommandType.ItemShelf:
 			{
-				bool flag6 = (t as ItemThing).FreeCount > 0;
-				if (!flag6)
+				bool free = (t as ItemThing).FreeCount > 0;
+				if (!free)
 				{
 					SetHeadMsg("没有多余的个数");
 					return false;
 				}
 				SetHeadMsg(null);
-				return flag6;
+				return free;
 			}
 			case g_emIndividualCommandType.EatItem:
 			{
 				ItemThing itemThing = t as ItemThing;
-				bool flag3 = itemThing.FreeCount > 0;
-				if (!flag3)
+				bool free = itemThing.FreeCount > 0;
+				if (!free)
 				{
 					SetHeadMsg("没有多余的个数");
 					return false;
@@ -1402,7 +1402,7 @@ namespace XiaWorld
 					return false;
 				}
 				SetHeadMsg(null);
-				return flag3;
+				return free;
 			}
 			case g_emIndividualCommandType.EquipItem:
 			{
@@ -1442,19 +1442,19 @@ namespace XiaWorld
 			}
 			case g_emIndividualCommandType.Teach:
 			{
-				Npc npc8 = t as Npc;
-				if (!npc8.IsValid || npc8.Rank != g_emNpcRank.Disciple)
+				Npc npc = t as Npc;
+				if (!npc.IsValid || npc.Rank != g_emNpcRank.Disciple)
 				{
 					SetHeadMsg("不是内门弟子");
 					return false;
 				}
-				bool flag12 = npc8.PropertyMgr.Practice.MasterID == BindThing.ID;
-				if (!flag12)
+				bool isStudent = npc.PropertyMgr.Practice.MasterID == BindThing.ID;
+				if (!isStudent)
 				{
 					SetHeadMsg($"该角色的师傅并非{BindThing.GetName()}");
 					return false;
 				}
-				if (npc8.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_MAGIC) || npc8.Lock.FreeCount <= 0)
+				if (npc.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_MAGIC) || npc.Lock.FreeCount <= 0)
 				{
 					SetHeadMsg("该角色正忙");
 					return false;
@@ -1466,8 +1466,8 @@ namespace XiaWorld
 			case g_emIndividualCommandType.MulAttack:
 			{
 				Npc npc = t as Npc;
-				bool flag2 = npc.IsValid && !npc.IsCorpse && npc != BindThing;
-				if (!flag2)
+				bool attackable = npc.IsValid && !npc.IsCorpse && npc != BindThing;
+				if (!attackable)
 				{
 					SetHeadMsg("该对象不能被攻击");
 					return false;
@@ -1494,8 +1494,8 @@ namespace XiaWorld
 						SetHeadMsg("不能作为此技能的对象");
 						return false;
 					}
-					bool flag21 = npc.IsValid && !npc.IsDeath && npc.HealthState == g_emNpcHealthState.Normal;
-					if (!flag21)
+					bool valid = npc.IsValid && !npc.IsDeath && npc.HealthState == g_emNpcHealthState.Normal;
+					if (!valid)
 					{
 						SetHeadMsg("不能作为此技能的对象");
 						return false;
@@ -1516,20 +1516,20 @@ namespace XiaWorld
 					SetHeadMsg("没有空闲的个数");
 					return false;
 				}
-				Npc npc9 = BindThing as Npc;
+				Npc npc = BindThing as Npc;
 				// The success chance is clamped to 0..1. It is 0.6, minus 0.4 per Rate, plus 0.1
 				// per Manual level, plus the mind-state bonus and FabaoMake_SuccessRateAddV.
 				// Example: Rate 1 and Manual 3 give 0.5 before the bonuses.
-				float num4 = GameDefine.RefiningRate(npc9, t.Rate);
+				float rate = GameDefine.RefiningRate(npc, t.Rate);
 				// The Ling cost is Rate² × 500. Example: Rate 2 costs 2000.
-				int num5 = t.Rate * t.Rate * 500;
-				if (num5 > npc9.LingV)
+				int lingCost = t.Rate * t.Rate * 500;
+				if (lingCost > npc.LingV)
 				{
 					// In real mode the chance is shown as unknown.
-					SetHeadMsg($"灵气不足:{num5}({npc9.LingV:N0}) 炼制成功率:{((!World.Instance.IsRealMode) ? GameUlt.GetRateString(num4) : "未知")}");
+					SetHeadMsg($"灵气不足:{lingCost}({npc.LingV:N0}) 炼制成功率:{((!World.Instance.IsRealMode) ? GameUlt.GetRateString(rate) : "未知")}");
 					return false;
 				}
-				SetHeadMsg($"成功率:{((!World.Instance.IsRealMode) ? GameUlt.GetRateString(num4) : "未知")} 灵气:{num5} 心境:{GameDefine.MindState2Txt[npc9.Needs.GetNeedLevel(g_emNeedType.MindState)]}", error: false);
+				SetHeadMsg($"成功率:{((!World.Instance.IsRealMode) ? GameUlt.GetRateString(rate) : "未知")} 灵气:{lingCost} 心境:{GameDefine.MindState2Txt[npc.Needs.GetNeedLevel(g_emNeedType.MindState)]}", error: false);
 				return true;
 			}
 			case g_emIndividualCommandType.PaintCharm:
@@ -1544,11 +1544,11 @@ namespace XiaWorld
 					SetHeadMsg("没有空闲的个数");
 					return false;
 				}
-				Npc npc10 = BindThing as Npc;
-				float val5 = 200f;
-				if (val5 > npc10.LingV)
+				Npc npc = BindThing as Npc;
+				float lingCost = 200f;
+				if (lingCost > npc.LingV)
 				{
-					SetHeadMsg($"所需灵气不足:{val5}({npc10.LingV:N0})");
+					SetHeadMsg($"所需灵气不足:{lingCost}({npc.LingV:N0})");
 					return false;
 				}
 				SetHeadMsg(null);
