@@ -722,8 +722,8 @@ namespace XiaWorld
 							return;
 						}
 						GameObject flyobj = UnityEngine.Object.Instantiate(Resources.Load("Effect/System/FlyLine")) as GameObject;
-						FlyLineRender component = flyobj.GetComponent<FlyLineRender>();
-						component.Begin(caster.Pos, t.Pos, 0.3f, null);
+						FlyLineRender flyLine = flyobj.GetComponent<FlyLineRender>();
+						flyLine.Begin(caster.Pos, t.Pos, 0.3f, null);
 						JobRobBody.RobBody(caster, t as Npc, (Type == g_emIndividualCommandType.RobBodyHigh) ? 1 : 0);
 					}
 				}, true, "夺舍");
