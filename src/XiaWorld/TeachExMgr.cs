@@ -100,8 +100,7 @@ namespace XiaWorld
 			// it.
 			LockInput();
 
-			var w1 = Wnd_GameStartDesc.ShowWait("月轮山麓，太一门。\n 年关将至，虽然掌教为突破金丹境界，已闭关数日未曾露面。但举派上下已投身在新年将至的喜悦中，无不振奋…… ", 4.5f);
-			yield return w1;
+			yield return Wnd_GameStartDesc.ShowWait("月轮山麓，太一门。\n 年关将至，虽然掌教为突破金丹境界，已闭关数日未曾露面。但举派上下已投身在新年将至的喜悦中，无不振奋…… ", 4.5f);
 
 			UnLockInput();
 
@@ -127,18 +126,15 @@ namespace XiaWorld
 				npc.LockStep = false;
 				npc.Needs.AddNeedValue(g_emNeedType.Rest, 100f);
 			}
-			var w2 = MoveCamera(new Vector3(54.5f, 91.8f, 0), 7.5f, 6.5f, 5f);
-			yield return w2;
+			yield return MoveCamera(new Vector3(54.5f, 91.8f, 0), 7.5f, 6.5f, 5f);
 
 			var npc1 = ThingMgr.Instance.FindThingByID(D1Npc) as Npc;
 			npc1.LockStep = false;
 
-			var w3 = MoveCamera(new Vector3(54.5f, 80, 0), 10, 5, 6f);
-			yield return w3;
+			yield return MoveCamera(new Vector3(54.5f, 80, 0), 10, 5, 6f);
 
 
-			var w4 = MoveCamera(new Vector3(54.5f, 80, 0), 16, 3, 3);
-			yield return w4;
+			yield return MoveCamera(new Vector3(54.5f, 80, 0), 16, 3, 3);
 
 
 			// The camera jumps here directly, not through a move, so the next pan starts from this
@@ -146,14 +142,11 @@ namespace XiaWorld
 			MapCamera.Instance.transform.position = new Vector3(93.567f, 79.391f, MapCamera.Instance.transform.position.z);
 			MapCamera.Instance.MainCamera.orthographicSize = 10f;
 
-			var w5 = MoveCamera(new Vector3(63.3f, 55.55f, 0), 7.5f, 10, 10);
-			yield return w5;
+			yield return MoveCamera(new Vector3(63.3f, 55.55f, 0), 7.5f, 10, 10);
 
-			var w6 = MoveCamera(new Vector3(70.84f, 50.26f, 0), 12f, 5.5f, 5.5f);
-			yield return w6;
+			yield return MoveCamera(new Vector3(70.84f, 50.26f, 0), 12f, 5.5f, 5.5f);
 
-			var w7 = MoveCamera(new Vector3(57.3f, 54.19f, 0), 7, 0.5f, 0.5f);
-			yield return w7;
+			yield return MoveCamera(new Vector3(57.3f, 54.19f, 0), 7, 0.5f, 0.5f);
 			//逛门派
 			yield return new WaitForSeconds(2f);
 
@@ -161,18 +154,12 @@ namespace XiaWorld
 
 			LockInput();
 			//聊天
-			var w8 = Wnd_TalkPanel.ShowTalk("弟子男", "听说二师兄昨日已经回山，此番历练又有奇遇……竟然寻得一块星髓，真让人眼红。", "Sound/Talk/1");
-			yield return w8;
-			var w9 = Wnd_TalkPanel.ShowTalk("弟子女", "是啊，就是不知道二师兄喜欢什么样的女孩子。哎呀！不过说起来，掌教真人此番闭关能进阶[color=#ff0000]上品金丹[/color]的话，我们太一门也称得上的名门大派了！", "Sound/Talk/2_2");
-			yield return w9;
-			var w10 = Wnd_TalkPanel.ShowTalk("弟子男", "掌教真人修为精深，一定没问题的……哎，你快看，师妹是怎么了，吃饭的时候还一脸不高兴，难道是我惹她不高兴了？", "Sound/Talk/3");
-			yield return w10;
-			var w11 = Wnd_TalkPanel.ShowTalk("弟子女", "不知道，但是我敢肯定，一定不是因为师兄你……", "Sound/Talk/4_2");
-			yield return w11;
+			yield return Wnd_TalkPanel.ShowTalk("弟子男", "听说二师兄昨日已经回山，此番历练又有奇遇……竟然寻得一块星髓，真让人眼红。", "Sound/Talk/1");
+			yield return Wnd_TalkPanel.ShowTalk("弟子女", "是啊，就是不知道二师兄喜欢什么样的女孩子。哎呀！不过说起来，掌教真人此番闭关能进阶[color=#ff0000]上品金丹[/color]的话，我们太一门也称得上的名门大派了！", "Sound/Talk/2_2");
+			yield return Wnd_TalkPanel.ShowTalk("弟子男", "掌教真人修为精深，一定没问题的……哎，你快看，师妹是怎么了，吃饭的时候还一脸不高兴，难道是我惹她不高兴了？", "Sound/Talk/3");
+			yield return Wnd_TalkPanel.ShowTalk("弟子女", "不知道，但是我敢肯定，一定不是因为师兄你……", "Sound/Talk/4_2");
 
-			var teach1 = Wnd_Teach.ShowTeach(0, "角色的大部分信息(属性、情绪、健康等)都可以在角色面板查看到。\n情绪是角色最重要的模块，它反应了角色的喜怒哀乐，表达了角色的需求。\n[color=#9e6404]关心角色的情绪，并试图满足角色的需求，是维持门派良好运转的核心手段。[/color]", "ui/Teach/teach10", "Sound/Help/1");
-			var ww0 = teach1;
-			yield return ww0;
+			yield return Wnd_Teach.ShowTeach(0, "角色的大部分信息(属性、情绪、健康等)都可以在角色面板查看到。\n情绪是角色最重要的模块，它反应了角色的喜怒哀乐，表达了角色的需求。\n[color=#9e6404]关心角色的情绪，并试图满足角色的需求，是维持门派良好运转的核心手段。[/color]", "ui/Teach/teach10", "Sound/Help/1");
 
 			// Selection steps run paused so the world does not change under the masked UI.
 			MainManager.Instance.Pause();
@@ -183,18 +170,13 @@ namespace XiaWorld
 			yield return new WaitForSeconds(.3f);
 			// Each LockObjectWait masks everything except one widget and resumes after it is
 			// clicked. The four clicks run in the order the help text describes.
-			var ww1 = Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_thinginfo.m_NpcInfoBnts.GetChildAt(0));
-			yield return ww1;
-			var ww2 = Wnd_TeachMash.LockObjectWait(Wnd_NpcInfo.Instance.UIInfo.m_NpcInfoBnts.GetChildAt(1));
-			yield return ww2;
-			var ww3 = Wnd_TeachMash.LockObjectWait(Wnd_NpcInfo.Instance.UIInfo.m_n116);
-			yield return ww3;
-			var ww4 = Wnd_TeachMash.LockObjectWait(Wnd_NpcInfo.Instance.closeButton);
-			yield return ww4;
+			yield return Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_thinginfo.m_NpcInfoBnts.GetChildAt(0));
+			yield return Wnd_TeachMash.LockObjectWait(Wnd_NpcInfo.Instance.UIInfo.m_NpcInfoBnts.GetChildAt(1));
+			yield return Wnd_TeachMash.LockObjectWait(Wnd_NpcInfo.Instance.UIInfo.m_n116);
+			yield return Wnd_TeachMash.LockObjectWait(Wnd_NpcInfo.Instance.closeButton);
 			ClearSelect();
 			Wnd_GameMain.Instance.HideTeachPanel();
-			var w12 = Wnd_TalkPanel.ShowTalk("弟子女", "嘿，别瞎琢磨啦！女人的心思呀，只有我们女人知道，你要是想……", "Sound/Talk/5_2");
-			yield return w12;
+			yield return Wnd_TalkPanel.ShowTalk("弟子女", "嘿，别瞎琢磨啦！女人的心思呀，只有我们女人知道，你要是想……", "Sound/Talk/5_2");
 
 
 			int[] array3 = ENpcs;
@@ -210,17 +192,14 @@ namespace XiaWorld
 			yield return MapCamera.Instance.MainCamera.DOShakePosition(0.5f, 1, 10, 90, true).WaitForCompletion();
 
 			GameWatch.Instance.PlayBGM("BgmF",true);
-			var w13 = Wnd_TalkPanel.ShowTalk("弟子男", "什么？", "Sound/Talk/6");
-			yield return w13;
+			yield return Wnd_TalkPanel.ShowTalk("弟子男", "什么？", "Sound/Talk/6");
 
 			MainManager.Instance.Play();
 			World.Instance.Weather.BeginWeather("Rainstorm_Teach", true);
 			GameWatch.Instance.ChangeMusicVolume(0.5f);
 
-			var w14 = MoveCamera(new Vector3(119, 57, 0), 15, .1f, 2);
-			yield return w14;
-			var w15 = Wnd_TalkPanel.ShowTalk("女弟子", "竟有外道入侵！快迎敌！", "Sound/Talk/7_2");
-			yield return w15;
+			yield return MoveCamera(new Vector3(119, 57, 0), 15, .1f, 2);
+			yield return Wnd_TalkPanel.ShowTalk("女弟子", "竟有外道入侵！快迎敌！", "Sound/Talk/7_2");
 
 
 			int[] array4 = PNpcs;
@@ -254,13 +233,10 @@ namespace XiaWorld
 				npc.FightBody.AutoNext = true;
 			}
 
-			var w16 = MoveCamera(new Vector3(86f, 66, 0), 20, 10, 5);
-			yield return w16;
+			yield return MoveCamera(new Vector3(86f, 66, 0), 20, 10, 5);
 			ClearSelect();
-			var wt1 = Wnd_Teach.ShowTeach(1, null, null, "Sound/Help/2");
-			yield return wt1;
-			var wt2 = Wnd_Teach.ShowTeach(2, null, null, "Sound/Help/3");
-			yield return wt2;
+			yield return Wnd_Teach.ShowTeach(1, null, null, "Sound/Help/2");
+			yield return Wnd_Teach.ShowTeach(2, null, null, "Sound/Help/3");
 
 			Wnd_GameMain.Instance.ShowTeachPanel("利用WASD或者鼠标中键移动摄像头。");
 
@@ -337,12 +313,9 @@ namespace XiaWorld
 			}
 
 			LockInput();
-			var w17 = Wnd_TalkPanel.ShowTalk("掌门", "我滞留结丹境界已久，奈何今日强敌入侵，我需要冒险突破以力挽狂澜。\n本门修行的《长生轮回经》需要在[color=#ff0000]水属性[/color]环境中才能突破成功,现在需要你帮忙建造寒晶鼎一座，以改变此处的五行风水。", "Sound/Talk/8");
-			yield return w17;
-			var w18 = Wnd_TalkPanel.ShowTalk(zj.GetName(), "尊掌门法旨！可是弟子尚为外门弟子，修为不足以忍受寒晶矿附近的酷寒。", "Sound/Talk/9");
-			yield return w18;
-			var w19 = Wnd_TalkPanel.ShowTalk("掌门", "赐你[color=#ff0000]太阳符[/color],此物可让你无视寒冷。速去速回。", "Sound/Talk/10");
-			yield return w19;
+			yield return Wnd_TalkPanel.ShowTalk("掌门", "我滞留结丹境界已久，奈何今日强敌入侵，我需要冒险突破以力挽狂澜。\n本门修行的《长生轮回经》需要在[color=#ff0000]水属性[/color]环境中才能突破成功,现在需要你帮忙建造寒晶鼎一座，以改变此处的五行风水。", "Sound/Talk/8");
+			yield return Wnd_TalkPanel.ShowTalk(zj.GetName(), "尊掌门法旨！可是弟子尚为外门弟子，修为不足以忍受寒晶矿附近的酷寒。", "Sound/Talk/9");
+			yield return Wnd_TalkPanel.ShowTalk("掌门", "赐你[color=#ff0000]太阳符[/color],此物可让你无视寒冷。速去速回。", "Sound/Talk/10");
 
 
 			// The charm item is dropped at the player's feet and NeedClick is set, so the equip
@@ -352,14 +325,12 @@ namespace XiaWorld
 			zj.map.DropItem(item, 13007);
 
 			item.FoundMe();
-			var w20 = Wnd_TalkPanel.ShowTalk("弟子", "弟子领命！", "Sound/Talk/11");
-			yield return w20;
+			yield return Wnd_TalkPanel.ShowTalk("弟子", "弟子领命！", "Sound/Talk/11");
 
 			MainManager.Instance.Pause();
 
 			//选角色
-			var t1 = Wnd_Teach.ShowTeach(0, "在游戏中，玩家不能直接控制角色，大部分交互指令都是通过命令指定的方式下达。\n点击对应功能按钮后选择交互对象，即可完成交互指令的下达。", "ui/Teach/teach1", "Sound/Help/4");
-			yield return t1;
+			yield return Wnd_Teach.ShowTeach(0, "在游戏中，玩家不能直接控制角色，大部分交互指令都是通过命令指定的方式下达。\n点击对应功能按钮后选择交互对象，即可完成交互指令的下达。", "ui/Teach/teach1", "Sound/Help/4");
 
 			Wnd_GameMain.Instance.ShowTeachPanel("选中需要装备符咒的角色。");
 			Wnd_Arrow.Instance.ArrowThing(zj.ID, EFaceTo.Bottom, 0, -20);
@@ -367,8 +338,7 @@ namespace XiaWorld
 			Wnd_GameMain.Instance.ShowTeachPanel("点击[装备道具]按钮。");
 			Wnd_Arrow.Instance.Hide();
 			yield return new WaitForSeconds(.3f);
-			var wt3 = Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_thinginfo.m_cmdbnts.GetChildAt(0));
-			yield return wt3;
+			yield return Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_thinginfo.m_cmdbnts.GetChildAt(0));
 			Wnd_GameMain.Instance.ShowTeachPanel("点击[太阳符]完成装备命令。");
 
 			// The mask hole sits over the item, so the only place the player can click to finish
@@ -399,16 +369,13 @@ namespace XiaWorld
 
 			MainManager.Instance.Pause();
 			zj.LockStep = true;
-			var w21 = Wnd_TalkPanel.ShowTalk("掌门", "很好，接下来你需要将后山的寒晶矿开采出来并熔炼成寒晶锭。熔炉就在矿山的旁边。", "Sound/Talk/12");
-			yield return w21;
-			var w22 = Wnd_TalkPanel.ShowTalk("弟子", "弟子领命！", "Sound/Talk/13");
-			yield return w22;
+			yield return Wnd_TalkPanel.ShowTalk("掌门", "很好，接下来你需要将后山的寒晶矿开采出来并熔炼成寒晶锭。熔炉就在矿山的旁边。", "Sound/Talk/12");
+			yield return Wnd_TalkPanel.ShowTalk("弟子", "弟子领命！", "Sound/Talk/13");
 
 			yield return MoveCamera(new Vector3(71.6f, 108.35f, 0), 6f,1f,1f);
 
 			//开采
-			var t2 = Wnd_Teach.ShowTeach(0, "游戏中的资源采集，也通过命令下达的方式来完成。\n游戏中针对不同的资源拥有不同的命令。\n例如[开采]对应[矿石]，[砍伐]对应[树木]。", "ui/Teach/teach2", "Sound/Help/5");
-			yield return t2;
+			yield return Wnd_Teach.ShowTeach(0, "游戏中的资源采集，也通过命令下达的方式来完成。\n游戏中针对不同的资源拥有不同的命令。\n例如[开采]对应[矿石]，[砍伐]对应[树木]。", "ui/Teach/teach2", "Sound/Help/5");
 			Wnd_GameMain.Instance.ShowTeachPanel("发布开采命令");
 
 			Wnd_GameMain.Instance.UIInfo.m_n70.visible = true;
@@ -416,8 +383,7 @@ namespace XiaWorld
 			// One physics tick passes after m_n70 becomes visible so its children exist before one
 			// is masked.
 			yield return new WaitForFixedUpdate();
-			var wt4 = Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_cmds.GetChildAt(2));
-			yield return wt4;
+			yield return Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_cmds.GetChildAt(2));
 
 			var mthing = ThingMgr.Instance.FindThingByID(Mine);
 			// The mine gets a large health boost so one mining order cannot finish before the
@@ -435,8 +401,7 @@ namespace XiaWorld
 			Wnd_Arrow.Instance.Hide();
 			Wnd_TeachMash.Instance.Hide();
 
-			var t3 = Wnd_Teach.ShowTeach(0, "命令被发布后,角色会根据[color=#ff0000]工作面板[/color]中的配置，自动承接对应的任务，并完成工作。", "ui/Teach/teach3", "Sound/Help/6");
-			yield return t3;
+			yield return Wnd_Teach.ShowTeach(0, "命令被发布后,角色会根据[color=#ff0000]工作面板[/color]中的配置，自动承接对应的任务，并完成工作。", "ui/Teach/teach3", "Sound/Help/6");
 
 			Wnd_GameMain.Instance.ShowTeachPanel("等待角色完成开采");
 
@@ -456,8 +421,7 @@ namespace XiaWorld
 			yield return new WaitForSeconds(7f);
 
 			ShowUI();
-			var t4 = Wnd_Teach.ShowTeach(0, "[color=#ff0000]游戏速度[/color]是一项重要功能，你可以通过屏幕左上方的按钮，或者快捷键来调整游戏速度。\n[color=#9e6404]可以通过SPACE暂停，暂停状态下也可以正常发布命令[/color]", "ui/Teach/teach4", "Sound/Help/7");
-			yield return t4;
+			yield return Wnd_Teach.ShowTeach(0, "[color=#ff0000]游戏速度[/color]是一项重要功能，你可以通过屏幕左上方的按钮，或者快捷键来调整游戏速度。\n[color=#9e6404]可以通过SPACE暂停，暂停状态下也可以正常发布命令[/color]", "ui/Teach/teach4", "Sound/Help/7");
 
 			Wnd_GameMain.Instance.ShowTeachPanel("加快游戏速度。");
 
@@ -487,16 +451,13 @@ namespace XiaWorld
 			// Play resumes at speed 1, undoing the faster speed the player chose in the previous
 			// step.
 			MainManager.Instance.Play(1f, false);
-			var w23 = Wnd_TalkPanel.ShowTalk("掌门", "寒晶矿你已经拿到了，速去熔炉将其制成寒晶锭，身为外门弟子你应该知道该怎么做。", "Sound/Talk/14");
-			yield return w23;
+			yield return Wnd_TalkPanel.ShowTalk("掌门", "寒晶矿你已经拿到了，速去熔炉将其制成寒晶锭，身为外门弟子你应该知道该怎么做。", "Sound/Talk/14");
 
-			var w24 = Wnd_TalkPanel.ShowTalk("弟子", "弟子领命！", "Sound/Talk/15");
-			yield return w24;
+			yield return Wnd_TalkPanel.ShowTalk("弟子", "弟子领命！", "Sound/Talk/15");
 
 			yield return MoveCamera(minemaker.Pos, 6f, 1f, 1f);
 
-			var t5 = Wnd_Teach.ShowTeach(0, "生产命令需要在相应的建筑上发布，命令发布后角色会自动搬运原材料，并完成生产任务。", "ui/Teach/teach5", "Sound/Help/8");
-			yield return t5;
+			yield return Wnd_Teach.ShowTeach(0, "生产命令需要在相应的建筑上发布，命令发布后角色会自动搬运原材料，并完成生产任务。", "ui/Teach/teach5", "Sound/Help/8");
 			MainManager.Instance.Pause();
 			Wnd_GameMain.Instance.ShowTeachPanel("选择熔炉。");
 			Wnd_Arrow.Instance.ArrowThing(minemaker.ID, EFaceTo.Bottom, 0, -20);
@@ -506,8 +467,7 @@ namespace XiaWorld
 			// The short real-time wait lets the thing info panel show its buttons before
 			// GetChildAt(0) is read.
 			yield return new WaitForSeconds(.3f);
-			var wt5 = Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_thinginfo.m_cmdbnts.GetChildAt(0));
-			yield return wt5;
+			yield return Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_thinginfo.m_cmdbnts.GetChildAt(0));
 			yield return new WaitForSeconds(.3f);
 
 			Wnd_GameMain.Instance.ShowTeachPanel("添加寒晶锭到队列中。");
@@ -517,10 +477,8 @@ namespace XiaWorld
 			ThingMgr.Instance.GetDef(g_emThingType.Item, "Item_SilverBlock").Item.BeMade.CostItems
 				.RemoveAt(1);
 
-			var wt6 = Wnd_TeachMash.LockObjectWait(Wnd_BuildingProduce.Instance.UIInfo.m_SelectList.GetChildAt(2));
-			yield return wt6;
-			var wt7 = Wnd_TeachMash.LockObjectWait(Wnd_BuildingProduce.Instance.UIInfo.m_frame.m_n5);
-			yield return wt7;
+			yield return Wnd_TeachMash.LockObjectWait(Wnd_BuildingProduce.Instance.UIInfo.m_SelectList.GetChildAt(2));
+			yield return Wnd_TeachMash.LockObjectWait(Wnd_BuildingProduce.Instance.UIInfo.m_frame.m_n5);
 			Wnd_GameMain.Instance.ShowTeachPanel("等待生产完成。");
 
 			ClearSelect();
@@ -551,32 +509,23 @@ namespace XiaWorld
 			Wnd_GameMain.Instance.HideTeachPanel();
 
 			ShowUI();
-			var w25 = Wnd_TalkPanel.ShowTalk("掌门", "很好，现在建造一个寒晶鼎来改变我闭关处的五行属性。", "Sound/Talk/16");
-			yield return w25;
+			yield return Wnd_TalkPanel.ShowTalk("掌门", "很好，现在建造一个寒晶鼎来改变我闭关处的五行属性。", "Sound/Talk/16");
 
 			//建筑和属性
-			var t7 = Wnd_Teach.ShowTeach(0, "建筑是发展门派的核心内容。使用主材料的不同，建筑也会拥有不同的属性，并以此来影响周围的环境。\n例如：寒晶锭建造的建筑，会使周围的水属性增多。", "ui/Teach/teach8", "Sound/Help/9");
-			yield return t7;
-			var t8 = Wnd_Teach.ShowTeach(0, "五行是游戏世界的重要元素，五行生克影响游戏的方方面面。如[color=#ff0000]境界突破[/color]，[color=#ff0000]建筑风水[/color]，[color=#ff0000]法宝炼制[/color]等等。", "ui/Teach/teach9", "Sound/Help/10");
-			yield return t8;
-			var t9 = Wnd_Teach.ShowTeach(0, "以建筑风水为例：\n[color=#ff0000]火属性[/color]的建筑在[color=#ff0000]水属性[/color]的环境中，就会因[color=#ff0000]水克火[/color]的原因而风水不好。\n[color=#ff0000]火属性[/color]的建筑在[color=#ff0000]木属性[/color]的环境中，因[color=#ff0000]木生火[/color]之故，风水就会很棒。", "ui/Teach/teach9", "Sound/Help/11");
-			yield return t9;
-			var t10 = Wnd_Teach.ShowTeach(0, "再以境界突破为例：\n[color=#ff0000]木属性[/color]的功法在[color=#ff0000]金属性[/color]的环境中突破时，因[color=#ff0000]金克木[/color]的原因而倍加艰难。\n如果在[color=#ff0000]水属性[/color]的环境中突破，则会因[color=#ff0000]水生木[/color]之故，而提高突破成功率。", "ui/Teach/teach9", "Sound/Help/12");
-			yield return t10;
+			yield return Wnd_Teach.ShowTeach(0, "建筑是发展门派的核心内容。使用主材料的不同，建筑也会拥有不同的属性，并以此来影响周围的环境。\n例如：寒晶锭建造的建筑，会使周围的水属性增多。", "ui/Teach/teach8", "Sound/Help/9");
+			yield return Wnd_Teach.ShowTeach(0, "五行是游戏世界的重要元素，五行生克影响游戏的方方面面。如[color=#ff0000]境界突破[/color]，[color=#ff0000]建筑风水[/color]，[color=#ff0000]法宝炼制[/color]等等。", "ui/Teach/teach9", "Sound/Help/10");
+			yield return Wnd_Teach.ShowTeach(0, "以建筑风水为例：\n[color=#ff0000]火属性[/color]的建筑在[color=#ff0000]水属性[/color]的环境中，就会因[color=#ff0000]水克火[/color]的原因而风水不好。\n[color=#ff0000]火属性[/color]的建筑在[color=#ff0000]木属性[/color]的环境中，因[color=#ff0000]木生火[/color]之故，风水就会很棒。", "ui/Teach/teach9", "Sound/Help/11");
+			yield return Wnd_Teach.ShowTeach(0, "再以境界突破为例：\n[color=#ff0000]木属性[/color]的功法在[color=#ff0000]金属性[/color]的环境中突破时，因[color=#ff0000]金克木[/color]的原因而倍加艰难。\n如果在[color=#ff0000]水属性[/color]的环境中突破，则会因[color=#ff0000]水生木[/color]之故，而提高突破成功率。", "ui/Teach/teach9", "Sound/Help/12");
 
 			Wnd_GameMain.Instance.ShowTeachPanel("在掌门附近，发布一个寒晶鼎的建造命令。");
 			MainManager.Instance.Pause();
 
 			yield return MoveCamera(new Vector3(77, 100.2f, 0), 6f,1f,1f);
 			Wnd_GameMain.Instance.UIInfo.m_buildbnt.visible = true;
-			var wt8 = Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_buildbnt);
-			yield return wt8;
-			var wt9 = Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_MainList.m_ListType.GetChildAt(4));
-			yield return wt9;
-			var wt10 = Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_MainList.m_List.GetChildAt(10));
-			yield return wt10;
-			var wt11 = Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_MainList.m_StuffList.GetChildAt(1));
-			yield return wt11;
+			yield return Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_buildbnt);
+			yield return Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_MainList.m_ListType.GetChildAt(4));
+			yield return Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_MainList.m_List.GetChildAt(10));
+			yield return Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_MainList.m_StuffList.GetChildAt(1));
 
 			Wnd_Arrow.Instance.ArrowThing(master.ID, EFaceTo.Bottom, 0, -100);
 			Wnd_TeachMash.Instance.LockRect(GridMgr.Inst.Grid2Postion(13005));
@@ -593,11 +542,9 @@ namespace XiaWorld
 			Wnd_TeachMash.Instance.Hide();
 			Wnd_GameMain.Instance.HideTeachPanel();
 
-			var w26 = Wnd_TalkPanel.ShowTalk("弟子", "是！弟子马上开始进行寒晶鼎的建造。", "Sound/Talk/17");
-			yield return w26;
+			yield return Wnd_TalkPanel.ShowTalk("弟子", "是！弟子马上开始进行寒晶鼎的建造。", "Sound/Talk/17");
 
-			var t11 = Wnd_Teach.ShowTeach(0, "工作计划是外门的核心策略模块，规定了外门弟子的工作优先级和重心。\n工作优先级越往右越低，可以进行高优先级工作时不会进行低优先级工作。\n[color=#9e6404][特别优先]可以将一个工作优先级提高到所有工作之上[/color]。", "ui/Teach/teach6", "Sound/Help/13");
-			yield return t11;
+			yield return Wnd_Teach.ShowTeach(0, "工作计划是外门的核心策略模块，规定了外门弟子的工作优先级和重心。\n工作优先级越往右越低，可以进行高优先级工作时不会进行低优先级工作。\n[color=#9e6404][特别优先]可以将一个工作优先级提高到所有工作之上[/color]。", "ui/Teach/teach6", "Sound/Help/13");
 			Wnd_GameMain.Instance.ShowTeachPanel("在工作计划面板中，为角色勾选[筑工]。");
 
 			int[] array9 = PNpcs;
@@ -617,14 +564,12 @@ namespace XiaWorld
 			}
 
 			Wnd_GameMain.Instance.UIInfo.m_MainMenu.visible = true;
-			var wt12 = Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_MainMenu.GetChildAt(0));
-			yield return wt12;
+			yield return Wnd_TeachMash.LockObjectWait(Wnd_GameMain.Instance.UIInfo.m_MainMenu.GetChildAt(0));
 			Wnd_NpcWork.Instance.ShowOrUpdate();
 			// Row 9, column 4 of the work plan is the checkbox the panel text asks the player to
 			// tick.
 			yield return Wnd_TeachMash.LockObjectWait((Wnd_NpcWork.Instance.UIInfo.m_n15.GetChildAt(9) as UI_NpcWorkCheckList).m_n13.GetChildAt(4));
-			var wt13 = Wnd_TeachMash.LockObjectWait(Wnd_NpcWork.Instance.UIInfo.m_frame.m_n5);
-			yield return wt13;
+			yield return Wnd_TeachMash.LockObjectWait(Wnd_NpcWork.Instance.UIInfo.m_frame.m_n5);
 
 			HideUI();
 
@@ -650,10 +595,8 @@ namespace XiaWorld
 			UILogicMode_Select.Instance.JustThing = -1;
 			ShowUI();
 
-			var w27 = Wnd_TalkPanel.ShowTalk("掌门", "做的很好，天时地利皆备，我要开始突破了。你速去激活护山大阵以拖延时间。", "Sound/Talk/18");
-			yield return w27;
-			var w28 = Wnd_TalkPanel.ShowTalk("弟子", "弟子遵命！", "Sound/Talk/19");
-			yield return w28;
+			yield return Wnd_TalkPanel.ShowTalk("掌门", "做的很好，天时地利皆备，我要开始突破了。你速去激活护山大阵以拖延时间。", "Sound/Talk/18");
+			yield return Wnd_TalkPanel.ShowTalk("弟子", "弟子遵命！", "Sound/Talk/19");
 			HideUI();
 
 			// Subtracting the current LingV and then adding 500 sets Ling to exactly 500, whatever
@@ -697,8 +640,7 @@ namespace XiaWorld
 			ShowUI();
 			// Ling is refilled to MaxLing so the scripted skill has enough power.
 			master.AddLing(master.MaxLing);
-			var w29 = Wnd_TalkPanel.ShowTalk("掌门", "你等贼人，竟然趁老夫闭关犯我太一门，如今我金丹已成，尔等受死吧！", "Sound/Talk/20");
-			yield return w29;
+			yield return Wnd_TalkPanel.ShowTalk("掌门", "你等贼人，竟然趁老夫闭关犯我太一门，如今我金丹已成，尔等受死吧！", "Sound/Talk/20");
 			HideUI();
 			int[] array10 = DNpcs;
 			for (int n6 = 0; n6 < array10.Length; n6++)
@@ -726,8 +668,7 @@ namespace XiaWorld
 			master.FightBody.CastSkill("DamageSkill_Teach", ThingMgr.Instance.FindThingByID(ENpcs[0]));
 			yield return new WaitForSeconds(2f);
 			ShowUI();
-			var w30 = Wnd_TalkPanel.ShowTalk("掌门", "接招，看我太虚神剑！！", "Sound/Talk/21");
-			yield return w30;
+			yield return Wnd_TalkPanel.ShowTalk("掌门", "接招，看我太虚神剑！！", "Sound/Talk/21");
 			HideUI();
 			yield return new WaitForSeconds(0.7f);
 			yield return MoveCamera(new Vector3(118.7f, 60.15f, 0), 11f, 3.3f, 3.3f);
@@ -751,13 +692,10 @@ namespace XiaWorld
 
 
 			ShowUI();
-			var w31 = Wnd_TalkPanel.ShowTalk("掌门", "本座已成上品金丹，我太一门今日便以妖人之血，立威天下！诸弟子听令，速速跟随本座追杀敌人，除恶务尽！", "Sound/Talk/22");
-			yield return w31;
-			var w32 = Wnd_TalkPanel.ShowTalk("众门人", "弟子领命！", "Sound/Talk/23");
-			yield return w32;
+			yield return Wnd_TalkPanel.ShowTalk("掌门", "本座已成上品金丹，我太一门今日便以妖人之血，立威天下！诸弟子听令，速速跟随本座追杀敌人，除恶务尽！", "Sound/Talk/22");
+			yield return Wnd_TalkPanel.ShowTalk("众门人", "弟子领命！", "Sound/Talk/23");
 			yield return new WaitForSeconds(2f);
-			var t12 = Wnd_Teach.ShowTeach(0, "恭喜您完成《了不起的修仙模拟器》新手教学！\n时长问题无法为您展示游戏大部分内容，这个世界留待您自己去探索了。\n游戏中您可以随时通过快捷键[color=#ff0000]F1[/color]或右下角的帮助按钮打开帮助功能，祝您游戏愉快！", "ui/Teach/teach7", "Sound/Help/14");
-			yield return t12;
+			yield return Wnd_Teach.ShowTeach(0, "恭喜您完成《了不起的修仙模拟器》新手教学！\n时长问题无法为您展示游戏大部分内容，这个世界留待您自己去探索了。\n游戏中您可以随时通过快捷键[color=#ff0000]F1[/color]或右下角的帮助按钮打开帮助功能，祝您游戏愉快！", "ui/Teach/teach7", "Sound/Help/14");
 
 			GameWatch.Instance.ChangeMusicVolume(0.5f);
 			GameWatch.Instance.Back2Menu();
