@@ -116,11 +116,9 @@ namespace XiaWorld
 
 			MapCamera.Instance.transform.position = new Vector3(54.5f, 100.6f, MapCamera.Instance.transform.position.z);
 			MapCamera.Instance.MainCamera.orthographicSize = 6f;
-			int[] array2 = PNpcs;
-			for (int i = 0; i < array2.Length; i++)
+			foreach (int id in PNpcs)
 			{
-				int num = array2[i];
-				var npc = ThingMgr.Instance.FindThingByID(num) as Npc;
+				var npc = ThingMgr.Instance.FindThingByID(id) as Npc;
 				// LockStep false lets each NPC act. The Rest need is also raised by 100 so they
 				// stay up and visible during the opening pan.
 				npc.LockStep = false;
@@ -179,11 +177,9 @@ namespace XiaWorld
 			yield return Wnd_TalkPanel.ShowTalk("弟子女", "嘿，别瞎琢磨啦！女人的心思呀，只有我们女人知道，你要是想……", "Sound/Talk/5_2");
 
 
-			int[] array3 = ENpcs;
-			for (int j = 0; j < array3.Length; j++)
+			foreach (int id in ENpcs)
 			{
-				int num3 = array3[j];
-				var npc = ThingMgr.Instance.FindThingByID(num3) as Npc;
+				var npc = ThingMgr.Instance.FindThingByID(id) as Npc;
 				npc.LockStep = false;
 			}
 
@@ -202,26 +198,21 @@ namespace XiaWorld
 			yield return Wnd_TalkPanel.ShowTalk("女弟子", "竟有外道入侵！快迎敌！", "Sound/Talk/7_2");
 
 
-			int[] array4 = PNpcs;
-			int n = 0;
-			for (; n < array4.Length; n++)
+			foreach (int id in PNpcs)
 			{
-				int num4 = array4[n];
 				// Zhujue also appears in PNpcs. It is skipped here so the player character is left
 				// out of the firefighting and freezing loops.
-				if (num4 != Zhujue)
+				if (id != Zhujue)
 				{
-					var npc = ThingMgr.Instance.FindThingByID(num4) as Npc;
+					var npc = ThingMgr.Instance.FindThingByID(id) as Npc;
 					npc.JobEngine.ChangeBehaviourEnable(g_emBehaviourWorkKind.OutFire, true);
 				}
 			}
 
 			int nn = 0;
-			int[] array5 = DNpcs;
-			for (int nx = 0; nx < array5.Length; nx++)
+			foreach (int id in DNpcs)
 			{
-				int num5 = array5[nx];
-				var npc = ThingMgr.Instance.FindThingByID(num5) as Npc;
+				var npc = ThingMgr.Instance.FindThingByID(id) as Npc;
 				npc.LockStep = false;
 				// Defenders are paired with attackers round-robin. nn wraps to 0 after the last
 				// ENpcs entry. With 5 DNpcs and 5 ENpcs each attacker gets one defender. A sixth
@@ -284,31 +275,24 @@ namespace XiaWorld
 
 			// Every scripted NPC except the player character is frozen so the following dialogue
 			// is not interrupted.
-			int[] array6 = PNpcs;
-			int n2 = 0;
-			for (; n2 < array6.Length; n2++)
+			foreach (int id in PNpcs)
 			{
-				int num6 = array6[n2];
-				if (num6 != Zhujue)
+				if (id != Zhujue)
 				{
-					var npc = ThingMgr.Instance.FindThingByID(num6) as Npc;
+					var npc = ThingMgr.Instance.FindThingByID(id) as Npc;
 					npc.LockStep = true;
 				}
 			}
 
-			int[] array7 = DNpcs;
-			for (int n3 = 0; n3 < array7.Length; n3++)
+			foreach (int id in DNpcs)
 			{
-				int num7 = array7[n3];
-				var npc = ThingMgr.Instance.FindThingByID(num7) as Npc;
+				var npc = ThingMgr.Instance.FindThingByID(id) as Npc;
 				npc.LockStep = true;
 			}
 
-			int[] array8 = ENpcs;
-			for (int n4 = 0; n4 < array8.Length; n4++)
+			foreach (int id in ENpcs)
 			{
-				int num8 = array8[n4];
-				var npc = ThingMgr.Instance.FindThingByID(num8) as Npc;
+				var npc = ThingMgr.Instance.FindThingByID(id) as Npc;
 				npc.LockStep = true;
 			}
 
@@ -547,15 +531,11 @@ namespace XiaWorld
 			yield return Wnd_Teach.ShowTeach(0, "工作计划是外门的核心策略模块，规定了外门弟子的工作优先级和重心。\n工作优先级越往右越低，可以进行高优先级工作时不会进行低优先级工作。\n[color=#9e6404][特别优先]可以将一个工作优先级提高到所有工作之上[/color]。", "ui/Teach/teach6", "Sound/Help/13");
 			Wnd_GameMain.Instance.ShowTeachPanel("在工作计划面板中，为角色勾选[筑工]。");
 
-			int[] array9 = PNpcs;
-			int n5 = 0;
-			for (; n5 < array9.Length; n5++)
+			foreach (int id in PNpcs)
 			{
-				int num9 = array9[n5];
-
-				if (num9 != Zhujue)
+				if (id != Zhujue)
 				{
-					var npc = ThingMgr.Instance.FindThingByID(num9) as Npc;
+					var npc = ThingMgr.Instance.FindThingByID(id) as Npc;
 					npc.LockStep = false;
 					// The other PNpcs are killed so only the player character takes the build
 					// order below.
@@ -642,19 +622,15 @@ namespace XiaWorld
 			master.AddLing(master.MaxLing);
 			yield return Wnd_TalkPanel.ShowTalk("掌门", "你等贼人，竟然趁老夫闭关犯我太一门，如今我金丹已成，尔等受死吧！", "Sound/Talk/20");
 			HideUI();
-			int[] array10 = DNpcs;
-			for (int n6 = 0; n6 < array10.Length; n6++)
+			foreach (int id in DNpcs)
 			{
-				int num10 = array10[n6];
-				var npc = ThingMgr.Instance.FindThingByID(num10) as Npc;
+				var npc = ThingMgr.Instance.FindThingByID(id) as Npc;
 				npc.LockStep = false;
 			}
 
-			int[] array11 = ENpcs;
-			for (int n7 = 0; n7 < array11.Length; n7++)
+			foreach (int id in ENpcs)
 			{
-				int num11 = array11[n7];
-				var npc = ThingMgr.Instance.FindThingByID(num11) as Npc;
+				var npc = ThingMgr.Instance.FindThingByID(id) as Npc;
 				npc.LockStep = false;
 			}
 
@@ -672,11 +648,9 @@ namespace XiaWorld
 			HideUI();
 			yield return new WaitForSeconds(0.7f);
 			yield return MoveCamera(new Vector3(118.7f, 60.15f, 0), 11f, 3.3f, 3.3f);
-			int[] array12 = ENpcs;
-			for (int n8 = 0; n8 < array12.Length; n8++)
+			foreach (int id in ENpcs)
 			{
-				int num12 = array12[n8];
-				var npc = ThingMgr.Instance.FindThingByID(num12) as Npc;
+				var npc = ThingMgr.Instance.FindThingByID(id) as Npc;
 				// Every attacker is killed directly so the battle ends the same way on each run.
 				npc.PropertyMgr.BodyData.Kill();
 			}
