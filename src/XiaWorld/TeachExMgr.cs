@@ -126,8 +126,8 @@ namespace XiaWorld
 			}
 			yield return MoveCamera(new Vector3(54.5f, 91.8f, 0), 7.5f, 6.5f, 5f);
 
-			var npc1 = ThingMgr.Instance.FindThingByID(D1Npc) as Npc;
-			npc1.LockStep = false;
+			var d1Npc = ThingMgr.Instance.FindThingByID(D1Npc) as Npc;
+			d1Npc.LockStep = false;
 
 			yield return MoveCamera(new Vector3(54.5f, 80, 0), 10, 5, 6f);
 
@@ -517,10 +517,10 @@ namespace XiaWorld
 			// master.
 			yield return new WaitUntil(() => World.Instance.map.Things.GetThingAtGrid(13005, g_emThingType.Building) != null);
 
-			var building2 = World.Instance.map.Things.GetThingAtGrid(13005, g_emThingType.Building) as BuildingThing;
+			var cauldron = World.Instance.map.Things.GetThingAtGrid(13005, g_emThingType.Building) as BuildingThing;
 
 			// Priority 2 puts this construction ahead of default work for the builders.
-			building2.SetPriority(2);
+			cauldron.SetPriority(2);
 			ClearSelect();
 			Wnd_Arrow.Instance.Hide();
 			Wnd_TeachMash.Instance.Hide();
@@ -564,7 +564,7 @@ namespace XiaWorld
 
 			// Waits until construction is finished and the cauldron is running. A further 0.3 s
 			// passes before the camera cuts.
-			yield return new WaitUntil(() => building2.BuildingState == g_emBuildingState.Working);
+			yield return new WaitUntil(() => cauldron.BuildingState == g_emBuildingState.Working);
 			yield return new WaitForSeconds(.3f);
 
 			Wnd_GameMain.Instance.HideTeachPanel();
