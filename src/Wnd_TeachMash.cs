@@ -94,10 +94,10 @@ public class Wnd_TeachMash : Window
 			this.BindObj.onClick.RemoveCapture(new EventCallback1(this.OnClickObj));
 			this.BindObj = null;
 		}
-		Vector3 vector = MapCamera.Instance.MainCamera.WorldToScreenPoint(pos);
+		Vector3 screenPos = MapCamera.Instance.MainCamera.WorldToScreenPoint(pos);
 		// Screen space has y up while the UI has y down, so y is flipped before converting.
-		vector.y = (float)Screen.height - vector.y;
-		pos = this.UIInfo.GlobalToLocal(vector);
+		screenPos.y = (float)Screen.height - screenPos.y;
+		pos = this.UIInfo.GlobalToLocal(screenPos);
 		pos.x -= w / 2f;
 		pos.y -= h / 2f;
 		this.UIInfo.m_Hole.TweenMove(pos, 0.2f);
