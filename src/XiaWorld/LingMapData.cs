@@ -72,8 +72,8 @@ namespace XiaWorld
             List<int> list = m_mapSource[id];
             for (int i = 0; i < list.Count; i++)
             {
-                int num = list[i];
-                LQData gridData = m_cLQ.GetGridData(num, null);
+                int key = list[i];
+                LQData gridData = m_cLQ.GetGridData(key, null);
                 gridData.issource = false;
             }
         }
@@ -98,18 +98,18 @@ namespace XiaWorld
             m_mapSource[++mid] = keys;
             for (int i = 0; i < keys.Count; i++)
             {
-                int num = keys[i];
-                GridMgr.Inst.Key2P(num, out int x, out int y);
+                int key = keys[i];
+                GridMgr.Inst.Key2P(key, out int x, out int y);
                 // With scale 1 this maps the key to itself. Any other scale folds keys onto
                 // coarser cells.
                 x /= scale;
                 y /= scale;
-                num = GridMgr.Inst.P2Key(x, y, false);
-                LQData gridData = m_cLQ.GetGridData(num, null);
+                key = GridMgr.Inst.P2Key(x, y, false);
+                LQData gridData = m_cLQ.GetGridData(key, null);
                 if (gridData == null)
                 {
                     gridData = new LQData();
-                    m_cLQ.SetGridData(num, gridData);
+                    m_cLQ.SetGridData(key, gridData);
                 }
                 gridData.Value = value;
                 gridData.SValue = value;
@@ -153,9 +153,9 @@ namespace XiaWorld
         public void UpdateAll(bool justmake, float scale = 1f)
         {
             List<int> exist = m_cLQ.GetExistDataKeys();
-            int[] array = new int[exist.Count];
-            exist.CopyTo(array);
-            foreach (int key in array)
+            int[] keys = new int[exist.Count];
+            exist.CopyTo(keys);
+            foreach (int key in keys)
             {
                 UpdateLingUnit(key, justmake);
             }
@@ -182,108 +182,108 @@ namespace XiaWorld
                 }
                 // LingAddion raises the level a tile holds back. Energy flows only when the
                 // surplus is at least 1, and only into neighbours with a lower surplus.
-                float num = gridData.Value - map.Effect.GetEffect(dkey, g_emMapEffectKind.LingAddion, 0f, true);
-                if (num < 1f)
+                float surplus = gridData.Value - map.Effect.GetEffect(dkey, g_emMapEffectKind.LingAddion, 0f, true);
+                if (surplus < 1f)
                 {
                     return;
                 }
                 List<int> neighbor = GridMgr.Inst.GetNeighbor(dkey);
                 for (int i = 0; i < neighbor.Count; i++)
                 {
-                    int num2 = neighbor[i];
-                    LQData gridData2 = m_cLQ.GetGridData(num2, null);
-                    if (gridData2 == null)
+                    int nkey = neighbor[i];
+                    LQData ndata = m_cLQ.GetGridData(nkey, null);
+                    if (ndata == null)
                     {
-                        gridData2 = new LQData();
-                        m_cLQ.SetGridData(num2, gridData2);
+                        ndata = new LQData();
+                        m_cLQ.SetGridData(nkey, ndata);
                     }
-                    float num3 = gridData2.Value - map.Effect.GetEffect(num2, g_emMapEffectKind.LingAddion, 0f, true);
-                    if (num3 >= num)
+                    float nsurplus = ndata.Value - map.Effect.GetEffect(nkey, g_emMapEffectKind.LingAddion, 0f, true);
+                    if (nsurplus >= surplus)
                     {
                         continue;
                     }
-                    float num4 = 0f;
-                    float num5 = num - num3;
+                    float flow = 0f;
+                    float diff = surplus - nsurplus;
                     // The flow grows with the difference. For example a difference of 3 moves
                     // 3/1.6 = 1.875. From 2 to 2.4 the curve rises from 0.2 to 4/5 = 0.8, so
                     // the steps meet at 2.
-                    if (num5 >= 15.6f)
+                    if (diff >= 15.6f)
                     {
-                        num4 = num5 / 1.3f;
+                        flow = diff / 1.3f;
                     }
-                    else if (num5 >= 2.4f)
+                    else if (diff >= 2.4f)
                     {
-                        num4 = num5 / 1.6f;
+                        flow = diff / 1.6f;
                     }
-                    else if (num5 >= 2f)
+                    else if (diff >= 2f)
                     {
-                        num4 = Mathf.Pow(2f, num5 * 5f - 10f) / 5f;
+                        flow = Mathf.Pow(2f, diff * 5f - 10f) / 5f;
                     }
-                    else if (num5 >= 0.4f)
+                    else if (diff >= 0.4f)
                     {
-                        num4 = 0.2f;
+                        flow = 0.2f;
                     }
                     else
                     {
-                        num4 = 0f;
+                        flow = 0f;
                     }
-                    num4 *= scale;
-                    float num6 = 0f;
-                    float num7 = 0f;
+                    flow *= scale;
+                    float attenuation = 0f;
+                    float absorbed = 0f;
                     if (!justmake)
                     {
-                        float num8 = gridData2.Value;
-                        List<Thing> thingsAtGrid = map.Things.GetThingsAtGrid(num2);
+                        float nling = ndata.Value;
+                        List<Thing> thingsAtGrid = map.Things.GetThingsAtGrid(nkey);
                         if (thingsAtGrid != null)
                         {
-                            foreach (Thing item in thingsAtGrid)
+                            foreach (Thing thing in thingsAtGrid)
                             {
-                                if (item != null && item.def != null && item.AtG && item.Attenuation > 0f && item.Absorption > 0f && item.Accommodate > 0f && item.IsValid && item.CheckWorkingAfterPutdown())
+                                if (thing != null && thing.def != null && thing.AtG && thing.Attenuation > 0f && thing.Absorption > 0f && thing.Accommodate > 0f && thing.IsValid && thing.CheckWorkingAfterPutdown())
                                 {
-                                    num6 += item.Attenuation;
-                                    if (num8 > 0f)
+                                    attenuation += thing.Attenuation;
+                                    if (nling > 0f)
                                     {
                                         // An object takes up to Absorption * 0.4% of the greater
                                         // of its remaining room and TempRate, and never more than
                                         // the tile currently holds.
-                                        float num9 = Mathf.Min(num8, Mathf.Max(num8 - item.LingV / item.Accommodate, item.TempRate) * item.Absorption * 0.004f);
-                                        num8 -= num9;
-                                        num7 += num9;
-                                        item.AddLing(num9);
+                                        float take = Mathf.Min(nling, Mathf.Max(nling - thing.LingV / thing.Accommodate, thing.TempRate) * thing.Absorption * 0.004f);
+                                        nling -= take;
+                                        absorbed += take;
+                                        thing.AddLing(take);
                                     }
-                                    item.AddLing(num4 * item.Attenuation * item.Absorption * 0.01f);
+                                    thing.AddLing(flow * thing.Attenuation * thing.Absorption * 0.01f);
                                 }
                             }
                         }
-                        List<Npc> npcByKey = map.Things.GetNpcByKey(num2);
+                        List<Npc> npcByKey = map.Things.GetNpcByKey(nkey);
                         if (npcByKey != null)
                         {
-                            foreach (Npc item2 in npcByKey)
+                            foreach (Npc npc in npcByKey)
                             {
                                 // Each disciple absorbs at most once per full grid pass, because
                                 // the ID list is cleared only when a pass completes.
-                                if (item2.IsPlayerThing && num8 > 0f && item2.Rank == g_emNpcRank.Disciple && !item2.IsDeath && !item2.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_NOLING) && !m_lisNpcGetLing.Contains(item2.ID))
+                                if (npc.IsPlayerThing && nling > 0f && npc.Rank == g_emNpcRank.Disciple && !npc.IsDeath && !npc.HasSpecialFlag(g_emNpcSpecailFlag.FLAG_NOLING) && !m_lisNpcGetLing.Contains(npc.ID))
                                 {
-                                    m_lisNpcGetLing.Add(item2.ID);
-                                    float num10 = Mathf.Max(num8 * Mathf.Lerp(1f, 3f, item2.map.GetElementPower(item2.Key, item2.PropertyMgr.Practice.Gong.ElementKind) / 4f + 0.5f) / 40f, 0f);
-                                    num10 *= item2.GetProperty("LingAbsorbSpeed");
-                                    num10 *= 4f;
-                                    num8 -= num10;
-                                    num7 += num10;
-                                    item2.DynamicAddLing(num10 / 16f + (float)item2.MaxLing * 0.0002f);
+                                    m_lisNpcGetLing.Add(npc.ID);
+                                    float absorb = Mathf.Max(nling * Mathf.Lerp(1f, 3f, npc.map.GetElementPower(npc.Key, npc.PropertyMgr.Practice.Gong.ElementKind) / 4f + 0.5f) / 40f, 0f);
+                                    absorb *= npc.GetProperty("LingAbsorbSpeed");
+                                    absorb *= 4f;
+                                    nling -= absorb;
+                                    absorbed += absorb;
+                                    npc.DynamicAddLing(absorb / 16f + (float)npc.MaxLing * 0.0002f);
                                 }
                             }
                         }
-                        TerrainDef terrain = map.Terrain.GetTerrain(num2);
+                        TerrainDef terrain = map.Terrain.GetTerrain(nkey);
                         if (terrain.Attenuation > 0f)
                         {
-                            num6 += terrain.Attenuation;
+                            attenuation += terrain.Attenuation;
                         }
                     }
                     // Attenuation from objects and terrain lowers the inflow; a total of 1 or more
                     // blocks it. What was absorbed is taken off afterwards, and the result never
                     // drops below 0.
-                    gridData2.Value = Mathf.Max(0f, gridData2.Value + num4 * Mathf.Max(1f - num6, 0f) - num7);
+                    ndata.Value = Mathf.Max(0f, ndata.Value + flow * Mathf.Max(1f - attenuation, 0f) - absorbed);
                 }
             }
             // After the first full pass, only lit tiles are redrawn. Alpha is capped at 200/500 =
@@ -312,65 +312,65 @@ namespace XiaWorld
         }
         public override SL_LingData GetSaveData()
         {
-            SL_LingData sL_LingData = new SL_LingData();
-            sL_LingData.Size = map.Size;
-            foreach (int exist in m_cLQ.GetExistDataKeys())
+            SL_LingData rs = new SL_LingData();
+            rs.Size = map.Size;
+            foreach (int key in m_cLQ.GetExistDataKeys())
             {
-                LQData gridData = m_cLQ.GetGridData(exist, null);
+                LQData gridData = m_cLQ.GetGridData(key, null);
                 if (gridData != null)
                 {
                     if (gridData.issource)
                     {
-                        sL_LingData.Source.Add(exist);
+                        rs.Source.Add(key);
                     }
                     // Values are saved truncated to ints, so fractional ling is lost on each save.
-                    sL_LingData.Value.Add(new int[3]
+                    rs.Value.Add(new int[3]
                     {
-                        exist,
+                        key,
                         (int)gridData.Value,
                         (int)gridData.SValue
                     });
                 }
             }
-            return sL_LingData;
+            return rs;
         }
 
         public override void LoadSaveData(SL_LingData data)
         {
             Init(data.Size, data.Size);
-            foreach (int[] val in data.Value)
+            foreach (int[] entry in data.Value)
             {
-                int num = val[1];
-                int dkey = val[0];
+                int ling = entry[1];
+                int dkey = entry[0];
                 // Tiles with zero ling are not restored, and values are capped at 1500 on load.
-                if (num <= 0)
+                if (ling <= 0)
                 {
                     continue;
                 }
-                LQData lQData = new LQData();
-                if (num > 1500)
+                LQData gridData = new LQData();
+                if (ling > 1500)
                 {
-                    num = 1500;
+                    ling = 1500;
                 }
-                lQData.Value = num;
+                gridData.Value = ling;
                 if (data.Source.Contains(dkey))
                 {
-                    lQData.issource = true;
+                    gridData.issource = true;
                 }
-                if (lQData.issource)
+                if (gridData.issource)
                 {
                     // Source tiles keep their saved SValue from the entry's third field; without
                     // one, SValue falls back to min(value, 200).
-                    if (val.Length > 2)
+                    if (entry.Length > 2)
                     {
-                        lQData.SValue = val[2];
+                        gridData.SValue = entry[2];
                     }
                     else
                     {
-                        lQData.SValue = Mathf.Min(num, 200);
+                        gridData.SValue = Mathf.Min(ling, 200);
                     }
                 }
-                m_cLQ.SetGridData(dkey, lQData);
+                m_cLQ.SetGridData(dkey, gridData);
             }
         }
 
