@@ -57,8 +57,8 @@ namespace XiaWorld
                 AreaBase areaBase = AreaMgr.Instance.CheckArea(tkey, "Room");
                 for (int i = 0; i < effectsource.Count; i++)
                 {
-                    AreaBase areaBase2 = AreaMgr.Instance.CheckArea(effectsource[i].key, "Room");
-                    if (areaBase2 == areaBase)
+                    AreaBase sourceArea = AreaMgr.Instance.CheckArea(effectsource[i].key, "Room");
+                    if (sourceArea == areaBase)
                     {
                         bvalue = Mathf.Max(effectsource[i].GetValue(tkey), bvalue);
                     }
@@ -93,33 +93,33 @@ namespace XiaWorld
                 r = maxR,
                 failr = failr
             };
-            int result = 0;
+            int ring = 0;
             GridMgr.Inst.DoAroundKey(key, 50, delegate (int i, int node)
             {
                 // Offsets are ring-ordered, so sqrt(i) approximates 2r+1 for ring r. Offset 0
                 // gives -0.5 and is pushed to 0.1, so the centre tile counts as ring 1. An exact
                 // integer such as i=9 gives 1.0 and is nudged to 1.1 so that CeilToInt puts the
                 // ring's first tile in ring 2.
-                float num2 = (Mathf.Sqrt(i) - 1f) / 2f;
-                if (num2 < 0f)
+                float rawRing = (Mathf.Sqrt(i) - 1f) / 2f;
+                if (rawRing < 0f)
                 {
-                    num2 = 0.1f;
+                    rawRing = 0.1f;
                 }
-                else if (num2 % 1f == 0f)
+                else if (rawRing % 1f == 0f)
                 {
-                    num2 += 0.1f;
+                    rawRing += 0.1f;
                 }
-                result = Mathf.CeilToInt(num2);
-                float num3 = value;
-                if (result >= failr)
+                ring = Mathf.CeilToInt(rawRing);
+                float tileValue = value;
+                if (ring >= failr)
                 {
                     // Decay starts at ring failr. For example value 10, failing 0.5, failr 1 gives
                     // 5 on ring 1 and 2.5 on ring 2. Tiles below 0.5 in magnitude are cut off.
-                    num3 = value * Mathf.Pow(failing, result - failr + 1);
+                    tileValue = value * Mathf.Pow(failing, ring - failr + 1);
                 }
                 // Returning false stops the walk, so the effect stops at the first tile past maxR
                 // or below the 0.5 threshold.
-                if (result > maxR || (value > 0f && num3 < 0.5f) || (value < 0f && num3 > -0.5f))
+                if (ring > maxR || (value > 0f && tileValue < 0.5f) || (value < 0f && tileValue > -0.5f))
                 {
                     return false;
                 }
@@ -128,7 +128,7 @@ namespace XiaWorld
             });
             // realR is the ring index of the last tile visited, which is the tile that ended the
             // walk when the walk stopped early.
-            source.realR = result;
+            source.realR = ring;
             return source;
         }
 
@@ -144,23 +144,23 @@ namespace XiaWorld
             int failr = source.failr;
             GridMgr.Inst.DoAroundKey(key, 50, delegate (int i, int node)
             {
-                int result = 0;
-                float num2 = (Mathf.Sqrt(i) - 1f) / 2f;
-                if (num2 < 0f)
+                int ring = 0;
+                float rawRing = (Mathf.Sqrt(i) - 1f) / 2f;
+                if (rawRing < 0f)
                 {
-                    num2 = 0.1f;
+                    rawRing = 0.1f;
                 }
-                else if (num2 % 1f == 0f)
+                else if (rawRing % 1f == 0f)
                 {
-                    num2 += 0.1f;
+                    rawRing += 0.1f;
                 }
-                result = Mathf.CeilToInt(num2);
-                float num3 = value;
-                if (result >= failr)
+                ring = Mathf.CeilToInt(rawRing);
+                float tileValue = value;
+                if (ring >= failr)
                 {
-                    num3 = value * Mathf.Pow(failing, result - failr + 1);
+                    tileValue = value * Mathf.Pow(failing, ring - failr + 1);
                 }
-                if (result > maxR || (value > 0f && num3 < 0.5f) || (value < 0f && num3 > -0.5f))
+                if (ring > maxR || (value > 0f && tileValue < 0.5f) || (value < 0f && tileValue > -0.5f))
                 {
                     return false;
                 }
@@ -177,12 +177,12 @@ namespace XiaWorld
                 gridData = new Dictionary<int, MapEffectData>();
                 GMDEffect.SetGridData(key, gridData);
             }
-            if (!gridData.TryGetValue((int)kind, out MapEffectData value2))
+            if (!gridData.TryGetValue((int)kind, out MapEffectData data))
             {
-                value2 = new MapEffectData();
-                gridData[(int)kind] = value2;
+                data = new MapEffectData();
+                gridData[(int)kind] = data;
             }
-            value2.basevalue = value;
+            data.basevalue = value;
         }
 
         private void AddEffectSource(int key, MapEffectSourceData source, float createtime = 0f)
@@ -193,18 +193,18 @@ namespace XiaWorld
                 gridData = new Dictionary<int, MapEffectData>();
                 GMDEffect.SetGridData(key, gridData);
             }
-            if (!gridData.TryGetValue((int)source.kind, out MapEffectData value))
+            if (!gridData.TryGetValue((int)source.kind, out MapEffectData data))
             {
-                value = new MapEffectData();
-                gridData[(int)source.kind] = value;
+                data = new MapEffectData();
+                gridData[(int)source.kind] = data;
             }
             // While loading, creattime is not overwritten, so the time ramp is not restarted for
             // effects that are rebuilt.
             if (!WorldMgr.Instance.IsLoading)
             {
-                value.creattime = createtime;
+                data.creattime = createtime;
             }
-            value.effectsource.Add(source);
+            data.effectsource.Add(source);
         }
 
         private void RemoveEffectSource(int key, MapEffectSourceData source)
@@ -214,11 +214,11 @@ namespace XiaWorld
             {
                 return;
             }
-            if (!gridData.TryGetValue((int)source.kind, out MapEffectData value))
+            if (!gridData.TryGetValue((int)source.kind, out MapEffectData data))
             {
                 return;
             }
-            value.effectsource.Remove(source);
+            data.effectsource.Remove(source);
         }
 
         public void AddEffectBase(int key, g_emMapEffectKind kind, float value)
@@ -229,12 +229,12 @@ namespace XiaWorld
                 gridData = new Dictionary<int, MapEffectData>();
                 GMDEffect.SetGridData(key, gridData);
             }
-            if (!gridData.TryGetValue((int)kind, out MapEffectData value2))
+            if (!gridData.TryGetValue((int)kind, out MapEffectData data))
             {
-                value2 = new MapEffectData();
-                gridData[(int)kind] = value2;
+                data = new MapEffectData();
+                gridData[(int)kind] = data;
             }
-            value2.basevalue += value;
+            data.basevalue += value;
         }
 
         public float GetEffectBase(int key, g_emMapEffectKind kind)
@@ -244,11 +244,11 @@ namespace XiaWorld
             {
                 return 0f;
             }
-            if (!gridData.TryGetValue((int)kind, out MapEffectData value))
+            if (!gridData.TryGetValue((int)kind, out MapEffectData data))
             {
                 return 0f;
             }
-            return value.basevalue;
+            return data.basevalue;
         }
 
         public void AddEffect(int key, g_emMapEffectKind kind, float addv = 0f, float addp = 0f, bool leave = false, float createtime = 0f)
@@ -259,26 +259,26 @@ namespace XiaWorld
                 gridData = new Dictionary<int, MapEffectData>();
                 GMDEffect.SetGridData(key, gridData);
             }
-            if (!gridData.TryGetValue((int)kind, out MapEffectData value))
+            if (!gridData.TryGetValue((int)kind, out MapEffectData data))
             {
-                value = new MapEffectData();
-                gridData[(int)kind] = value;
+                data = new MapEffectData();
+                gridData[(int)kind] = data;
             }
             // leave undoes an earlier AddEffect with the same amounts. The values are added, not
             // replaced, so every enter must be paired with a leave.
             if (!leave)
             {
-                value.addv += addv;
-                value.addp += addp;
+                data.addv += addv;
+                data.addp += addp;
             }
             else
             {
-                value.addv -= addv;
-                value.addp -= addp;
+                data.addv -= addv;
+                data.addp -= addp;
             }
             if (!WorldMgr.Instance.IsLoading)
             {
-                value.creattime = createtime;
+                data.creattime = createtime;
             }
         }
 
@@ -289,11 +289,11 @@ namespace XiaWorld
             {
                 return null;
             }
-            if (!gridData.TryGetValue((int)kind, out MapEffectData value))
+            if (!gridData.TryGetValue((int)kind, out MapEffectData data))
             {
                 return null;
             }
-            return value;
+            return data;
         }
 
         public float GetEffect(int key, g_emMapEffectKind kind, float bvalue = default(float), bool checktime = false)
@@ -303,7 +303,7 @@ namespace XiaWorld
             {
                 return bvalue;
             }
-            if (!gridData.TryGetValue((int)kind, out MapEffectData value) || value == null)
+            if (!gridData.TryGetValue((int)kind, out MapEffectData data) || data == null)
             {
                 return bvalue;
             }
@@ -314,7 +314,7 @@ namespace XiaWorld
             {
                 checkroom = false;
             }
-            return value.GetValue(key, bvalue, checkroom, checktime);
+            return data.GetValue(key, bvalue, checkroom, checktime);
         }
 
         public float GetEffectMax(int key, g_emMapEffectKind kind, float bvalue = default(float))
@@ -324,11 +324,11 @@ namespace XiaWorld
             {
                 return bvalue;
             }
-            if (!gridData.TryGetValue((int)kind, out MapEffectData value))
+            if (!gridData.TryGetValue((int)kind, out MapEffectData data))
             {
                 return bvalue;
             }
-            return value.GetMaxValue(key, bvalue);
+            return data.GetMaxValue(key, bvalue);
         }
     }
 }
