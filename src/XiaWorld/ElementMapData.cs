@@ -56,15 +56,15 @@ namespace XiaWorld
             {
                 return 0;
             }
-            int num = 0;
+            int mask = 0;
             for (int i = 0; i < foulsData.Fouls.Length; i++)
             {
                 if (foulsData.Fouls[i]>0)
                 {
-                    num |= (1 << (i+1));
+                    mask |= (1 << (i+1));
                 }
             }
-            return num;
+            return mask;
         }
 
         public bool CheckElement(int value, g_emElementKind kind)

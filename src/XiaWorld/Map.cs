@@ -1546,10 +1546,10 @@ namespace XiaWorld
                 ThingMgr.Instance.EquptNpc(npc, glevel,
                     (g_emNpcRichLable)World.RandomRange(helptype!=11?0:4, 5));
                 npc.ChangeRank(g_emNpcRank.Joiner, true);
-                var tgrid2 = GetWalkableAround(side, 5);
-                if (tgrid2 > 0)
+                var tgrid = GetWalkableAround(side, 5);
+                if (tgrid > 0)
                 {
-                    NpcMgr.Instance.AddNpc(npc, tgrid2, this, g_emFightCamp.Friend);
+                    NpcMgr.Instance.AddNpc(npc, tgrid, this, g_emFightCamp.Friend);
                 }
                 npc.AddSpecialFlag(g_emNpcSpecailFlag.WaitHelping);
                 npc.JobEngine.BeginJob(JobMgr.Instance.CreateJob("JobWaitHelp", null, helptype, bnt, eventid));
@@ -1601,10 +1601,10 @@ namespace XiaWorld
                 npc.ChangeRank(g_emNpcRank.Joiner, true);
                 ThingMgr.Instance.EquptNpc(npc, 0,
                     (g_emNpcRichLable)World.RandomRange(0, Mathf.Clamp(level/2,0,5)));
-                var tgrid2 = GetWalkableAround(side, 5);
-                if (tgrid2 > 0)
+                var tgrid = GetWalkableAround(side, 5);
+                if (tgrid > 0)
                 {
-                    NpcMgr.Instance.AddNpc(npc, tgrid2, this, g_emFightCamp.Friend);
+                    NpcMgr.Instance.AddNpc(npc, tgrid, this, g_emFightCamp.Friend);
                 }
                 if (fb != null)
                 {

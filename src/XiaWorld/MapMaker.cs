@@ -608,11 +608,11 @@ namespace XiaWorld
                 BiomeSpecialData bio = Biomedef.Specials[i];
                 if (bio.Type == g_emBiomePlaceType.Replace)
                 {
-                    int num = bio.Param;
+                    int count = bio.Param;
                     List<int> owenlocs;
                     if (!m_mapTempTerrainMap.TryGetValue(bio.Source, out owenlocs))
                         continue;
-                    for (int j = 0; j < num; j++)
+                    for (int j = 0; j < count; j++)
                     {
                         int key = owenlocs[World.RandomRange(0, owenlocs.Count)];
                         TerrainMakeData data = MGDM.GetGridData(key);
