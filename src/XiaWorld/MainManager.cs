@@ -112,8 +112,7 @@ namespace XiaWorld
         {
             GException.G_Assert(!m_lisManagers.Contains(manager), null);
             m_lisManagers.Add(manager);
-            string text = manager.GetType().ToString();
-            m_mapManager.Add(text, manager);
+            m_mapManager.Add(manager.GetType().ToString(), manager);
         }
 
         /// <summary>
@@ -156,9 +155,9 @@ namespace XiaWorld
                 // dt is scaled by timeScale, so dividing it back out makes the autosave interval
                 // count real time; at speed 3, dt 0.05 adds 0.0167 s.
                 savetime += dt / Time.timeScale;
-                var data = GameWatch.Instance.GetAutoSaveTime();
+                var autoSaveMinutes = GameWatch.Instance.GetAutoSaveTime();
                 // GetAutoSaveTime is in minutes; 0 or less disables autosave.
-                if (data > 0 && savetime >= data * 60 && !GameMain.Instance.CloseAutoSave)
+                if (autoSaveMinutes > 0 && savetime >= autoSaveMinutes * 60 && !GameMain.Instance.CloseAutoSave)
                 {
                     DoAutoSave();
                 }
@@ -565,9 +564,9 @@ namespace XiaWorld
         /// </summary>
         public T GetManagerByType<T>()
         {
-            IManagerModule val;
-            if (m_mapManager.TryGetValue(typeof(T).ToString(), out val))
-                return (T)(object)val;
+            IManagerModule manager;
+            if (m_mapManager.TryGetValue(typeof(T).ToString(), out manager))
+                return (T)(object)manager;
             return default(T);
         }
     }
