@@ -13,7 +13,7 @@ namespace XiaWorld
 
     /// <summary>
     /// Only members marked JsonProperty are written to a save; fields such as GameEventDriver,
-    /// FengshuiEnable, XianHe, saves and CHelper start from their defaults after every load.
+    /// FengshuiEnable, XianHe, waitEnd and CHelper start from their defaults after every load.
     /// </summary>
     [JsonObject(memberSerialization: MemberSerialization.OptIn)]
     public class World
@@ -407,7 +407,7 @@ namespace XiaWorld
 
         private ChallengeHelper CHelper;
 
-        private float saves;
+        private float waitEnd;
 
         //自然开始
         public void Start(int daycount = 80, float h = 8)
@@ -509,10 +509,10 @@ namespace XiaWorld
             yield return ShowTeacher();
 
             // The wait counts game time (TolSecond), so it stops while the game is paused.
-            saves = TolSecond + 60;
+            waitEnd = TolSecond + 60;
             yield return new WaitUntil(delegate ()
             {
-                return TolSecond >= saves;
+                return TolSecond >= waitEnd;
             });
             if (World.Instance == null)
                 yield break;
@@ -534,20 +534,20 @@ namespace XiaWorld
         {
             if (World.Instance == null)
                 yield break;
-            saves = TolSecond + 5;
+            waitEnd = TolSecond + 5;
             yield return new WaitUntil(delegate ()
             {
-                return TolSecond >= saves;
+                return TolSecond >= waitEnd;
             });
 
             if (World.Instance == null)
                 yield break;
             GameEventMgr.Instance.TriggerEvent(GEventEnum.JY_CP2_1000);
 
-            saves = TolSecond + 0.1f;
+            waitEnd = TolSecond + 0.1f;
             yield return new WaitUntil(delegate ()
             {
-                return TolSecond >= saves;
+                return TolSecond >= waitEnd;
             });
 
 
@@ -568,7 +568,7 @@ namespace XiaWorld
             var fabao = teacher.Equip.GetEquip(g_emEquipType.AtkFabao);
             if (fabao != null)
             {
-                var q = FightMgr.Instance.FabaoMgr.CreateFaBao(fabao, teacher, 0, g_emFaBaoMode.Practice);
+                FightMgr.Instance.FabaoMgr.CreateFaBao(fabao, teacher, 0, g_emFaBaoMode.Practice);
             }
             NpcMgr.Instance.AddNpc(teacher, born.Count <= 0 ? map.RandomBronGrid() : born[RandomRange(0, born.Count)], World.Instance.map,g_emFightCamp.Friend);
             teacher.AddModifier("SysTeacherModifier");
@@ -862,14 +862,14 @@ namespace XiaWorld
             {
                 foreach (var kv in WorldMgr.Instance.curWorld.map.Biomedef.BeginItem2)
                 {
-                    var cc = kv.Count;
-                    var n = kv.Name;
+                    var count = kv.Count;
+                    var itemName = kv.Name;
                     // A count of zero or less means a full stack of that item.
-                    if (cc <= 0)
+                    if (count <= 0)
                     {
-                        cc = ThingMgr.Instance.GetDef(g_emThingType.Item, n).MaxStack;
+                        count = ThingMgr.Instance.GetDef(g_emThingType.Item, itemName).MaxStack;
                     }
-                    map.DropItems(n, kv.Stuff, cc, npc.Key, true);
+                    map.DropItems(itemName, kv.Stuff, count, npc.Key, true);
 
                 }
             }
