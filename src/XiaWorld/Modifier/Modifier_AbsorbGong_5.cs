@@ -47,9 +47,9 @@ namespace XiaWorld.Modifier
                     // The gain grows with mood outside the 60 to 160 band and never falls below
                     // Charisma times 0.007. For example, with mood 200 and Charisma 10: 10 * 40 *
                     // 0.007 = 2.8 per second.
-                    float num = Mgr.me.PropertyMgr.Charisma * UnityEngine.Mathf.Max(Mgr.me.PropertyMgr.MoodData.RealMoodValue - 160f, 60f - Mgr.me.PropertyMgr.MoodData.RealMoodValue, 1f) * 0.007f;
-                    npc.PropertyMgr.Practice.AddPractice(num);
-                    npc.PropertyMgr.Practice.AddTreeExp(num);
+                    float gain = Mgr.me.PropertyMgr.Charisma * UnityEngine.Mathf.Max(Mgr.me.PropertyMgr.MoodData.RealMoodValue - 160f, 60f - Mgr.me.PropertyMgr.MoodData.RealMoodValue, 1f) * 0.007f;
+                    npc.PropertyMgr.Practice.AddPractice(gain);
+                    npc.PropertyMgr.Practice.AddTreeExp(gain);
 
                 }
                 // Day 0 means no day has been stored yet. The first tick only records the day so

@@ -29,10 +29,10 @@ namespace XiaWorld.Modifier
             if (t >= 300f)
             {
                 t = 0f;
-                NpcBodyData.NpcBodyPart npcBodyPart = Mgr.me.PropertyMgr.BodyData.RandomPart(g_emBodyPartKind.Bone);
-                if (npcBodyPart != null)
+                NpcBodyData.NpcBodyPart bone = Mgr.me.PropertyMgr.BodyData.RandomPart(g_emBodyPartKind.Bone);
+                if (bone != null)
                 {
-                    Mgr.me.PropertyMgr.BodyData.AddDamage(npcBodyPart, "JieNanHuangu", World.RandomRange(0.1f, 0.5f));
+                    Mgr.me.PropertyMgr.BodyData.AddDamage(bone, "JieNanHuangu", World.RandomRange(0.1f, 0.5f));
                 }
             }
         }

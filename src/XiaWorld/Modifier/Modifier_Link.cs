@@ -37,8 +37,8 @@ namespace XiaWorld.Modifier
             Link = npc.ID;
             // Assumes the target already has SysNewYearLink; the cast result is used without a
             // null check.
-            Modifier_Link modifier_Link = npc.PropertyMgr.FindModifier("SysNewYearLink") as Modifier_Link;
-            modifier_Link.Follow = Mgr.me.ID;
+            Modifier_Link linkModifier = npc.PropertyMgr.FindModifier("SysNewYearLink") as Modifier_Link;
+            linkModifier.Follow = Mgr.me.ID;
         }
 
         /// <summary>
@@ -57,16 +57,16 @@ namespace XiaWorld.Modifier
             {
                 return me;
             }
-            Modifier_Link modifier_Link = link.PropertyMgr.FindModifier("SysNewYearLink") as Modifier_Link;
+            Modifier_Link linkModifier = link.PropertyMgr.FindModifier("SysNewYearLink") as Modifier_Link;
             // A chain that loops back on itself would never end this loop.
-            while (modifier_Link != null)
+            while (linkModifier != null)
             {
-                if (modifier_Link.GetLink() == null)
+                if (linkModifier.GetLink() == null)
                 {
                     break;
                 }
-                link = modifier_Link.GetLink();
-                modifier_Link = (link.PropertyMgr.FindModifier("SysNewYearLink") as Modifier_Link);
+                link = linkModifier.GetLink();
+                linkModifier = (link.PropertyMgr.FindModifier("SysNewYearLink") as Modifier_Link);
             }
             return link;
         }

@@ -43,11 +43,11 @@ namespace XiaWorld.Modifier
 			{
 				return;
 			}
-			Npc npc = null;
+			Npc attacker = null;
 			if (objs[2] is Npc)
 			{
-				npc = (objs[2] as Npc);
-				Mgr.me.FightWith(npc);
+				attacker = (objs[2] as Npc);
+				Mgr.me.FightWith(attacker);
 			}
 		}
 
