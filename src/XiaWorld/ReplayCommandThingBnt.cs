@@ -46,20 +46,20 @@ namespace XiaWorld
 
         protected override void OnRead(BinaryReader br)
         {
-            var t = br.ReadInt32();
-            var a = br.ReadInt32();
+            var thingId = br.ReadInt32();
+            var areaId = br.ReadInt32();
             thingsort = (g_emSelectThingSort) br.ReadInt32();
             index = br.ReadInt32();
             fightbnt = br.ReadBoolean();
             // -1 marks an absent thing or area, and OnWrite uses the same value.
-            if (t != -1)
+            if (thingId != -1)
             {
-                thing = ThingMgr.Instance.FindThingByID(t);
+                thing = ThingMgr.Instance.FindThingByID(thingId);
             }
 
-            if (a != -1)
+            if (areaId != -1)
             {
-                area = AreaMgr.Instance.FindAreaByID(a);
+                area = AreaMgr.Instance.FindAreaByID(areaId);
             }
         }
 
