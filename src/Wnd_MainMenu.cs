@@ -418,10 +418,10 @@ public class Wnd_MainMenu : Window
 		yield return versionGet;
 		// float.Parse throws on a text that is not a number. The coroutine then ends and the
 		// update button stays disabled.
-		float num = float.Parse(versionGet.text);
+		float remoteVersion = float.Parse(versionGet.text);
 		// Notes are marked new only when the remote version is above the stored "CurV". "CurV" is
 		// then raised, so the update panel opens only once per release.
-		bool flag = GlobleDataMgr.Instance.GetFloat("CurV", 0f) < num;
+		bool isNewer = GlobleDataMgr.Instance.GetFloat("CurV", 0f) < remoteVersion;
 		using WWW get = new WWW("https://updatehost.example/web/update.txt");
 		yield return get;
 		// The coroutine runs on GameWatch rather than this window, so it can finish after the menu
@@ -430,14 +430,14 @@ public class Wnd_MainMenu : Window
 		{
 			yield break;
 		}
-		if (flag)
+		if (isNewer)
 		{
 			UIInfo.m_Update.selectedIndex = 1;
-			GlobleDataMgr.Instance.SetFloat("CurV", num);
+			GlobleDataMgr.Instance.SetFloat("CurV", remoteVersion);
 		}
 		UIInfo.m_n28.text = get.text;
-		UIInfo.m_new.visible = flag;
-		UIInfo.m_new.text = num.ToString();
+		UIInfo.m_new.visible = isNewer;
+		UIInfo.m_new.text = remoteVersion.ToString();
 		UIInfo.m_n26.enabled = true;
 	}
 
@@ -453,58 +453,58 @@ public class Wnd_MainMenu : Window
 		list.Sort((FileInfo a, FileInfo b) => b.LastWriteTime.CompareTo(a.LastWriteTime));
 		UIInfo.m_n22.RemoveChildrenToPool();
 		// GetFloat returns 0 if "SaveV" has not arrived yet, so no save is marked as old.
-		float @float = RemoteSettings.GetFloat("SaveV");
-		foreach (FileInfo item in list)
+		float minSaveVersion = RemoteSettings.GetFloat("SaveV");
+		foreach (FileInfo file in list)
 		{
-			UI_LoadLable uI_LoadLable = UIInfo.m_n22.AddItemFromPool() as UI_LoadLable;
+			UI_LoadLable row = UIInfo.m_n22.AddItemFromPool() as UI_LoadLable;
 			try
 			{
 				// Removes the ".save" extension (5 characters). For example, "abc.save" becomes
 				// "abc".
-				string fileName = item.Name.Remove(item.Name.Length - 5);
+				string fileName = file.Name.Remove(file.Name.Length - 5);
 				// The header is read from the top-level saves folder. A file found in a subfolder
 				// by the recursive search may not be there, so the catch disables its row.
 				SaveMgr.SaveHead fileHead = GameUlt.GetFileHead(GFileUtil.LocateFile($"/saves/{fileName}.save"));
-				string text = fileName;
-				if (GameUlt.WordCheck(text))
+				string displayName = fileName;
+				if (GameUlt.WordCheck(displayName))
 				{
-					text = "*********";
+					displayName = "*********";
 				}
 				if (fileHead.M == g_emGameMode.HardCore)
 				{
-					text = $"{text}[color=#9e6404][真仙][/color]";
+					displayName = $"{displayName}[color=#9e6404][真仙][/color]";
 				}
 				if (fileHead.M == g_emGameMode.Build)
 				{
-					text = $"{text}[color=#9e6404][建造][/color]";
+					displayName = $"{displayName}[color=#9e6404][建造][/color]";
 				}
 				// Saves older than the remote "SaveV" get a red version tag and data2 = true,
 				// which makes loading ask for confirmation first.
-				if (fileHead.V < @float)
+				if (fileHead.V < minSaveVersion)
 				{
-					uI_LoadLable.title = $"{text}[color=#ff0000]({fileHead.V})[/color]";
-					uI_LoadLable.data = fileName;
-					uI_LoadLable.data2 = true;
-					uI_LoadLable.data3 = fileHead.V;
-					uI_LoadLable.data4 = fileHead.M;
-					uI_LoadLable.tooltips = "该存档版本号过低\n" + item.LastWriteTime;
+					row.title = $"{displayName}[color=#ff0000]({fileHead.V})[/color]";
+					row.data = fileName;
+					row.data2 = true;
+					row.data3 = fileHead.V;
+					row.data4 = fileHead.M;
+					row.tooltips = "该存档版本号过低\n" + file.LastWriteTime;
 				}
 				else
 				{
-					uI_LoadLable.title = $"{text}";
-					uI_LoadLable.data2 = false;
-					uI_LoadLable.data3 = fileHead.V;
-					uI_LoadLable.data4 = fileHead.M;
-					uI_LoadLable.data = fileName;
-					uI_LoadLable.tooltips = item.LastWriteTime.ToString();
+					row.title = $"{displayName}";
+					row.data2 = false;
+					row.data3 = fileHead.V;
+					row.data4 = fileHead.M;
+					row.data = fileName;
+					row.tooltips = file.LastWriteTime.ToString();
 				}
-				uI_LoadLable.m_n113.onClick.Add(OnClickDel);
-				uI_LoadLable.enabled = true;
+				row.m_n113.onClick.Add(OnClickDel);
+				row.enabled = true;
 			}
 			catch (Exception ex)
 			{
 				KLog.Err(ex.ToString());
-				uI_LoadLable.enabled = false;
+				row.enabled = false;
 			}
 		}
 	}
@@ -512,15 +512,15 @@ public class Wnd_MainMenu : Window
 	private void OnClickDel(EventContext context)
 	{
 		// The delete button sits inside the row, and its parent holds the save name in data.
-		GComponent gComponent = ((GObject)context.sender).parent;
-		string fileName = (string)gComponent.data;
-		string fileName2 = GFileUtil.LocateFile($"/saves/{fileName}.save");
+		GComponent row = ((GObject)context.sender).parent;
+		string fileName = (string)row.data;
+		string filePath = GFileUtil.LocateFile($"/saves/{fileName}.save");
 		Wnd_Message.Show($"确定要删除存档{fileName}吗？这将不可逆转。", 2, delegate(string rs)
 		{
 			if (rs == "1")
 			{
-				File.Delete(fileName2);
-				UIInfo.m_n22.RemoveChild(gComponent);
+				File.Delete(filePath);
+				UIInfo.m_n22.RemoveChild(row);
 			}
 		}, true, null, 0, 0, string.Empty);
 	}
