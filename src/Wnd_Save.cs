@@ -72,9 +72,9 @@ public class Wnd_Save : Window
     private void OnClickDel(EventContext context)
     {
         // Delete button sits inside a list row whose data holds the save name without extension.
-        GComponent line = (GComponent)((GObject)context.sender).parent;
+        GComponent line = ((GObject)context.sender).parent;
         string file = (string)line.data;
-        string fileName = GFileUtil.LocateFile(string.Format("/saves/{0}.save", file));
+        string filePath = GFileUtil.LocateFile(string.Format("/saves/{0}.save", file));
         
         Wnd_Message.Show(string.Format("确定要删除存档{0}吗？这将不可逆转。", file),
             MessageType.ConfirmCancel,
@@ -82,7 +82,7 @@ public class Wnd_Save : Window
             {
                 if (rs == "1")
                 {
-                    File.Delete(fileName);
+                    File.Delete(filePath);
                     names.Remove(file);
                     UIInfo.m_n2.RemoveChild(line);
                 }
@@ -112,21 +112,21 @@ public class Wnd_Save : Window
     private void UpdateSaveFile()
     {
         // Without a saves folder the list and names are left as they were.
-        string cronsPath = GFileUtil.LocateFile("saves");
-        if (!Directory.Exists(cronsPath))
+        string savesPath = GFileUtil.LocateFile("saves");
+        if (!Directory.Exists(savesPath))
         {
             return;
         }
 
         names.Clear();
         FileInfo[] fileInfos = new DirectoryInfo(GFileUtil.LocateFile("saves")).GetFiles("*.save", SearchOption.TopDirectoryOnly);
-        List<FileInfo> fileInfo = new List<FileInfo>(fileInfos);
+        List<FileInfo> fileList = new List<FileInfo>(fileInfos);
         // Newest first by last write time.
-        fileInfo.Sort(delegate (FileInfo a, FileInfo b) {
+        fileList.Sort(delegate (FileInfo a, FileInfo b) {
             return b.LastWriteTime.CompareTo(a.LastWriteTime);
         });
         UIInfo.m_n2.RemoveChildrenToPool();
-        foreach (FileInfo f in fileInfo)
+        foreach (FileInfo f in fileList)
         {
             // Strips the five-character ".save" extension.
             string file = f.Name.Remove(f.Name.Length - 5);
