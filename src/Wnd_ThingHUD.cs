@@ -13,13 +13,13 @@ public class Wnd_ThingHUD : Window
 {
 	public static Wnd_ThingHUD Get(Thing t = null, AreaBase a = null)
 	{
-		Wnd_ThingHUD wnd_ThingHUD = new Wnd_ThingHUD();
-		wnd_ThingHUD.thing = t;
-		wnd_ThingHUD.area = a;
-		wnd_ThingHUD.Show(new object[0]);
+		Wnd_ThingHUD hud = new Wnd_ThingHUD();
+		hud.thing = t;
+		hud.area = a;
+		hud.Show(new object[0]);
 		// Index 1 keeps the label near the bottom of the root so other windows draw over it.
-		wnd_ThingHUD.root.SetChildIndex(wnd_ThingHUD, 1);
-		return wnd_ThingHUD;
+		hud.root.SetChildIndex(hud, 1);
+		return hud;
 	}
 
 	protected override void OnInit()
@@ -86,31 +86,31 @@ public class Wnd_ThingHUD : Window
 
 	private void UpdateBase()
 	{
-		string text = string.Empty;
+		string label = string.Empty;
 		if (this.thing != null)
 		{
 			// Only rates of 3 and above get coloured text; lower rates show the plain name.
 			if (this.thing.Rate >= 3)
 			{
 				Color rateColor = GameDefine.GetRateColor(this.thing.Rate);
-				text = string.Format("[color=#{0}]{1}[/color]", GameUlt.Color2HtmlString(rateColor), this.thing.GetName());
+				label = string.Format("[color=#{0}]{1}[/color]", GameUlt.Color2HtmlString(rateColor), this.thing.GetName());
 			}
 			else
 			{
-				text = this.thing.GetName();
+				label = this.thing.GetName();
 			}
 			// A stack count is appended only above 1, e.g. "Wood" with 12 becomes "Wood x12"
 			// without a space.
 			if (this.thing.Count > 1)
 			{
-				text = text + "x" + this.thing.Count.ToString();
+				label = label + "x" + this.thing.Count.ToString();
 			}
 		}
 		else if (this.area != null)
 		{
-			text = this.area.Name;
+			label = this.area.Name;
 		}
-		this.UIInfo.title = text;
+		this.UIInfo.title = label;
 	}
 
 	/// <summary>
@@ -150,10 +150,9 @@ public class Wnd_ThingHUD : Window
 				{
 					if (this.CheckChange())
 					{
-						Vector3 vector = mainCamera.WorldToScreenPoint(this.thing.ViewPos);
-						vector.y = (float)Screen.height - vector.y;
-						Vector2 xy = GRoot.inst.GlobalToLocal(vector);
-						base.xy = xy;
+						Vector3 screenPos = mainCamera.WorldToScreenPoint(this.thing.ViewPos);
+						screenPos.y = (float)Screen.height - screenPos.y;
+						base.xy = GRoot.inst.GlobalToLocal(screenPos);
 					}
 					Npc npc = this.thing as Npc;
 					// Fill runs backward, so progress 0.25 shows a bar three quarters full.
@@ -179,10 +178,9 @@ public class Wnd_ThingHUD : Window
 				{
 					if (this.CheckChange())
 					{
-						Vector3 vector2 = mainCamera.WorldToScreenPoint(this.thing.ViewPos);
-						vector2.y = (float)Screen.height - vector2.y;
-						Vector2 xy2 = GRoot.inst.GlobalToLocal(vector2);
-						base.xy = xy2;
+						Vector3 screenPos = mainCamera.WorldToScreenPoint(this.thing.ViewPos);
+						screenPos.y = (float)Screen.height - screenPos.y;
+						base.xy = GRoot.inst.GlobalToLocal(screenPos);
 					}
 					base.visible = true;
 				}
@@ -198,10 +196,9 @@ public class Wnd_ThingHUD : Window
 			}
 			else
 			{
-				Vector3 vector3 = mainCamera.WorldToScreenPoint(this.area.Center);
-				vector3.y = (float)Screen.height - vector3.y;
-				Vector2 xy3 = GRoot.inst.GlobalToLocal(vector3);
-				base.xy = xy3;
+				Vector3 screenPos = mainCamera.WorldToScreenPoint(this.area.Center);
+				screenPos.y = (float)Screen.height - screenPos.y;
+				base.xy = GRoot.inst.GlobalToLocal(screenPos);
 				this.UIInfo.visible = true;
 			}
 		}

@@ -40,8 +40,7 @@ public class Wnd_TipMouse : Window
 	protected override void OnUpdate()
 	{
 		// The popup position is taken each frame so the tip tracks the mouse.
-		Vector2 xy = GRoot.inst.GetPoupPosition(this.contentPane, null, null);
-		base.xy = xy;
+		base.xy = GRoot.inst.GetPoupPosition(this.contentPane, null, null);
 		base.OnUpdate();
 	}
 
