@@ -63,21 +63,21 @@ public class Wnd_PaintPage : Window
         // File name is the NPC name plus its sex; newline, NUL and tab are stripped, and so is
         // what the file system takes for a path separator or rejects in a name, so it stays one
         // file name.
-        string str = this.npc.GetName() + this.npc.Sex;
-        str = str.Replace("\n", string.Empty);
-        str = str.Replace("\0", string.Empty);
-        str = str.Replace("\t", string.Empty);
-        str = string.Concat(str.Split(System.IO.Path.GetInvalidFileNameChars()));
+        string fileName = this.npc.GetName() + this.npc.Sex;
+        fileName = fileName.Replace("\n", string.Empty);
+        fileName = fileName.Replace("\0", string.Empty);
+        fileName = fileName.Replace("\t", string.Empty);
+        fileName = string.Concat(fileName.Split(System.IO.Path.GetInvalidFileNameChars()));
 
         string path = "E:/";
-        string[] arg = System.Environment.GetCommandLineArgs();
-        if (arg != null && arg.Length > 0)
+        string[] args = System.Environment.GetCommandLineArgs();
+        if (args != null && args.Length > 0)
         {
-            path = arg[0];
+            path = args[0];
         }
         // Runs on GameWatch's coroutine host rather than this window; the file name is relative,
         // so it lands in the process working directory.
-        GameWatch.Instance.StartCoroutine(ScreenShoot(string.Format("{0}.png", str), rect));
+        GameWatch.Instance.StartCoroutine(ScreenShoot(string.Format("{0}.png", fileName), rect));
 
     }
 
@@ -187,11 +187,11 @@ public class Wnd_PaintPage : Window
             ThingMgr.Instance.RemoveThing(npc, false, false);
         }
         
-        string str = f + l+ sex;
-        str = str.Replace("\n", string.Empty);
-        str = str.Replace("\0", string.Empty);
-        str = str.Replace("\t", string.Empty);
-        npc = NpcRandomMechine.RandomNpc("Human", sex, str.GetHashCode(), null, f, l,true);
+        string seedText = f + l+ sex;
+        seedText = seedText.Replace("\n", string.Empty);
+        seedText = seedText.Replace("\0", string.Empty);
+        seedText = seedText.Replace("\t", string.Empty);
+        npc = NpcRandomMechine.RandomNpc("Human", sex, seedText.GetHashCode(), null, f, l,true);
         if (npc != null)
         {           
             // Every generated disciple gets +2 on each of the five base stats.
@@ -226,7 +226,7 @@ public class Wnd_PaintPage : Window
 
             UIInfo.m_n4.RemoveChildrenToPool();
             int i = 0;
-            foreach (NpcFeatureDef item in npc.PropertyMgr.FeatureList)
+            foreach (NpcFeatureDef feature in npc.PropertyMgr.FeatureList)
             {
                 ++i;
                 // Stops on the fifth item, so at most four traits are listed.
@@ -234,48 +234,48 @@ public class Wnd_PaintPage : Window
                 {
                     break;
                 }
-                GLabel g = UIInfo.m_n4.AddItemFromPool().asLabel;
-                g.title = item.DisplayName;
+                GLabel label = UIInfo.m_n4.AddItemFromPool().asLabel;
+                label.title = feature.DisplayName;
             }
 
-            var gs = PracticeMgr.Instance.GetAllGongName();
-            GongDef go = PracticeMgr.Instance.GetGongDef(gs[World.RandomRange(0, gs.Count)]);
-            float pe = NpcPractice.GetFiveBaseEfficiency(go, this.npc);
-             UIInfo.m_n8.text =go.DisplayName;
-            UIInfo.m_n9.text = go.Desc;
+            var gongNames = PracticeMgr.Instance.GetAllGongName();
+            GongDef gong = PracticeMgr.Instance.GetGongDef(gongNames[World.RandomRange(0, gongNames.Count)]);
+            float efficiency = NpcPractice.GetFiveBaseEfficiency(gong, this.npc);
+             UIInfo.m_n8.text =gong.DisplayName;
+            UIInfo.m_n9.text = gong.Desc;
 
             // Six chart axes: five elements plus a sixth that is fixed at 0.1 for the technique
             // chart.
             float[] values = new float[6];
-            int[] basevalues = go.GetFiveBaseNeed();
-            for (int i2 = 0; i2 < basevalues.Length; i2++)
+            int[] basevalues = gong.GetFiveBaseNeed();
+            for (int j = 0; j < basevalues.Length; j++)
             {
                 // -1 marks an element the technique does not need; 0.1 keeps a small visible point
                 // instead of zero.
-                if(basevalues[i2] == -1)
+                if(basevalues[j] == -1)
                 {
-                    values[i2] = 0.1f;
+                    values[j] = 0.1f;
                 }
                 else
                 {
                     // Requirement scaled by ten; a need of 7 plots at 0.7.
-                    values[i2] = (float)basevalues[i2] / 10.0f;
+                    values[j] = (float)basevalues[j] / 10.0f;
                 }
             }
             values[5] = 0.1f;
             ShowSODUnder(UIInfo.m_f1, values);
 
             
-            for (int i2 = 0; i2 < 5; i2++)
+            for (int j = 0; j < 5; j++)
             {
                 // Relies on the first five base property enum values being in the same order as
                 // the chart axes.
-                float val =npc.PropertyMgr.BaseData.GetValue((g_emNpcBasePropertyType)i2);
-                values[i2] = (float)val / 10.0f;
+                float baseValue =npc.PropertyMgr.BaseData.GetValue((g_emNpcBasePropertyType)j);
+                values[j] = baseValue / 10.0f;
             }
             // Potential shown on the sixth axis: potential 4 gives 60 then 0.6.
-            float gg = npc.PropertyMgr.Practice.Potential * 15;
-            values[5] = (float)gg / 100.0f;
+            float scaledPotential = npc.PropertyMgr.Practice.Potential * 15;
+            values[5] = scaledPotential / 100.0f;
             ShowSODNpc(UIInfo.m_f2, values);
 
             List<Vector2> list = new List<Vector2>();
@@ -290,9 +290,9 @@ public class Wnd_PaintPage : Window
             {
                 return a.y.CompareTo(b.y);
             });
-            UIInfo.m_n10.text = string.Format("{0:P0}", pe);
+            UIInfo.m_n10.text = string.Format("{0:P0}", efficiency);
             // DescA order must match the x indices 0 to 4 assigned above.
-            UIInfo.m_n12.text = string.Format("此子虽{0}。今日既于此会，合归天意，当入太一门下，受《{1}》传承。修行多难，望秉持本心，仙路顺遂，今生脱劫。", DescA[(int)list[0].x], go.DisplayName);
+            UIInfo.m_n12.text = string.Format("此子虽{0}。今日既于此会，合归天意，当入太一门下，受《{1}》传承。修行多难，望秉持本心，仙路顺遂，今生脱劫。", DescA[(int)list[0].x], gong.DisplayName);
             UIInfo.m_n35.text = GetBigNum(mId);
             AddID();
         }
@@ -303,11 +303,11 @@ public class Wnd_PaintPage : Window
     /// </summary>
     string GetBigNum(int i)
     {
-        string str = string.Format("{0:D7}", mId);
+        string digits = string.Format("{0:D7}", mId);
         string rs = string.Empty;
-        foreach (var item in str)
+        foreach (var digit in digits)
         {
-            rs += GameUlt.Num2BigString(int.Parse(item.ToString()));
+            rs += GameUlt.Num2BigString(int.Parse(digit.ToString()));
         }
         return rs;
     }
