@@ -263,11 +263,11 @@ public class ResourceLoader : MonoBehaviour
         Material dmat = null;
         for (int i = 0; i < scale.transform.childCount; i++)
         {
-            var obj = scale.transform.GetChild(i);
-            if (!mapBones.ContainsKey(obj.name))
-                mapBones[obj.name] =obj;
-            combineInstances[i].transform = obj.transform.localToWorldMatrix;
-            MeshFilter mf = obj.GetComponent<MeshFilter>();
+            var child = scale.transform.GetChild(i);
+            if (!mapBones.ContainsKey(child.name))
+                mapBones[child.name] =child;
+            combineInstances[i].transform = child.transform.localToWorldMatrix;
+            MeshFilter mf = child.GetComponent<MeshFilter>();
             if (mf)
             {
                 combineInstances[i].mesh = mf.sharedMesh;
@@ -277,10 +277,10 @@ public class ResourceLoader : MonoBehaviour
                 newObj.AddComponent<MeshRenderer>();
                 // Every child with a MeshFilter needs a base renderer under the same short name,
                 // or the dictionary lookup throws.
-                newObj.transform.localScale = mapBaseRenderers[obj.name].transform.localScale;
+                newObj.transform.localScale = mapBaseRenderers[child.name].transform.localScale;
                 newMf.mesh.CombineMeshes(new CombineInstance[] { combineInstances[i] }, true, true);
                 var mr = newObj.GetComponent<MeshRenderer>();
-                mr.sharedMaterial = mapBaseRenderers[obj.name].sharedMaterial;
+                mr.sharedMaterial = mapBaseRenderers[child.name].sharedMaterial;
 
                 var cmat = new Material(mr.sharedMaterial);
                 var srcTex = mr.sharedMaterial.mainTexture as Texture2D;
@@ -295,9 +295,9 @@ public class ResourceLoader : MonoBehaviour
                 {
                     var newMaskTex = new Texture2D(Mathf.Max(32, MaskTex.width), Mathf.Max(32, MaskTex.height));
                     var maskPs= MaskTex.GetPixels();
-                    var Colorss = UpPart.Contains(obj.name) ? UpMaskColor : DownMaskColor;
-                    var c1 = Colorss[0];
-                    var c2 = Colorss[1];
+                    var maskColors = UpPart.Contains(child.name) ? UpMaskColor : DownMaskColor;
+                    var c1 = maskColors[0];
+                    var c2 = maskColors[1];
                     for (int o = 0; o < maskPs.Length; o++)
                     {
                         // The mask alpha blends the two chosen colours: alpha 1 gives c1, alpha 0
@@ -360,14 +360,14 @@ public class ResourceLoader : MonoBehaviour
         yield return PartsAsset;
         PartsAsset = GetBodyPartAsync(race, bodytype, sex, Up, "UP", (bp) =>
         {
-            var obj = ChangePart(mapBaseRenderers,mapBones,  GameObject.Instantiate(bp.gameObject),race,bodytype,sex);
-            part.Add(obj.transform);
+            var ng = ChangePart(mapBaseRenderers,mapBones,  GameObject.Instantiate(bp.gameObject),race,bodytype,sex);
+            part.Add(ng.transform);
         });
         yield return PartsAsset;
         PartsAsset = GetBodyPartAsync(race, bodytype, sex, Down, "DOWN", (bp) =>
         {
-            var obj = ChangePart(mapBaseRenderers, mapBones, GameObject.Instantiate(bp.gameObject), race, bodytype, sex);
-            part.Add(obj.transform);
+            var ng = ChangePart(mapBaseRenderers, mapBones, GameObject.Instantiate(bp.gameObject), race, bodytype, sex);
+            part.Add(ng.transform);
         });
         yield return PartsAsset;
         var obj_prefab = new GameObject("_body");
@@ -381,13 +381,13 @@ public class ResourceLoader : MonoBehaviour
         
 
         // The plain body object carries no SkinnedMeshRenderer; it is only placed.
-        var a = part[i].gameObject.GetComponent<SkinnedMeshRenderer>();
-        if (a == null)
+        var smr = part[i].gameObject.GetComponent<SkinnedMeshRenderer>();
+        if (smr == null)
             continue;
-        a.rootBone = obj_prefab.transform;
+        smr.rootBone = obj_prefab.transform;
       
-        if(a.sharedMesh!=null)
-                a.sharedMesh.RecalculateNormals();
+        if(smr.sharedMesh!=null)
+                smr.sharedMesh.RecalculateNormals();
         }
         scale.transform.localPosition = Vector3.zero;
         scale.transform.localRotation = Quaternion.identity;
@@ -451,8 +451,8 @@ public class ResourceLoader : MonoBehaviour
     {
         var pre = Resources.LoadAsync("Mod/Npc/" + race + "/" + (sex == g_emNpcSex.Female ? "lady" : "Man") + "/" + (sex == g_emNpcSex.Female ? "lady" : "Man") + bodytype.ToString("000") + "_" + id);
         yield return pre;
-        var pre1 = pre.asset as GameObject;
-        var pg = pre1.transform.Find((sex == g_emNpcSex.Female ? "lady" : "man") + bodytype.ToString("000") + "_" + id + "_" + part);
+        var prefab = pre.asset as GameObject;
+        var pg = prefab.transform.Find((sex == g_emNpcSex.Female ? "lady" : "man") + bodytype.ToString("000") + "_" + id + "_" + part);
        
         // A missing part is logged and left out; the callback runs only for a part found.
         if (pg == null)
@@ -544,14 +544,14 @@ public class ResourceLoader : MonoBehaviour
         Texture2D newtex = new Texture2D(get2Pow(Width), get2Pow(Height));
 
         Rect[] UVS = newtex.PackTextures(textures.ToArray(), 0);
-        Vector2[] UVS1 = new Vector2[count];
+        Vector2[] newUVs = new Vector2[count];
 
         var mat = new Texture2D(newtex.width, newtex.height);
-        // The mask atlas is packed separately from the colour atlas, and its rects in t are not
+        // The mask atlas is packed separately from the colour atlas, and its rects in maskRects are not
         // used, so the mask layout matches the colour layout only when PackTextures places both
         // sets the same way.
-        var t=mat.PackTextures(masktex.ToArray(), 0);
-        var XC = 0;
+        var maskRects=mat.PackTextures(masktex.ToArray(), 0);
+        var uvIndex = 0;
         // Each uvs entry was added for every active renderer, but a UVS rect exists only for
         // renderers whose material had a main texture, so uvs[i] and UVS[i] line up only while
         // every combined renderer has one.
@@ -563,16 +563,16 @@ public class ResourceLoader : MonoBehaviour
            
                 // Maps the part's 0..1 UVs into its rectangle in the atlas; e.g. uv.x 0.5 in a
                 // rect spanning 0.25..0.75 becomes 0.5, and uv.x 1 becomes 0.75.
-                UVS1[XC].x = Mathf.Lerp(UVS[i].xMin, UVS[i].xMax, uv.x);
-                UVS1[XC].y = Mathf.Lerp(UVS[i].yMin, UVS[i].yMax, uv.y);
-                XC++;
+                newUVs[uvIndex].x = Mathf.Lerp(UVS[i].xMin, UVS[i].xMax, uv.x);
+                newUVs[uvIndex].y = Mathf.Lerp(UVS[i].yMin, UVS[i].yMax, uv.y);
+                uvIndex++;
             }
         }
 
         skinnedMeshRenderer.material.mainTexture = newtex;
         skinnedMeshRenderer.material.SetTexture("_MaskTex", mat);
        
-        skinnedMeshRenderer.sharedMesh.uv = UVS1;
+        skinnedMeshRenderer.sharedMesh.uv = newUVs;
     }
 
     public void Combine(Transform root)
