@@ -175,7 +175,7 @@ public class GameMain : MonoBehaviour
     {
         //测试模式下使用配置的数据
         #region init
-        var World = WorldMgr.Instance;
+        var worldMgr = WorldMgr.Instance;
         int stime = System.Environment.TickCount;
         // Outside test mode every debug flag is reset from the game mode, so inspector values
         // cannot leak into a normal game.
@@ -274,7 +274,7 @@ public class GameMain : MonoBehaviour
                     if (count <= 0) {
                         count = ThingMgr.Instance.GetDef(g_emThingType.Item, itemName).MaxStack;
                     }
-                    World.curWorld.map.DropItems(itemName, begin.Stuff, count, World.curWorld.map.BornCenter, true, true, 0f, -1f, true);
+                    worldMgr.curWorld.map.DropItems(itemName, begin.Stuff, count, worldMgr.curWorld.map.BornCenter, true, true, 0f, -1f, true);
                 }
             }
             GameWatch.Instance.TrueQuit = true;

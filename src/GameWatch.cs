@@ -792,7 +792,7 @@ public class GameWatch : MonoBehaviour
             // Play resumes before sending, so the upload does not hold the game paused.
             XiaWorld.MainManager.Instance.Play(0, true);
 
-            UnityBugReporting.CurrentClient.SendBugReport(CurrentBugReport, delegate (bool success, BugReport br2)
+            UnityBugReporting.CurrentClient.SendBugReport(CurrentBugReport, delegate (bool success, BugReport br)
             {
                 // The callback clears state whether or not the send succeeded, so a failed report
                 // is not retried.

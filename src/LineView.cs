@@ -108,12 +108,12 @@ public class LineView : MonoBehaviour
                         {
                             if (data.ThingID > 0)
                             {
-                                var t1 = ThingMgr.Instance.FindThingByID(data.ThingID);
-                                if (t1 != null)
+                                var beginThing = ThingMgr.Instance.FindThingByID(data.ThingID);
+                                if (beginThing != null)
                                 {
                                     listpos = new List<Vector3>();
                                     listpos.Add(t.ViewPos);
-                                    SetLine(listpos, item.Key, t1.Pos);
+                                    SetLine(listpos, item.Key, beginThing.Pos);
                                 }
                             }
                             else
