@@ -782,10 +782,10 @@ public class GameWatch : MonoBehaviour
             }
 
             if(!string.IsNullOrEmpty(desc)){
-                BugReportNamedValue ss = default(BugReportNamedValue);
-                ss.Name="Description";
-                ss.Value = desc;
-                CurrentBugReport.Fields.Add(ss);
+                BugReportNamedValue description = default(BugReportNamedValue);
+                description.Name="Description";
+                description.Value = desc;
+                CurrentBugReport.Fields.Add(description);
             }
             
             

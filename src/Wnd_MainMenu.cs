@@ -251,8 +251,8 @@ public class Wnd_MainMenu : Window
 			}
 			// The row data set in UpdateSaveFile is used here: data is the file name, data2 the
 			// old flag, data3 the version and data4 the mode.
-			GButton gButton = UIInfo.m_n22.GetChildAt(UIInfo.m_n22.selectedIndex).asButton;
-			if ((bool)gButton.data2)
+			GButton row = UIInfo.m_n22.GetChildAt(UIInfo.m_n22.selectedIndex).asButton;
+			if ((bool)row.data2)
 			{
 				Wnd_Message.Show("该存档的版本号过低，我们无法保证数据的正确性。\n继续尝试读取该存档么？", 2, delegate(string rs)
 				{
@@ -261,9 +261,9 @@ public class Wnd_MainMenu : Window
 						GameWatch.Instance.RealMode = false;
 						GameWatch.Instance.NewbeeMode = false;
 						GameWatch.Instance.LoadFile = string.Empty;
-						GameWatch.Instance.LoadFile = (string)gButton.data;
-						GameWatch.Instance.LoadVersion = (float)gButton.data3;
-						GameWatch.Instance.Mode = (g_emGameMode)gButton.data4;
+						GameWatch.Instance.LoadFile = (string)row.data;
+						GameWatch.Instance.LoadVersion = (float)row.data3;
+						GameWatch.Instance.Mode = (g_emGameMode)row.data4;
 						SceneManager.LoadScene("GameWorld");
 					}
 				}, true, "读取存档", 0, 0, string.Empty);
@@ -273,9 +273,9 @@ public class Wnd_MainMenu : Window
 				GameWatch.Instance.RealMode = false;
 				GameWatch.Instance.NewbeeMode = false;
 				GameWatch.Instance.LoadFile = string.Empty;
-				GameWatch.Instance.LoadFile = (string)gButton.data;
-				GameWatch.Instance.LoadVersion = (float)gButton.data3;
-				GameWatch.Instance.Mode = (g_emGameMode)gButton.data4;
+				GameWatch.Instance.LoadFile = (string)row.data;
+				GameWatch.Instance.LoadVersion = (float)row.data3;
+				GameWatch.Instance.Mode = (g_emGameMode)row.data4;
 				SceneManager.LoadScene("GameWorld");
 			}
 		});
