@@ -90,7 +90,7 @@ public class ThingUICommandDefine
                     // Shown only while BuildingState is in [1, 6), meaning started but not
                     // finished. Values 0 and 6 or above are excluded. Other buttons treat those as
                     // usable states.
-                    return (int)b.BuildingState >= 1 && (int)b.BuildingState < 6;
+                    return (int)b.BuildingState >= 1 && (int)b.BuildingState < (int)g_emBuildingState.Working;
                 },
                 Act = (t,a) =>{
                     BuildingThing b = t as BuildingThing;
@@ -108,7 +108,7 @@ public class ThingUICommandDefine
                     BuildingThing b = (BuildingThing)t;
                     // Needs a building at state 6 or above with the "Practice" tag. Beds and
                     // practice places both go through this path.
-                    return (int)b.BuildingState >= 6 && t.TagData.CheckTag("Practice") > 0;
+                    return (int)b.BuildingState >= (int)g_emBuildingState.Working && t.TagData.CheckTag("Practice") > 0;
                 },
                 Act = (t,a) =>{
 
@@ -126,7 +126,7 @@ public class ThingUICommandDefine
 
                     // State is checked again at press time, because the selection window may stay
                     // open after the building state changes.
-                    if((int)((BuildingThing)t).BuildingState >= 6)
+                    if((int)bed.BuildingState >= (int)g_emBuildingState.Working)
                         Wnd_SelectNpc.Instance.Select((List<int> npcs)=>{
                             // Every old owner is detached before new ones are assigned, so a
                             // deselected character loses the place.
@@ -177,11 +177,11 @@ public class ThingUICommandDefine
                     BuildingThing bt = (BuildingThing)t;
                     // ProduceMachine is null-checked before its menu is read. The button is hidden
                     // when there is nothing to produce.
-                    return bt.ProduceMachine != null &&  (int)((BuildingThing)t).BuildingState >= 6 && bt.ProduceMachine.m_lisProduceMenu.Count > 0;
+                    return bt.ProduceMachine != null &&  (int)bt.BuildingState >= (int)g_emBuildingState.Working && bt.ProduceMachine.m_lisProduceMenu.Count > 0;
                 },
                 Act = (t,a) =>{
                     // Same state threshold as IsVaild, checked again at press time.
-                    if((int)((BuildingThing)t).BuildingState < 6)
+                    if((int)((BuildingThing)t).BuildingState < (int)g_emBuildingState.Working)
                     {
                         return;
                     }
@@ -200,7 +200,7 @@ public class ThingUICommandDefine
                     BuildingThing bt = t as BuildingThing;
                     // Only packable, non-floor buildings are shown, and only at state 0 or at
                     // state 6 and above. States 1–5 are in progress.
-                    return bt.def.Building.BePackage > 0 &&((int)bt.BuildingState == 0  || (int)bt.BuildingState >= 6) && !(bt.def.Building.IsFloor > 0);
+                    return bt.def.Building.BePackage > 0 &&((int)bt.BuildingState == 0  || (int)bt.BuildingState >= (int)g_emBuildingState.Working) && !(bt.def.Building.IsFloor > 0);
                 },
                 IsActed = (t,a) =>{
                     // Lit while a "MoveBuilding" command exists.
@@ -238,7 +238,7 @@ public class ThingUICommandDefine
                 IsVaild = (t,a) => {
                     BuildingThing bt = t as BuildingThing;
                     // Same state rule as moving: state 0 or at least 6, and never a floor.
-                    return ((int)bt.BuildingState == 0  || (int)bt.BuildingState >= 6) && !(bt.def.Building.IsFloor > 0);
+                    return ((int)bt.BuildingState == 0  || (int)bt.BuildingState >= (int)g_emBuildingState.Working) && !(bt.def.Building.IsFloor > 0);
                 },
                  Act = (t,a) =>{
                     BuildingThing b = t as BuildingThing;
