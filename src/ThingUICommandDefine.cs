@@ -622,7 +622,6 @@ public class ThingUICommandDefine
                     Wnd_SelectNpc.Instance.Select((List<int> npcids)=>{
                         if(npcids != null && npcids.Count > 0)
                         {
-                            Npc npc = ThingMgr.Instance.FindThingByID(npcids[0]) as Npc;
                             // The eat command goes to the chosen character, not to the item.
                             ThingMgr.Instance.FindThingByID(npcids[0]).AddCommand("EatItem", item) ;
                         }
@@ -662,7 +661,7 @@ public class ThingUICommandDefine
                         {
                             // A carry request for one unit goes into the formation's bag under the
                             // "ZhenCarry" tag. That request is what IsActed detects on the item.
-                            b.Bag.AddBegItem( t as ItemThing ,1,"ZhenCarry");
+                            b.Bag.AddBegItem( item ,1,"ZhenCarry");
                         }
                     }
                     else
@@ -942,7 +941,7 @@ public class ThingUICommandDefine
                 },
                 Act = (t,a) =>{
                     Npc n = t as Npc;
-                    Wnd_BrokenNeck.Instance.ShowOrUpdate(t as Npc);
+                    Wnd_BrokenNeck.Instance.ShowOrUpdate(n);
                 },
                  GetTargetPos = (t,a) =>{
                     Npc n = t as Npc;
@@ -1313,7 +1312,7 @@ public class ThingUICommandDefine
                             if(ttt == t)return false;
                             // A master must be at least GongStateLevel 3, must not be this
                             // character's own apprentice, and must have fewer than 8 apprentices.
-                            return (int)ttt.PropertyMgr.Practice.GongStateLevel >= 3 && ttt.PropertyMgr.Practice.MasterID != n.ID && (ttt.PropertyMgr.Practice.ApprenticeList == null || ttt.PropertyMgr.Practice.ApprenticeList.Count < 8);
+                            return ttt.PropertyMgr.Practice.GongStateLevel >= 3 && ttt.PropertyMgr.Practice.MasterID != n.ID && (ttt.PropertyMgr.Practice.ApprenticeList == null || ttt.PropertyMgr.Practice.ApprenticeList.Count < 8);
                         } ,"请选择合适的内门弟子");
                     }
                 },
@@ -1650,7 +1649,6 @@ public class ThingUICommandDefine
                     return n.IsPlayerThing && !n.IsVistor && !n.IsPuppet && !n.IsZombie && n.IsDeath && ! n.IsCorpse && n.PropertyMgr.Practice.CheckMagic("RobBodyLow");
                 },
                 Act = (t,a) =>{
-                    Npc n = t as Npc;
                     UIMainMenuListDef_Data mdata = new UIMainMenuListDef_Data() { Icon ="res/Sprs/ui/flag" };
                     UILogicMgr.Instance.ChangeMode(g_emUILogicMode.IndividualCommand, mdata, t, g_emIndividualCommandType.RobBodyLow,"RobBodyLow");
                 },
@@ -1670,7 +1668,6 @@ public class ThingUICommandDefine
                     return n.IsPlayerThing && !n.IsVistor && !n.IsPuppet && !n.IsZombie && n.IsDeath && ! n.IsCorpse && n.PropertyMgr.Practice.CheckMagic("RobBodyHigh");
                 },
                 Act = (t,a) =>{
-                    Npc n = t as Npc;
                     UIMainMenuListDef_Data mdata = new UIMainMenuListDef_Data() { Icon ="res/Sprs/ui/flag" };
                     UILogicMgr.Instance.ChangeMode(g_emUILogicMode.IndividualCommand, mdata, t, g_emIndividualCommandType.RobBodyHigh,"RobBodyHigh");
                 },
