@@ -576,7 +576,7 @@ public class ThingUICommandDefine
                     ItemThing item = t as ItemThing;
                     // Fight artifacts and Esoterica can only be given to Disciple rank. Everything
                     // else uses Normal rank.
-                    bool be = t.def.Item.Lable == g_emItemLable.FightFabao || t.def.Item.Lable == g_emItemLable.Esoterica;
+                    bool discipleOnly = t.def.Item.Lable == g_emItemLable.FightFabao || t.def.Item.Lable == g_emItemLable.Esoterica;
                     Wnd_SelectNpc.Instance.Select((List<int> npcids)=>{
                         if(npcids != null && npcids.Count > 0)
                         {
@@ -599,7 +599,7 @@ public class ThingUICommandDefine
                             // command bound to this item.
                             ThingMgr.Instance.FindThingByID(npcids[0]).AddCommand("EquipItem", item) ;
                         }
-                    },be ? g_emNpcRank.Disciple : g_emNpcRank.Normal,1,1);
+                    },discipleOnly ? g_emNpcRank.Disciple : g_emNpcRank.Normal,1,1);
                 },
             },
 
@@ -1229,13 +1229,13 @@ public class ThingUICommandDefine
                             },g_emNpcRank.Normal, 1, 1, null, (n)=>{
                                 // Only characters that can act may be picked as persuaders.
                                 return n.CanDoAction;
-                            },"指定一个角色进行劝说", (ttnpc)=>{
+                            },"指定一个角色进行劝说", (persuader)=>{
                                 // Difficulty is stage squared times 25, floored at 1 to avoid
                                 // dividing by zero. Stage 2 gives 100, so a base success of 50 and
                                 // a mood value of 80 show 50*80/100 = 40.
                                 float s = tnpc.PropertyMgr.Practice.LogicStage * tnpc.PropertyMgr.Practice.LogicStage * 25;
                                 if(s == 0) s = 1;
-                                float luck = ttnpc.GetProperty("SocialContactBaseSuccess") * tnpc.PropertyMgr.MoodData.RealMoodValue / s;
+                                float luck = persuader.GetProperty("SocialContactBaseSuccess") * tnpc.PropertyMgr.MoodData.RealMoodValue / s;
                                 return string.Format("成功率:{0}\n",GameUlt.GetRateString(luck));
                             }
                             );
@@ -1305,14 +1305,14 @@ public class ThingUICommandDefine
                         Wnd_SelectNpc.Instance.Select((ids)=>{
                             if(ids != null && ids.Count > 0)
                             {
-                                Npc tt = ThingMgr.Instance.FindThingByID(ids[0]) as Npc;
-                                n.PropertyMgr.Practice.PreApprentice(null, tt);
+                                Npc master = ThingMgr.Instance.FindThingByID(ids[0]) as Npc;
+                                n.PropertyMgr.Practice.PreApprentice(null, master);
                             }
-                        },g_emNpcRank.Disciple,1,1,null,(ttt)=>{
-                            if(ttt == t)return false;
+                        },g_emNpcRank.Disciple,1,1,null,(master)=>{
+                            if(master == t)return false;
                             // A master must be at least GongStateLevel 3, must not be this
                             // character's own apprentice, and must have fewer than 8 apprentices.
-                            return ttt.PropertyMgr.Practice.GongStateLevel >= 3 && ttt.PropertyMgr.Practice.MasterID != n.ID && (ttt.PropertyMgr.Practice.ApprenticeList == null || ttt.PropertyMgr.Practice.ApprenticeList.Count < 8);
+                            return master.PropertyMgr.Practice.GongStateLevel >= 3 && master.PropertyMgr.Practice.MasterID != n.ID && (master.PropertyMgr.Practice.ApprenticeList == null || master.PropertyMgr.Practice.ApprenticeList.Count < 8);
                         } ,"请选择合适的内门弟子");
                     }
                 },
@@ -1324,10 +1324,10 @@ public class ThingUICommandDefine
                     Npc n = t as Npc;
 
                     // Marker at the master. It is Vector3.zero while MasterID does not resolve.
-                    Thing tt = ThingMgr.Instance.FindThingByID(n.PropertyMgr.Practice.MasterID);
-                    if(tt != null)
+                    Thing master = ThingMgr.Instance.FindThingByID(n.PropertyMgr.Practice.MasterID);
+                    if(master != null)
                     {
-                        return tt.ViewPos;
+                        return master.ViewPos;
                     }
                     return Vector3.zero;
                 },
