@@ -259,7 +259,7 @@ public class Wnd_PaintPage : Window
                 else
                 {
                     // Requirement scaled by ten; a need of 7 plots at 0.7.
-                    values[j] = (float)basevalues[j] / 10.0f;
+                    values[j] = basevalues[j] / 10.0f;
                 }
             }
             values[5] = 0.1f;

@@ -53,13 +53,13 @@ public class Wnd_TeachMash : Window
 	/// </summary>
 	public void LockObject(GObject obj)
 	{
-		base.ShowOrUpdate(new object[0]);
+		base.ShowOrUpdate();
 		this.oldselect = UILogicMode_Select.Instance.JustThing;
 		UILogicMode_Select.Instance.JustThing = -1;
 		TeachExMgr.Instance.LockInput();
 		if (this.BindObj != null)
 		{
-			this.BindObj.onClick.RemoveCapture(new EventCallback1(this.OnClickObj));
+			this.BindObj.onClick.RemoveCapture(this.OnClickObj);
 			this.BindObj = null;
 		}
 		UILogicMgr.Instance.NoClick = true;
@@ -69,13 +69,13 @@ public class Wnd_TeachMash : Window
 		Vector2 globleScale = obj.GetGlobleScale();
 		// Controls wider or taller than 50 lose 10 on that axis and the hole moves 5 in, e.g. a
 		// 200x40 button at scale 1 gets a 190x40 hole offset by (5,0).
-		this.EnterT = this.UIInfo.m_Hole.TweenResize(new Vector2(obj.width * globleScale.x - (float)((obj.width <= 50f) ? 0 : 10), obj.height * globleScale.y - (float)((obj.height <= 50f) ? 0 : 10)), 0.2f);
-		pos.x += (float)((obj.width <= 50f) ? 0 : 5);
-		pos.y += (float)((obj.height <= 50f) ? 0 : 5);
+		this.EnterT = this.UIInfo.m_Hole.TweenResize(new Vector2(obj.width * globleScale.x - ((obj.width <= 50f) ? 0 : 10), obj.height * globleScale.y - ((obj.height <= 50f) ? 0 : 10)), 0.2f);
+		pos.x += ((obj.width <= 50f) ? 0 : 5);
+		pos.y += ((obj.height <= 50f) ? 0 : 5);
 		this.UIInfo.m_Hole.TweenMove(pos, 0.2f);
 		this.BindObj = obj;
 		// Capture phase lets the mask react to the click before the control's own handlers run.
-		obj.onClick.AddCapture(new EventCallback1(this.OnClickObj));
+		obj.onClick.AddCapture(this.OnClickObj);
 		if (this.BindObj != null)
 		{
 			Wnd_Arrow.Instance.ArrowUI(obj, 2);
@@ -88,15 +88,15 @@ public class Wnd_TeachMash : Window
 	/// </summary>
 	public void LockRect(Vector3 pos, float w = 100f, float h = 100f)
 	{
-		base.ShowOrUpdate(new object[0]);
+		base.ShowOrUpdate();
 		if (this.BindObj != null)
 		{
-			this.BindObj.onClick.RemoveCapture(new EventCallback1(this.OnClickObj));
+			this.BindObj.onClick.RemoveCapture(this.OnClickObj);
 			this.BindObj = null;
 		}
 		Vector3 screenPos = MapCamera.Instance.MainCamera.WorldToScreenPoint(pos);
 		// Screen space has y up while the UI has y down, so y is flipped before converting.
-		screenPos.y = (float)Screen.height - screenPos.y;
+		screenPos.y = Screen.height - screenPos.y;
 		pos = this.UIInfo.GlobalToLocal(screenPos);
 		pos.x -= w / 2f;
 		pos.y -= h / 2f;
@@ -132,11 +132,11 @@ public class Wnd_TeachMash : Window
 			Vector2 position = this.UIInfo.GlobalToLocal(this.BindObj.LocalToGlobal(Vector2.zero));
 			this.UIInfo.m_Hole.pivotX = this.BindObj.pivotX;
 			this.UIInfo.m_Hole.pivotY = this.BindObj.pivotY;
-			position.x += (float)((this.BindObj.width <= 50f) ? 0 : 5);
-			position.y += (float)((this.BindObj.height <= 50f) ? 0 : 5);
+			position.x += ((this.BindObj.width <= 50f) ? 0 : 5);
+			position.y += ((this.BindObj.height <= 50f) ? 0 : 5);
 			this.UIInfo.m_Hole.position = position;
 			Vector2 globleScale = this.BindObj.GetGlobleScale();
-			this.UIInfo.m_Hole.SetSize(this.BindObj.width * globleScale.x - (float)((this.BindObj.width <= 50f) ? 0 : 10), this.BindObj.height * globleScale.y - (float)((this.BindObj.height <= 50f) ? 0 : 10));
+			this.UIInfo.m_Hole.SetSize(this.BindObj.width * globleScale.x - ((this.BindObj.width <= 50f) ? 0 : 10), this.BindObj.height * globleScale.y - ((this.BindObj.height <= 50f) ? 0 : 10));
 		}
 		base.OnUpdate();
 	}
@@ -154,7 +154,7 @@ public class Wnd_TeachMash : Window
 		{
 			Wnd_Arrow.Instance.Hide();
 			Window.NoMove = false;
-			this.BindObj.onClick.RemoveCapture(new EventCallback1(this.OnClickObj));
+			this.BindObj.onClick.RemoveCapture(this.OnClickObj);
 			this.BindObj = null;
 		}
 		if (this.pause)

@@ -28,9 +28,9 @@ public class Wnd_ThingHUD : Window
 		this.contentPane = this.UIInfo;
 		this.UIInfo.opaque = false;
 		this.UIInfo.touchable = false;
-		EventMgr.Instance.RegisterEvent(g_emEvent.ThingUpdate, new EventMgr.EventHandler(this.OnThingUpdateData));
-		EventMgr.Instance.RegisterEvent(g_emEvent.UpdateThingHUD, new EventMgr.EventHandler(this.OnThingHUDUpdate));
-		EventMgr.Instance.RegisterEvent(g_emEvent.AreaUpdate, new EventMgr.EventHandler(this.OnAreaUpdate));
+		EventMgr.Instance.RegisterEvent(g_emEvent.ThingUpdate, this.OnThingUpdateData);
+		EventMgr.Instance.RegisterEvent(g_emEvent.UpdateThingHUD, this.OnThingHUDUpdate);
+		EventMgr.Instance.RegisterEvent(g_emEvent.AreaUpdate, this.OnAreaUpdate);
 	}
 
 	private void OnThingHUDUpdate(Thing t, params object[] objs)
@@ -151,7 +151,7 @@ public class Wnd_ThingHUD : Window
 					if (this.CheckChange())
 					{
 						Vector3 screenPos = mainCamera.WorldToScreenPoint(this.thing.ViewPos);
-						screenPos.y = (float)Screen.height - screenPos.y;
+						screenPos.y = Screen.height - screenPos.y;
 						base.xy = GRoot.inst.GlobalToLocal(screenPos);
 					}
 					Npc npc = this.thing as Npc;
@@ -179,7 +179,7 @@ public class Wnd_ThingHUD : Window
 					if (this.CheckChange())
 					{
 						Vector3 screenPos = mainCamera.WorldToScreenPoint(this.thing.ViewPos);
-						screenPos.y = (float)Screen.height - screenPos.y;
+						screenPos.y = Screen.height - screenPos.y;
 						base.xy = GRoot.inst.GlobalToLocal(screenPos);
 					}
 					base.visible = true;
@@ -197,7 +197,7 @@ public class Wnd_ThingHUD : Window
 			else
 			{
 				Vector3 screenPos = mainCamera.WorldToScreenPoint(this.area.Center);
-				screenPos.y = (float)Screen.height - screenPos.y;
+				screenPos.y = Screen.height - screenPos.y;
 				base.xy = GRoot.inst.GlobalToLocal(screenPos);
 				this.UIInfo.visible = true;
 			}
@@ -210,9 +210,9 @@ public class Wnd_ThingHUD : Window
 	/// </summary>
 	protected override void OnHide()
 	{
-		EventMgr.Instance.RemoveEvent(g_emEvent.ThingUpdate, new EventMgr.EventHandler(this.OnThingUpdateData));
-		EventMgr.Instance.RemoveEvent(g_emEvent.AreaUpdate, new EventMgr.EventHandler(this.OnAreaUpdate));
-		EventMgr.Instance.RemoveEvent(g_emEvent.UpdateThingHUD, new EventMgr.EventHandler(this.OnThingHUDUpdate));
+		EventMgr.Instance.RemoveEvent(g_emEvent.ThingUpdate, this.OnThingUpdateData);
+		EventMgr.Instance.RemoveEvent(g_emEvent.AreaUpdate, this.OnAreaUpdate);
+		EventMgr.Instance.RemoveEvent(g_emEvent.UpdateThingHUD, this.OnThingHUDUpdate);
 	}
 
 	private UI_ThingHUD UIInfo;

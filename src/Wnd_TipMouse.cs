@@ -28,7 +28,7 @@ public class Wnd_TipMouse : Window
 	{
 		if (!base.isShowing)
 		{
-			base.ShowOrUpdate(new object[0]);
+			base.ShowOrUpdate();
 		}
 		this.UIInfo.m_title.text = txt;
 	}

@@ -270,7 +270,7 @@ namespace XiaWorld
                                     absorb *= 4f;
                                     nling -= absorb;
                                     absorbed += absorb;
-                                    npc.DynamicAddLing(absorb / 16f + (float)npc.MaxLing * 0.0002f);
+                                    npc.DynamicAddLing(absorb / 16f + npc.MaxLing * 0.0002f);
                                 }
                             }
                         }

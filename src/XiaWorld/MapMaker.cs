@@ -622,7 +622,7 @@ namespace XiaWorld
                 else if (bio.Type == g_emBiomePlaceType.RandomReplace)
                 {
                     // Param is in thousandths: a value of 1000 replaces every source cell.
-                    float per = ((float)bio.Param) / 1000.0f;
+                    float per = bio.Param / 1000.0f;
                     List<int> owenlocs;
                     if (!m_mapTempTerrainMap.TryGetValue(bio.Source, out owenlocs))
                         continue;
