@@ -256,7 +256,7 @@ public class Wnd_MainMenu : Window
 			{
 				Wnd_Message.Show("该存档的版本号过低，我们无法保证数据的正确性。\n继续尝试读取该存档么？", 2, delegate(string rs)
 				{
-					if (!(rs != "1"))
+					if (rs == "1")
 					{
 						GameWatch.Instance.RealMode = false;
 						GameWatch.Instance.NewbeeMode = false;

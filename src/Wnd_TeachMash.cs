@@ -44,7 +44,6 @@ public class Wnd_TeachMash : Window
 	{
 		Wnd_TeachMash.Instance.LockObject(obj);
 		yield return new WaitUntil(() => !Wnd_TeachMash.Instance.isShowing);
-		yield break;
 	}
 
 	/// <summary>

@@ -13,7 +13,7 @@ namespace XiaWorld
             public float creattime;
             public List<MapEffectSourceData> effectsource = new List<MapEffectSourceData>();
 
-            public float GetValue(int tkey, float bvalue = default(float), bool checkroom = true, bool checktime = false)
+            public float GetValue(int tkey, float bvalue = 0f, bool checkroom = true, bool checktime = false)
             {
                 // A bvalue of 0 means no value was given, so basevalue is used. An explicit 0 can
                 // therefore never override basevalue.
@@ -48,7 +48,7 @@ namespace XiaWorld
             /// Returns the strongest same-room source instead of the sum, then applies the same
             /// addp/addv scaling as GetValue.
             /// </summary>
-            public float GetMaxValue(int tkey, float bvalue = default(float))
+            public float GetMaxValue(int tkey, float bvalue = 0f)
             {
                 if (bvalue == 0f)
                 {
@@ -296,7 +296,7 @@ namespace XiaWorld
             return data;
         }
 
-        public float GetEffect(int key, g_emMapEffectKind kind, float bvalue = default(float), bool checktime = false)
+        public float GetEffect(int key, g_emMapEffectKind kind, float bvalue = 0f, bool checktime = false)
         {
             Dictionary<int, MapEffectData> gridData = GMDEffect.GetGridData(key, null);
             if (gridData == null)
@@ -317,7 +317,7 @@ namespace XiaWorld
             return data.GetValue(key, bvalue, checkroom, checktime);
         }
 
-        public float GetEffectMax(int key, g_emMapEffectKind kind, float bvalue = default(float))
+        public float GetEffectMax(int key, g_emMapEffectKind kind, float bvalue = 0f)
         {
             Dictionary<int, MapEffectData> gridData = GMDEffect.GetGridData(key, null);
             if (gridData == null)
