@@ -2,7 +2,7 @@ namespace XiaWorld
 {
     public enum g_emElementKind
     {
-        // Jin to Tu are 1 to 5 and Chaos 6: they index element arrays (Map.cs:1889, ElementMapData.cs:33).
+        // Jin to Tu are 1 to 5 and Chaos 6: they index element arrays in Map and ElementMapData.
         None = 0,
         Jin = 1,
         Mu = 2,

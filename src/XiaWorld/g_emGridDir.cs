@@ -2,7 +2,7 @@ namespace XiaWorld
 {
     public enum g_emGridDir
     {
-        // MapMaker.RandomLine casts the directions 1 to 7 from ints (MapMaker.cs:861).
+        // MapMaker.RandomLine casts the directions 1 to 7 from ints.
         None,
         Up,
         UpRight,

@@ -18,7 +18,7 @@ namespace XiaWorld
         BrokenNeck,
         BrokenGodNeck,
         // From RobBodyLow up to Max every type takes a command name in objs[2]; the types above
-        // take none (RefiningFabao takes an int) (UILogicMode_IndividualCommand.cs:105).
+        // take none (RefiningFabao takes an int).
         RobBodyLow,
         RobBodyHigh,
         AbsorbLing,

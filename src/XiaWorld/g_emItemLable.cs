@@ -6,7 +6,7 @@ namespace XiaWorld
         Weapon,
         SpellPaper,
         Esoterica,
-        // RefiningFabao makes label 14 + the chosen kind (UILogicMode_IndividualCommand.cs:484).
+        // RefiningFabao makes label 14 + the chosen kind.
         FightFabao = 14,
         TreasureFabao = 15
     }

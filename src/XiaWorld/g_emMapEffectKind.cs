@@ -9,7 +9,7 @@ namespace XiaWorld
         Ling,
         LingAddion,
         Light,
-        // Kinds from End on skip the room check, like the ling kinds (EffectMapData.cs:313).
+        // Kinds from End on skip the room check, like the ling kinds in EffectMapData.GetEffect.
         End,
         Jin,
         Mu,

@@ -2,7 +2,7 @@ namespace XiaWorld
 {
     public enum g_emNpcRichLable
     {
-        // Levels 0 to 4 are drawn as ints (Map.cs:1547, World.cs:855); 4 is the richest.
+        // Levels 0 to 4 are drawn as ints by Map and World; 4 is the richest.
         Normal = 0,
         Richest = 4
     }

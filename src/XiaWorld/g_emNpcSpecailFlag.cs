@@ -2,7 +2,7 @@ namespace XiaWorld
 {
     public enum g_emNpcSpecailFlag
     {
-        // 0 is no flag (UILogicMode_IndividualCommand.cs:1204).
+        // 0 is no flag.
         None = 0,
         FLAG_MAGIC,
         FLAG_NONEED,

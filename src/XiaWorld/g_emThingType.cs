@@ -2,7 +2,7 @@ namespace XiaWorld
 {
     public enum g_emThingType
     {
-        // 0 is a map point, no Thing (UILogicMode_IndividualCommand.cs:350).
+        // 0 is a map point, no Thing.
         None = 0,
         Npc,
         Item,
